@@ -1,0 +1,26 @@
+using IXTADOR.AM.GUI.Actions;
+using IXTADOR.AM.GUI.Viewers;
+using IXTADOR.AM.SOXC.Editors;
+using IXTADOR.AM.Core.Resources.Workspace;
+using System.Windows;
+namespace IXTADOR.AM.SOXC.Actions
+{
+	/// <summary>
+	/// Summary description for RemoveDefaultAssertionFileAction.
+	/// </summary>
+	public class RemoveDefaultAssertionFileAction:ObjectActionDelegate
+	{
+		/// <summary>
+		/// Clears the assertion default of the project owning the first selected file, whichever
+		/// file was the default before.
+		/// </summary>
+		public override void Run(IAction action)
+		{
+            IStructuredSelection s = Selection as IStructuredSelection;
+            // Only the first element counts; further selected files are ignored.
+            IFile file = ((s != null && !s.IsEmpty) ? s.FirstElement as IFile : null);
+            if (file != null)
+                SOXPlugin.Manager.ProjectDefaultAssertions.SetDefault(file.Project, null);
+		}
+	}
+}

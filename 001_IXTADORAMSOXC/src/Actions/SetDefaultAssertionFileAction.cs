@@ -1,0 +1,28 @@
+using IXTADOR.AM.GUI.Actions;
+using IXTADOR.AM.GUI.Viewers;
+using IXTADOR.AM.Core.Resources.Workspace;
+using IXTADOR.AM.SOXC.Editors;
+using System.Windows;
+
+namespace IXTADOR.AM.SOXC.Actions
+{
+	/// <summary>
+	/// Summary description for SetDefaultAssertionFileAction.
+	/// </summary>
+	public class SetDefaultAssertionFileAction : ObjectActionDelegate
+	{
+        /// <summary>
+        /// Makes the first selected file the project's default assertion file, replacing any
+        /// earlier default for that project.
+        /// </summary>
+        public override void Run(IAction action)
+        {
+            IStructuredSelection s = Selection as IStructuredSelection;
+            // An empty, non-structured or non-file selection yields null, and the action then does
+            // nothing.
+            IFile file = ((s != null && !s.IsEmpty) ? s.FirstElement as IFile : null);
+            if (file != null)
+                SOXPlugin.Manager.ProjectDefaultAssertions.SetDefault(file.Project, file);
+        }
+	}
+}

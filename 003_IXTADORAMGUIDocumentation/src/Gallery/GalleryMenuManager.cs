@@ -1,0 +1,48 @@
+using IXTADOR.AM.Core.Documentation.Gallery;
+using IXTADOR.AM.GUI.Actions;
+using IXTADOR.AM.GUI.Viewers;
+
+namespace IXTADOR.AM.GUI.Documentation.Gallery {
+	/// <summary>
+	/// This gallery menu manager extend MenuManager class. The purpose of this class is to update menu item states.
+	/// </summary>
+	public class GalleryMenuManager : MenuManager {
+		#region Data members
+		protected GalleryFolder parentFolder = null;
+		protected IStructuredSelection selection = null;
+		#endregion
+		#region Construction
+		public GalleryMenuManager(GalleryFolder parentFolder, string label, IStructuredSelection selection) : base(parentFolder.Location.LastSegment, label) 
+		{
+			this.parentFolder = parentFolder;
+			this.selection = selection;
+		}
+		#endregion
+		#region Event handler methods
+		/// <summary>
+		/// Notifies this contribution item that its menu is about to show.
+		/// Subclasses wishing to take a more active role in populating the
+		/// menu should override this method.
+		/// </summary>
+		/// <param name="menu">The menu about to be shown.</param>
+		protected override void OnAboutToShow(IMenuManager menu) {
+			base.OnAboutToShow( menu ); 
+			// Items are rebuilt every time the menu opens, so gallery changes on disk show up
+			// without caching stale entries.
+			this.Clear();
+
+			foreach(GalleryFolder element in this.parentFolder.FolderChildren) {
+				IMenuManager submenu = new GalleryMenuManager(element, element.Label, this.selection);
+				// Each submenu gets a placeholder item so it renders as expandable before its own
+				// contents are built on show.
+				submenu.Add(new ActionItem(GalleryFileAction.Empty));
+				menu.Add(submenu);
+			}
+
+			foreach(GalleryFile element in this.parentFolder.FileChildren) {
+				menu.Add(new ActionItem(new GalleryFileAction(element, this.selection)));
+			}
+		}
+		#endregion
+	}
+}
