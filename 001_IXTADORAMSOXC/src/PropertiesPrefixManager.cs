@@ -18,7 +18,7 @@ namespace IXTADOR.AM.SOXC
     /// Answers report properties named "PREFIX.Property" for the SOX, RACI and SOXCOSO prefixes,
     /// after the base manager has had first try.
     /// </summary>
-    public class PropertiesPrefixManager : IXTADOR.AM.Core.Resources.PropertiesPrefixManager
+    public class PropertiesPrefixManager : IXTADOR.AM.Core.Runtime.PropertiesPrefixManager
     {
         public const string SoxPrefix = "SOX";
         public const string RaciPrefix = "RACI";

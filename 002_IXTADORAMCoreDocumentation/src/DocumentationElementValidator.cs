@@ -202,7 +202,7 @@ namespace IXTADOR.AM.Core.Documentation
     /// Builds the path from the names of the ancestors below the root, leaving out the root's own
     /// name. For a root it returns an empty path.
     /// </summary>
-    private static string GetPath(DocumentationElement documentationElement)
+    internal static string GetPath(DocumentationElement documentationElement)
     {
       if (documentationElement == null)
       {

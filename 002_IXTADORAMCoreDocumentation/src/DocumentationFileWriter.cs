@@ -7,6 +7,7 @@ using IXTADOR.AM.Core.Runtime;
 using IXTADOR.AM.Core.Runtime.Properties;
 using IXTADOR.AM.Core.Resources.Workspace;
 using IXTADOR.AM.Core.Documentation.Gallery;
+using Path = IXTADOR.AM.Core.Runtime.Path;
 
 namespace IXTADOR.AM.Core.Documentation {
 

@@ -96,7 +96,7 @@ namespace IXTADOR.AM.Core.Documentation
 
         public static void Log(IStatus status)
         {
-            Instance.Log(status);
+            ((Plugin)Instance).Log(status);
         }
         #endregion
 

@@ -11,6 +11,7 @@ using IXTADOR.AM.Core.Resources.ProcessModel.BPObjects;
 using IXTADOR.AM.Core.Resources.ProcessModel.BPObjects.BPMN;
 using IXTADOR.AM.Core.Resources.ProcessModel.BPObjects.AF;
 using IXTADOR.AM.Core.OrgStructure;
+using Path = IXTADOR.AM.Core.Runtime.Path;
 
 namespace IXTADOR.AM.Core.Documentation {
 

@@ -19,7 +19,7 @@ namespace IXTADOR.AM.Core.Documentation
       string[] variableNames = null;
 
       var multiStatus = new MultiStatus("IXTADOR.AM.Core.Documentation", 0, "", null);
-      var missing = System.Reflection.Missing.Value;
+      object missing = System.Reflection.Missing.Value;
 
       WORD.Document document = null;
 

@@ -588,7 +588,7 @@ namespace IXTADOR.AM.Core.Documentation
 			}
 			catch (Exception ex)
 			{
-				DocumentationPlugin.Log(new Status(StatusSeverities.ERROR, "IXTADOR.AM.Core.Documentation", 0, ex.Message, ex));
+				DocumentationPlugin.Log(new Status(StatusSeverities.Error, "IXTADOR.AM.Core.Documentation", 0, ex.Message, ex));
 				document = null;
 			}
 
@@ -615,7 +615,7 @@ namespace IXTADOR.AM.Core.Documentation
 			}
 			catch (Exception ex)
 			{
-				DocumentationPlugin.Log(new Status(StatusSeverities.ERROR, "IXTADOR.AM.Core.Documentation", 0, ex.Message, ex));
+				DocumentationPlugin.Log(new Status(StatusSeverities.Error, "IXTADOR.AM.Core.Documentation", 0, ex.Message, ex));
 				return false;
 			}
 
@@ -639,7 +639,7 @@ namespace IXTADOR.AM.Core.Documentation
 			}
 			catch (Exception ex)
 			{
-				DocumentationPlugin.Log(new Status(StatusSeverities.ERROR, "IXTADOR.AM.Core.Documentation", 0, ex.Message, ex));
+				DocumentationPlugin.Log(new Status(StatusSeverities.Error, "IXTADOR.AM.Core.Documentation", 0, ex.Message, ex));
 				return false;
 			}
 

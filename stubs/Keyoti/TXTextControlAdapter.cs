@@ -100,7 +100,7 @@ namespace Keyoti.RapidSpell
             TextControl tc = textControl;
             int height = tc.ClientSize.Height, length = tc.TextLength;
             using (Graphics g = tc.CreateGraphics())
-            using (var pen = new Pen(Checker.UnderlineColor) { DashStyle = DashStyle.DashDot })
+            using (var pen = new Pen(Checker.UnderlineColor) { DashStyle = DashStyle.DashDot }) // UnderlineStyle.DotDash, the only style
             {
                 foreach (SpellError error in Checker.Errors)
                 {

@@ -5,6 +5,7 @@ namespace IXTADOR.AM.Core.Documentation.Gallery
 	using System.Collections.Generic;
 
 	using IXTADOR.AM.Core.Runtime;
+	using Path = IXTADOR.AM.Core.Runtime.Path;
 
 	/// <summary>
 	/// Implements the model of the head folder in a <see cref="KTGallery"/>

@@ -4,6 +4,7 @@ namespace IXTADOR.AM.Core.Documentation.Gallery
 	using System.IO;
 
 	using IXTADOR.AM.Core.Runtime;
+	using Path = IXTADOR.AM.Core.Runtime.Path;
 
 	/// <summary>
 	/// Implements the model of the head folder in a <see cref="KTGallery"/>

@@ -17,7 +17,7 @@ namespace IXTADOR.AM.Core.Documentation.Gallery
 		/// </summary>
 		/// <param name="folder"></param>
 		/// <returns>The respective head folder, or null, if root was reached.</returns>
-		public static GalleryHeadFolder GetHeadFolder(GalleryFolder folder)
+		public static GalleryHeadFolder GetHeadFolder(this GalleryFolder folder)
 		{
 			// Walks up until GalleryRoot and returns the folder directly beneath it; a folder
 			// whose chain never reaches a root would hit a null Parent.

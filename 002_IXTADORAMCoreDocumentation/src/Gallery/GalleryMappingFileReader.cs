@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Xml;
 using IXTADOR.AM.Core.Runtime;
+using Path = IXTADOR.AM.Core.Runtime.Path;
 
 namespace IXTADOR.AM.Core.Documentation.Gallery {
 
@@ -43,7 +44,7 @@ namespace IXTADOR.AM.Core.Documentation.Gallery {
 			Stream stream = null;
 			try {
 				if (!File.Exists(fileName))
-					throw new CoreException(new Status(StatusSeverities.ERROR, "IXTADOR.AM.Core.Documentation", 0,
+					throw new CoreException(new Status(StatusSeverities.Error, "IXTADOR.AM.Core.Documentation", 0,
 					    DocumentationPlugin.Message.Format("MappingFileReader.FileNotFound", fileName), null));
 				// The path is recorded before opening, so it is set even when parsing fails.
 				mappingFilePath = new Path(fileName);
@@ -84,7 +85,7 @@ namespace IXTADOR.AM.Core.Documentation.Gallery {
 			try {
 				monitor.BeginTask(DocumentationPlugin.Message.GetString("MappingFileReader.Progress"), 100);
 				if (!reader.IsStartElement(XmlElemMappingFile))
-					throw new CoreException(new Status(StatusSeverities.ERROR, "IXTADOR.AM.Core.Documentation", 0,
+					throw new CoreException(new Status(StatusSeverities.Error, "IXTADOR.AM.Core.Documentation", 0,
 					    DocumentationPlugin.Message.Format("MappingFileReader.ElemExpected", XmlElemMappingFile), null));
 
 				// Existing mappings are cleared only after the root element is confirmed, so a
@@ -129,7 +130,7 @@ namespace IXTADOR.AM.Core.Documentation.Gallery {
 			} catch (CoreException ex) {
 				status.Add(ex.Status);
 			} catch (Exception ex) {
-				status.Add(new Status(StatusSeverities.ERROR, "IXTADOR.AM.Core.Documentation", 0,
+				status.Add(new Status(StatusSeverities.Error, "IXTADOR.AM.Core.Documentation", 0,
 				    DocumentationPlugin.Message.GetString("DocReader.UnkownException"), ex));
 			} finally {
 				monitor.IsDone = true;

@@ -9,7 +9,6 @@ using TXTextControl.DocumentServer.Formatting;
 using TXTextControl.DocumentServer.GUI;
 
 using IXTADOR.AM.Util;
-using IXTADOR.AM.Core.Util;
 using IXTADOR.AM.Core.Documentation;
 using IXTADOR.AM.Core.Documentation.Gallery;
 

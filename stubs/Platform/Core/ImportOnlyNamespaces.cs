@@ -20,7 +20,6 @@ namespace IXTADOR.AM.Core.Runtime.Logging { internal static class NamespaceMarke
 namespace IXTADOR.AM.Core.Runtime.Registry.Utility { internal static class NamespaceMarker { } }
 namespace IXTADOR.AM.Core.Themes { internal static class NamespaceMarker { } }
 namespace IXTADOR.AM.Core.User { internal static class NamespaceMarker { } }
-namespace IXTADOR.AM.Core.Util { internal static class NamespaceMarker { } }
 namespace IXTADOR.AM.Core.Utilities { internal static class NamespaceMarker { } }
 namespace IXTADOR.AM.Core.Views { internal static class NamespaceMarker { } }
 namespace IXTADOR.AM.Api.Data.Report { internal static class NamespaceMarker { } }

@@ -31,7 +31,7 @@ namespace IXTADOR.AM.Core.Runtime.Preferences
         public object GetValue(string section, string key, object defaultValue)
         {
             object v;
-            return values.TryGetValue(section + "/" + key, out v) ? v : defaultValue;
+            return values.TryGetValue(section + "/" + key, out v) && v != null ? v : defaultValue;
         }
 
         public void SetValue(string section, string key, object value)

@@ -99,7 +99,7 @@ namespace IXTADOR.AM.Core.Resources.Workspace
         public IWorkspaceNode Parent { get { return ParentFolder ?? (IWorkspaceNode)Project; } }
 
         public IProject Project { get { return workspaceImpl.ProjectOf(URI); } }
-        public IFolder ParentFolder { get { return this is Project ? null : workspaceImpl.FolderOf(System.IO.Path.GetDirectoryName(URI)); } }
+        public IFolder ParentFolder { get { return this is WorkspaceProject ? null : workspaceImpl.FolderOf(System.IO.Path.GetDirectoryName(URI)); } }
         public IPath ProjectPath { get { return new Runtime.Path(URI).RelativeTo(new Runtime.Path(Project.URI)); } }
 
         public override void SetSessionProperty(string name, object value)
@@ -111,10 +111,10 @@ namespace IXTADOR.AM.Core.Resources.Workspace
         public override string ToString() { return Name; }
     }
 
-    public class File : WorkspaceNode, IFile
+    public class WorkspaceFile : WorkspaceNode, IFile
     {
         private readonly PersistablePropertiesHolderImpl persistable = new PersistablePropertiesHolderImpl();
-        public File(Workspace workspace, string uri) : base(workspace, uri) { }
+        public WorkspaceFile(Workspace workspace, string uri) : base(workspace, uri) { }
         public override string Name { get { return System.IO.Path.GetFileNameWithoutExtension(URI); } }
         public string FileExtension { get { return System.IO.Path.GetExtension(URI); } }
         public override ResourceFlags Flags { get { return ResourceFlags.File; } }
@@ -122,9 +122,9 @@ namespace IXTADOR.AM.Core.Resources.Workspace
         public void SetPersistableProperty(string propertyName, string value) { persistable.SetPersistableProperty(propertyName, value); }
     }
 
-    public class Folder : WorkspaceNode, IFolder
+    public class WorkspaceFolder : WorkspaceNode, IFolder
     {
-        public Folder(Workspace workspace, string uri) : base(workspace, uri) { }
+        public WorkspaceFolder(Workspace workspace, string uri) : base(workspace, uri) { }
         public override ResourceFlags Flags { get { return ResourceFlags.Folder; } }
 
         public IFile[] Files
@@ -152,9 +152,9 @@ namespace IXTADOR.AM.Core.Resources.Workspace
 
     /// <summary>A project: a sub-folder of the workspace folder. Its persistent properties live in
     /// ".project.xml" inside it.</summary>
-    public class Project : Folder, IProject
+    public class WorkspaceProject : WorkspaceFolder, IProject
     {
-        public Project(Workspace workspace, string uri) : base(workspace, uri)
+        public WorkspaceProject(Workspace workspace, string uri) : base(workspace, uri)
         {
             PropertiesFile = System.IO.Path.Combine(uri, ".project.xml");
             LoadProperties();
@@ -220,7 +220,7 @@ namespace IXTADOR.AM.Core.Resources.Workspace
 
         public IProject[] Projects
         {
-            get { return Directory.GetDirectories(URI).Where(d => !System.IO.Path.GetFileName(d).StartsWith(".")).OrderBy(d => d).Select(d => (IProject)Node(d, p => new Project(this, p))).ToArray(); }
+            get { return Directory.GetDirectories(URI).Where(d => !System.IO.Path.GetFileName(d).StartsWith(".")).OrderBy(d => d).Select(d => (IProject)Node(d, p => new WorkspaceProject(this, p))).ToArray(); }
         }
 
         public IProject FindProject(string name) { return Projects.FirstOrDefault(p => p.Name == name); }
@@ -231,7 +231,7 @@ namespace IXTADOR.AM.Core.Resources.Workspace
             get { return nodes.Values.OfType<IFile>().Where(f => { var m = StructuredFileTypeManager.Instance.GetManager(f); return m != null && m.IsOpen(f); }).ToList(); }
         }
 
-        internal IFile FileOf(string path) { return (IFile)Node(System.IO.Path.GetFullPath(path), p => new File(this, p)); }
+        internal IFile FileOf(string path) { return (IFile)Node(System.IO.Path.GetFullPath(path), p => new WorkspaceFile(this, p)); }
 
         internal IFolder FolderOf(string path)
         {
@@ -239,8 +239,8 @@ namespace IXTADOR.AM.Core.Resources.Workspace
             if (path == URI || !path.StartsWith(URI))
                 return null;
             if (System.IO.Path.GetDirectoryName(path) == URI)
-                return (IFolder)Node(path, p => new Project(this, p));
-            return (IFolder)Node(path, p => new Folder(this, p));
+                return (IFolder)Node(path, p => new WorkspaceProject(this, p));
+            return (IFolder)Node(path, p => new WorkspaceFolder(this, p));
         }
 
         internal IProject ProjectOf(string path)

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Resources;
 using IXTADOR.AM.Core.Runtime.Properties;
 using IXTADOR.AM.Core.Runtime.Registry;
+using IXTADOR.AM.Core.Runtime.Preferences;
 using IXTADOR.AM.Core.Runtime.ProgressMonitors;
 
 namespace IXTADOR.AM.Core.Runtime
@@ -124,7 +125,7 @@ namespace IXTADOR.AM.Core.Runtime
         void BeginTask(string name, int totalWork);
         void AddWorked(int work);
         void Done();
-        bool IsDone { get; }
+        bool IsDone { get; set; }
         bool IsCancelled { get; set; }
         string TaskName { get; }
     }
@@ -142,7 +143,8 @@ namespace IXTADOR.AM.Core.Runtime
         public string TaskName { get; private set; }
         public bool IsCancelled { get { return cancelled || (parent != null && parent.IsCancelled); } set { cancelled = value; } }
         private bool cancelled;
-        public bool IsDone { get { return total > 0 && worked >= total; } }
+        public bool IsDone { get { return done || (total > 0 && worked >= total); } set { done = value; } }
+        private bool done;
 
         public virtual void BeginTask(string name, int totalWork) { TaskName = name; total = totalWork; worked = 0; }
 
@@ -293,22 +295,34 @@ namespace IXTADOR.AM.Core.Runtime
 
     /// <summary>What the host knows of one plug-in: its manifest's folder, its state folder, its
     /// resource strings and its persistent properties (kept in the state folder).</summary>
-    public class PluginDescriptor : PersistentPropertiesHolder, IPluginDescriptor
+    public class PluginDescriptor : IPersistentPropertiesHolder, IPluginDescriptor
     {
         private readonly Dictionary<string, string> resources;
+        private readonly PreferenceStore properties;
 
         public PluginDescriptor(string identifier, IPath installLocation, IPath stateLocation, Dictionary<string, string> resources)
         {
             Identifier = identifier; InstallLocation = installLocation; StateLocation = stateLocation;
             this.resources = resources ?? new Dictionary<string, string>();
-            PropertiesFile = stateLocation.Append("plugin.properties.xml").ToOSString();
-            LoadProperties();
+            properties = new PreferenceStore(stateLocation.Append("plugin.properties.xml").ToOSString());
         }
 
         public string Identifier { get; private set; }
         public IPath InstallLocation { get; private set; }
         public IPath StateLocation { get; private set; }
         public Plugin Plugin { get; internal set; }
+
+        public event PropertyChangedHandler PropertyChanged;
+
+        public string GetPersistentProperty(string name, string defaultValue) { return (string)properties.GetValue("properties", name, defaultValue); }
+
+        public void SetPersistentProperty(string name, string value)
+        {
+            string old = GetPersistentProperty(name, null);
+            properties.SetValue("properties", name, value);
+            if (PropertyChanged != null && old != value)
+                PropertyChanged(this, new PropertyChangedArgs(name, old, value));
+        }
 
         public string GetResourceString(string key)
         {
