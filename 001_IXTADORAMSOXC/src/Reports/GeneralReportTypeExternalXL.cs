@@ -1,7 +1,6 @@
 using IXTADOR.AM.GUI;
 using Excel = Microsoft.Office.Interop.Excel;
 using System;
-using IXTADOR.AM.SOXC.Resources.SC;
 using IXTADOR.AM.Core.Runtime;
 using System.Windows.Forms;
 using IXTADOR.AM.Core.Resources;

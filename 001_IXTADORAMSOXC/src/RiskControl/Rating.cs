@@ -7,7 +7,6 @@ using System.Text;
 using System.Resources;
 using IXTADOR.AM.Core.Utilities;
 using IXTADOR.AM.Core.User;
-using IXTADOR.AM.Core.Plugin;
 using IXTADOR.AM.Core.Bag;
 using IXTADOR.AM.Core.BaseClass;
 using IXTADOR.AM.Core.Params;

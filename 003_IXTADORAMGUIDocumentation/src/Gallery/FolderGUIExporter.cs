@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using IXTADOR.AM.Core.Documentation.Gallery;
 using IXTADOR.AM.Core.Documentation.Gallery.Export;
-using IXTADOR.AM.Core.Documentation.Gallery.GalleryHelpers;
+using static IXTADOR.AM.Core.Documentation.Gallery.GalleryHelpers;
 using IXTADOR.AM.Core.Runtime;
 using IXTADOR.AM.GUI.Document;
 

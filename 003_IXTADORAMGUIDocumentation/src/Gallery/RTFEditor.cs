@@ -20,7 +20,6 @@ using IXTADOR.AM.GUI.Editors;
 using IXTADOR.AM.GUI.Dialogs;
 using IXTADOR.AM.GUI.Workbench;
 using IXTADOR.AM.GUI.Contexts;
-using IXTADOR.AM.GUI.Documentation.Common;
 
 namespace IXTADOR.AM.GUI.Documentation.Gallery
 {

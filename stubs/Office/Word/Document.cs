@@ -19,8 +19,8 @@ namespace Microsoft.Office.Interop.Word
 
         internal Story Body;
         internal readonly Section Section = new Section();
-        // Kept from a Word file so a saved copy has the same styles and page setup.
-        internal string StylesXml, SectionXml;
+        // Kept from a Word file so a saved copy has the same styles, list numbering and page setup.
+        internal string StylesXml, NumberingXml, SectionXml;
 
         internal Document(Application application)
         {
@@ -138,6 +138,7 @@ namespace Microsoft.Office.Interop.Word
             foreach (var f in template.Section.FooterList)
                 Section.FooterList.Add(new HeaderFooter(new Story(this, f.Story.All()), f.Kind));
             StylesXml = template.StylesXml;
+            NumberingXml = template.NumberingXml;
             SectionXml = template.SectionXml;
         }
     }

@@ -8,7 +8,7 @@ using IXTADOR.AM.GUI.Dialogs;
 using IXTADOR.AM.GUI.Documentation.Gallery;
 using IXTADOR.AM.Core.Runtime;
 using IXTADOR.AM.Core.Documentation.Gallery;
-using IXTADOR.AM.Core.Documentation.Gallery.GalleryHelpers;
+using static IXTADOR.AM.Core.Documentation.Gallery.GalleryHelpers;
 using System.IO;
 using Path = IXTADOR.AM.Core.Runtime.Path;
 
