@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using IXTADOR.AM.Core.Runtime;
 
 namespace Tests
 {

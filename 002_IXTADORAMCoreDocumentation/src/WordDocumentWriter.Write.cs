@@ -71,8 +71,9 @@ namespace IXTADOR.AM.Core.Documentation
 				}
 				else
 				{
-					// A description that is not RTF is written as plain text in its own paragraph.
-					range.Text = description;
+					// A description that is not RTF is written as plain text, one paragraph per
+					// line.
+					range.Text = description.Replace("\r\n", "\r").Replace('\n', '\r');
 					range.InsertParagraphAfter();
 				}
 				contentInserted = true;

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using IXTADOR.AM.Core.Runtime;
+using Path = System.IO.Path;
 
 namespace Desktop
 {

@@ -52,6 +52,7 @@ namespace Microsoft.Office.Interop.Word
         public Characters Characters => new Characters(this);
         public Paragraphs Paragraphs => new Paragraphs(story, start, end);
         public ParagraphFormat ParagraphFormat => new ParagraphFormat(story.ParagraphStyle(start));
+        public ListFormat ListFormat => new ListFormat();
         public Find Find => find ?? (find = new Find(this));
         public InlineShapes InlineShapes => new InlineShapes(this);
         public Hyperlinks Hyperlinks => new Hyperlinks(this);
@@ -224,6 +225,14 @@ namespace Microsoft.Office.Interop.Word
     }
 
     // Declared by the plug-in's list bookkeeping only.
+    /// <summary>List numbering is not modelled: no paragraph has a list template.</summary>
+    public class ListFormat
+    {
+        public ListTemplate ListTemplate => null;
+        public int ListLevelNumber { get; set; }
+        public void ApplyListTemplate(ListTemplate ListTemplate, ref object ContinuePreviousList, ref object ApplyTo, ref object DefaultListBehavior) { }
+    }
+
     public class ListTemplate
     {
     }
