@@ -210,7 +210,7 @@ namespace IXTADOR.AM.GUI.Documentation
     /// </param>
     public static void Log(String message)
     {
-      Log(new Status(StatusSeverities.Info, DocumentationGuiPlugin.Identifier, 0, message, null));
+      Log(new Status(StatusSeverities.Information, DocumentationGuiPlugin.Identifier, 0, message, null));
     }
 
     /// <summary>

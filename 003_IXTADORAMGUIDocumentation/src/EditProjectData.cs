@@ -4,7 +4,7 @@ using IXTADOR.AM.Core.Documentation.Gallery;
 using IXTADOR.AM.Core.Documentation.Transactions;
 using IXTADOR.AM.Core.Resources.References;
 using IXTADOR.AM.Core.Resources.Workspace;
-using IXTADOR.AM.Core.Runtime.NumberedName;
+using static IXTADOR.AM.Core.Runtime.NumberedName;
 using IXTADOR.AM.GUI.Actions;
 using IXTADOR.AM.GUI.Viewers;
 

@@ -2,7 +2,7 @@ using IXTADOR.AM.Core.Documentation;
 using IXTADOR.AM.Core.Documentation.Transactions;
 using IXTADOR.AM.Core.Resources.Workspace;
 using System.Windows.Forms;
-using IXTADOR.AM.Core.Runtime.NumberedName;
+using static IXTADOR.AM.Core.Runtime.NumberedName;
 using IXTADOR.AM.GUI.Actions;
 using IXTADOR.AM.GUI.Viewers;
 using IXTADOR.AM.GUI.Editors;

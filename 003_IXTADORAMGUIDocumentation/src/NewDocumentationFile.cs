@@ -6,7 +6,7 @@ using IXTADOR.AM.Core.Resources.Impl.Workspace.Transactions;
 using IXTADOR.AM.Core.Resources.StructuredFile;
 using IXTADOR.AM.Core.Resources.Workspace;
 using IXTADOR.AM.Core.Runtime;
-using IXTADOR.AM.Core.Runtime.NumberedName;
+using static IXTADOR.AM.Core.Runtime.NumberedName;
 using IXTADOR.AM.GUI.Actions;
 using IXTADOR.AM.GUI.Dialogs;
 using IXTADOR.AM.GUI.Progress;
@@ -65,7 +65,7 @@ namespace IXTADOR.AM.GUI.Documentation
 
 			string importURI=dlg.FileName;
 
-			DocumentationContainer contents = new DocumentationRoot();
+			DocumentationRoot contents = new DocumentationRoot();
 			DocumentationFileWriter writer = new DocumentationFileWriter(contents);
 			writer.Write(URI, null);
 

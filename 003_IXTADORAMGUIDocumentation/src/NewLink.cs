@@ -57,7 +57,7 @@ namespace IXTADOR.AM.GUI.Documentation
 
 			// The link is named after the file without its extension, for example "plan.docx"
 			// gives "plan".
-			string name = Path.GetFileNameWithoutExtension(path);
+			string name = System.IO.Path.GetFileNameWithoutExtension(path);
 			string transName = DocumentationGuiPlugin.Message.Format("Action.NewLink.TransName", name);
 
 			CreateLinkTransaction transaction = new CreateLinkTransaction(transName, container, name, path);

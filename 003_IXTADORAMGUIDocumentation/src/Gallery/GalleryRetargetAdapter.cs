@@ -7,7 +7,7 @@ using IXTADOR.AM.Core.Documentation.Gallery.CutCopyPaste;
 using IXTADOR.AM.Core.Documentation.Gallery.Transactions;
 using IXTADOR.AM.Core.Runtime;
 using IXTADOR.AM.Core.Runtime.Command;
-using IXTADOR.AM.Core.Runtime.NumberedName;
+using static IXTADOR.AM.Core.Runtime.NumberedName;
 using IXTADOR.AM.GUI.Plugin;
 using IXTADOR.AM.GUI.Progress;
 using IXTADOR.AM.GUI.Workbench;
@@ -189,7 +189,7 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 					{
 						if (path != null && Directory.Exists(path))
 						{
-							IPath systemPath=new Path(path);
+							IPath systemPath=new IXTADOR.AM.Core.Runtime.Path(path);
 							// A directory is compared by its last segment with any extension
 							// removed.
 							IPath std = systemPath.RemoveFileExtension();

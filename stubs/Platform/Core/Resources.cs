@@ -361,6 +361,8 @@ namespace IXTADOR.AM.Core.Resources.StructuredFile
         public virtual string GetXPathFromObject(IFile file, object target) { return null; }
         public virtual object GetObjectFromXPath(IFile file, string xpath) { return null; }
         public virtual object[] GetElements(IFile file) { return EmptyElements; }
+        /// <summary>Writes the open file back (the editor of a structured file saves through it).</summary>
+        public virtual void Save(IFile file, IProgressMonitor monitor) { }
 
         protected virtual void OnBeforeOpen(IFile file) { }
         protected virtual void OnAfterOpen(IFile file) { StructuredFileTypeManager.Instance.RaiseAfterOpen(this, file); }

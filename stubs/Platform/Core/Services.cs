@@ -151,40 +151,44 @@ namespace IXTADOR.AM.Core.Runtime.Licensing
     }
 }
 
-namespace IXTADOR.AM.Core.Runtime.NumberedName
+namespace IXTADOR.AM.Core.Runtime
 {
-    /// <summary>Gives a name not in the list: the base name, else "base (2)", "base (3)"...</summary>
-    public class Windows
+    /// <summary>Numbered names in the style of the desktop: Windows for plain names, WindowsFile for file names.</summary>
+    public static class NumberedName
     {
-        public static string GetName(string baseName, string[] existing)
+        /// <summary>Gives a name not in the list: the base name, else "base (2)", "base (3)"...</summary>
+        public static class Windows
         {
-            var taken = new HashSet<string>(existing ?? new string[0], StringComparer.OrdinalIgnoreCase);
-            if (!taken.Contains(baseName))
-                return baseName;
-            for (int i = 2; ; i++)
+            public static string GetName(string baseName, string[] existing)
             {
-                string name = baseName + " (" + i + ")";
-                if (!taken.Contains(name))
-                    return name;
+                var taken = new HashSet<string>(existing ?? new string[0], StringComparer.OrdinalIgnoreCase);
+                if (!taken.Contains(baseName))
+                    return baseName;
+                for (int i = 2; ; i++)
+                {
+                    string name = baseName + " (" + i + ")";
+                    if (!taken.Contains(name))
+                        return name;
+                }
             }
         }
-    }
 
-    /// <summary>As Windows, for file names: the number goes before the extension.</summary>
-    public class WindowsFile
-    {
-        public static string GetName(string fileName, string[] existing)
+        /// <summary>As Windows, for file names: the number goes before the extension.</summary>
+        public static class WindowsFile
         {
-            var taken = new HashSet<string>(existing ?? new string[0], StringComparer.OrdinalIgnoreCase);
-            if (!taken.Contains(fileName))
-                return fileName;
-            string ext = System.IO.Path.GetExtension(fileName);
-            string stem = fileName.Substring(0, fileName.Length - ext.Length);
-            for (int i = 2; ; i++)
+            public static string GetName(string fileName, string[] existing)
             {
-                string name = stem + " (" + i + ")" + ext;
-                if (!taken.Contains(name))
-                    return name;
+                var taken = new HashSet<string>(existing ?? new string[0], StringComparer.OrdinalIgnoreCase);
+                if (!taken.Contains(fileName))
+                    return fileName;
+                string ext = System.IO.Path.GetExtension(fileName);
+                string stem = fileName.Substring(0, fileName.Length - ext.Length);
+                for (int i = 2; ; i++)
+                {
+                    string name = stem + " (" + i + ")" + ext;
+                    if (!taken.Contains(name))
+                        return name;
+                }
             }
         }
     }

@@ -215,8 +215,8 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery.GalleryActions {
 						}
 						// The wrapper gets view options for doing (refresh parent, select new
 						// item) and for undoing (refresh parent, select parent).
-						GUIWrapperTransactions.ViewerTransactionWrapper wrapper =
-							new GUIWrapperTransactions.ViewerTransactionWrapper(cmdname, trans, viewer,
+						ViewerTransactionWrapper wrapper =
+							new ViewerTransactionWrapper(cmdname, trans, viewer,
 							ViewerOptions.RefreshParent | ViewerOptions.Select,
 							ViewerOptions.RefreshParent | ViewerOptions.SelectParent);
 						wrapper.Do();
@@ -233,8 +233,8 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery.GalleryActions {
 			string newMappingsFilename = NumberedName.Windows.GetName(mappingFileNameTemplate, existNames) + ".mapping";
 			Transactions.AddMappingFileTransaction trans = new Transactions.AddMappingFileTransaction(string.Empty,
 				parentFolder, newMappingsFilename);
-			GUIWrapperTransactions.ViewerTransactionWrapper wrapper =
-						new GUIWrapperTransactions.ViewerTransactionWrapper(string.Empty, trans, viewer,
+			ViewerTransactionWrapper wrapper =
+						new ViewerTransactionWrapper(string.Empty, trans, viewer,
 						ViewerOptions.RefreshViewer | ViewerOptions.Select,
 						ViewerOptions.RefreshParent | ViewerOptions.RefreshViewer | ViewerOptions.SelectParent);
 			wrapper.Do();
@@ -250,8 +250,8 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery.GalleryActions {
 			Transactions.NewFileTransactionBase trans = new Transactions.NewFileTransactionBase(string.Empty,
 				parentFolder.Location.Append(newDocletName), parentFolder,
 				GalleryRoot.DefaultDocletFile);
-			GUIWrapperTransactions.ViewerTransactionWrapper wrapper =
-						new GUIWrapperTransactions.ViewerTransactionWrapper(string.Empty, trans, viewer,
+			ViewerTransactionWrapper wrapper =
+						new ViewerTransactionWrapper(string.Empty, trans, viewer,
 						ViewerOptions.RefreshParent | ViewerOptions.Select,
 						ViewerOptions.RefreshParent | ViewerOptions.SelectParent);
 			wrapper.Do();
@@ -263,8 +263,8 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery.GalleryActions {
 				DocumentationGuiPlugin.Message.GetString("DefaultName.SectionTemplate"), parentFolder.GalleryFileLabels) + ".rtf";
 			Transactions.NewFileTransactionBase trans = new Transactions.NewFileTransactionBase(string.Empty,
 				parentFolder.Location.Append(newSectionName), parentFolder, GalleryRoot.DefaultSectionFile);
-			GUIWrapperTransactions.ViewerTransactionWrapper wrapper =
-						new GUIWrapperTransactions.ViewerTransactionWrapper(string.Empty, trans, viewer,
+			ViewerTransactionWrapper wrapper =
+						new ViewerTransactionWrapper(string.Empty, trans, viewer,
 						ViewerOptions.RefreshParent | ViewerOptions.Select,
 						ViewerOptions.RefreshParent | ViewerOptions.SelectParent);
 			wrapper.Do();
@@ -277,8 +277,8 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery.GalleryActions {
 				DocumentationGuiPlugin.Message.GetString("DefaultName.ExportTemplate"), parentFolder.GalleryFileLabels);
 			Transactions.NewWordFileTransactionBase trans = new Transactions.NewWordFileTransactionBase(string.Empty,
 				parentFolder.Location.Append(newExprotTemplateName), parentFolder, GalleryRoot.DefaultTemplateFile);
-			GUIWrapperTransactions.ViewerTransactionWrapper wrapper =
-						new GUIWrapperTransactions.ViewerTransactionWrapper(string.Empty, trans, viewer,
+			ViewerTransactionWrapper wrapper =
+						new ViewerTransactionWrapper(string.Empty, trans, viewer,
 						ViewerOptions.RefreshParent | ViewerOptions.Select,
 						ViewerOptions.RefreshParent | ViewerOptions.SelectParent);
 			wrapper.Do();
@@ -315,8 +315,8 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery.GalleryActions {
 
 			GalleryView gview = View as GalleryView;
 			TreeViewer viewer = (gview != null ? gview.Viewer : null);
-			GUIWrapperTransactions.ViewerTransactionWrapper wrapper =
-				new GUIWrapperTransactions.ViewerTransactionWrapper(string.Empty, trans, viewer,
+			ViewerTransactionWrapper wrapper =
+				new ViewerTransactionWrapper(string.Empty, trans, viewer,
 				ViewerOptions.RefreshParent | ViewerOptions.SelectParent,
 				ViewerOptions.RefreshParent | ViewerOptions.SelectParent);
 			wrapper.Do();
@@ -364,8 +364,8 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery.GalleryActions {
 			Transactions.RemoveMappingTransaction trans = new Transactions.RemoveMappingTransaction(cmdname,
 				mapping, mapping.ParentMappingFile);
 			// Undoing a removal refreshes the parent and selects the restored item.
-			GUIWrapperTransactions.ViewerTransactionWrapper wrapper =
-				new GUIWrapperTransactions.ViewerTransactionWrapper(cmdname, trans, viewer,
+			ViewerTransactionWrapper wrapper =
+				new ViewerTransactionWrapper(cmdname, trans, viewer,
 				ViewerOptions.RefreshParent | ViewerOptions.SelectParent,
 				ViewerOptions.RefreshParent | ViewerOptions.Select);
 			wrapper.Do();
@@ -374,8 +374,8 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery.GalleryActions {
 		private void RemoveFile(GalleryFile file) {
 			Transactions.RemoveFileTransactionBase trans = new Transactions.RemoveFileTransactionBase(string.Empty,
 				file);
-			GUIWrapperTransactions.ViewerTransactionWrapper wrapper =
-				new GUIWrapperTransactions.ViewerTransactionWrapper(string.Empty, trans, viewer,
+			ViewerTransactionWrapper wrapper =
+				new ViewerTransactionWrapper(string.Empty, trans, viewer,
 				ViewerOptions.RefreshParent | ViewerOptions.SelectParent,
 				ViewerOptions.RefreshParent | ViewerOptions.Select);
 			wrapper.Do();
@@ -384,8 +384,8 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery.GalleryActions {
 		private void RemoveFolder(GalleryFolder folder) {
 			Transactions.RemoveFolderTransactionBase trans = new Transactions.RemoveFolderTransactionBase(string.Empty,
 				folder);
-			GUIWrapperTransactions.ViewerTransactionWrapper wrapper =
-				new GUIWrapperTransactions.ViewerTransactionWrapper(string.Empty, trans, viewer,
+			ViewerTransactionWrapper wrapper =
+				new ViewerTransactionWrapper(string.Empty, trans, viewer,
 				ViewerOptions.RefreshParent | ViewerOptions.SelectParent,
 				ViewerOptions.RefreshParent | ViewerOptions.Select);
 			wrapper.Do();
@@ -423,8 +423,8 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery.GalleryActions {
 							type.Id, rtfPath, targetmappingFile);
 						GalleryView gview = View as GalleryView;
 						TreeViewer viewer = (gview != null ? gview.Viewer : null);
-						GUIWrapperTransactions.ViewerTransactionWrapper wrapper =
-							new GUIWrapperTransactions.ViewerTransactionWrapper(cmdname, trans, viewer,
+						ViewerTransactionWrapper wrapper =
+							new ViewerTransactionWrapper(cmdname, trans, viewer,
 							ViewerOptions.RefreshParent | ViewerOptions.Select,
 							ViewerOptions.RefreshParent | ViewerOptions.SelectParent);
 						wrapper.Do();

@@ -318,6 +318,16 @@ namespace IXTADOR.AM.GUI.Actions
         public abstract void Run(IAction action);
     }
 
+    /// <summary>An action of the workbench's Actions menu; the host tells it every workbench
+    /// selection change and runs it when chosen.</summary>
+    public abstract class WorkbenchActionDelegate : IActionDelegate
+    {
+        public ISelection Selection { get; private set; }
+        public IWorkbenchLayout WorkbenchLayout { get { return GUIPlugin.Workbench.WorkbenchLayout; } }
+        public virtual void SelectionChanged(IAction action, ISelection selection) { Selection = selection; }
+        public abstract void Run(IAction action);
+    }
+
     public interface IObjectActionContributor
     {
         bool ContributeObjectActions(IWorkbenchPart part, IMenuManager menu, ISelection selection, ArrayList actionIdOverrides);

@@ -100,7 +100,7 @@ namespace IXTADOR.AM.GUI.Views.Navigator
             }
             if (element is IFile)
                 return ((IFile)element).ParentFolder;
-            return element as IFolder ?? ResourcesPlugin.Workspace.Projects.FirstOrDefault();
+            return element as IFolder ?? ResourcesPlugin.Workspace.Projects.FirstOrDefault() as IFolder;
         }
 
         internal void Run(string actionId)

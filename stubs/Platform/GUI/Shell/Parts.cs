@@ -239,14 +239,4 @@ namespace IXTADOR.AM.GUI.Workbench
 
         public override int GetHashCode() { return TargetObject == null ? 0 : TargetObject.GetHashCode(); }
     }
-
-    /// <summary>An action of the workbench's Actions menu; the host tells it every workbench
-    /// selection change and runs it when chosen.</summary>
-    public abstract class WorkbenchActionDelegate : IActionDelegate
-    {
-        public ISelection Selection { get; private set; }
-        public IWorkbenchLayout WorkbenchLayout { get { return GUIPlugin.Workbench.WorkbenchLayout; } }
-        public virtual void SelectionChanged(IAction action, ISelection selection) { Selection = selection; }
-        public abstract void Run(IAction action);
-    }
 }
