@@ -147,7 +147,7 @@ namespace IXTADOR.AM.Core.Documentation
 		/// Writes the open root back to its file and marks it clean. The writer logs its problems
 		/// instead of throwing them.
 		/// </summary>
-		public virtual void Save(IFile file, IProgressMonitor monitor)
+		public override void Save(IFile file, IProgressMonitor monitor)
 		{
 			DocumentationRoot root = GetRoot(file);
 			if (root == null)

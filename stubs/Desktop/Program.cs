@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using IXTADOR.AM.Core.Runtime;
+using IXTADOR.AM.GUI.Plugin;
 using Path = System.IO.Path;
 
 namespace Desktop
@@ -21,12 +22,14 @@ namespace Desktop
                 return 2;
             }
             Start(args[0], args.Length > 1 ? args[1] : null);
+            Application.Run(GUIPlugin.OpenWorkbench());
             return 0;
         }
 
         /// <summary>Starts the platform as Main does, without running the window's message loop.</summary>
         public static Plugin[] Start(string workspaceFolder, string pluginsFolder)
         {
+            WorkbenchManifest.RegisterHandlers();
             return PluginLoader.Start(Path.GetFullPath(workspaceFolder), pluginsFolder ?? FindPluginsFolder());
         }
 

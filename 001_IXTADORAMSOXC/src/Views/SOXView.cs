@@ -28,7 +28,7 @@ namespace IXTADOR.AM.SOXC.Views
 	/// View that shows the compliance data bag for the selected diagram, pool, activity or lane,
 	/// with connect, disconnect and edit actions and a trial or licence status indicator.
 	/// </summary>
-	public class SOXView : View
+	public class SOXView : IXTADOR.AM.GUI.View
 	{
         #region licensingPieces
         private const string LICENSE_PARAMETERS = "<LicenseParameters><RSAKeyValue><Modulus>wVsbqCITC7tH8VKBGy/JlH1CXyi0DfXLSNlbBFcG8/Y9ACaSKNjGscSlGjjeMM8BE8UxgNzdewLw4jaO0nXQu/m/ARQ8uv2JixnlVS/Fb97Q+7en8UjTVjkHg3Nefetmp04ZKhmXA7pKErYaCVZt9AEu0DkIen/lXaw794nsevk=</Modulus><Exponent>AQAB</Exponent></RSAKeyValue><DesignSignature>YOUR_DESIGN_SIGNATURE</DesignSignature><RuntimeSignature>YOUR_RUNTIME_SIGNATURE</RuntimeSignature></LicenseParameters>";

@@ -205,19 +205,19 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 		private static void CreateRetargetActions()
 		{
 			MappingAction action = null;
-			action = new CopyAction();
+			action = new MappingEditorRetargetActions.CopyAction();
 			SetAction(action.Identifier, action);
 			MarkAsSelectionDependentAction(action.Identifier);
 
-			action = new PasteAction();
+			action = new MappingEditorRetargetActions.PasteAction();
 			SetAction(action.Identifier, action);
 			MarkAsSelectionDependentAction(action.Identifier);
 
-			UndoAction undo = new UndoAction();
+			MappingEditorRetargetActions.UndoAction undo = new MappingEditorRetargetActions.UndoAction();
 			SetAction(undo.Identifier, undo);
 			MarkAsStateDependentActions(undo.Identifier);
 
-			RedoAction redo = new RedoAction();
+			MappingEditorRetargetActions.RedoAction redo = new MappingEditorRetargetActions.RedoAction();
 			SetAction(redo.Identifier, redo);
 			MarkAsStateDependentActions(redo.Identifier);
 

@@ -39,6 +39,7 @@ namespace IXTADOR.AM.Core.Runtime
         public static Plugin[] Start(string workspaceFolder, string pluginsFolder)
         {
             ResourcesPlugin.Open(workspaceFolder);
+            IXTADOR.AM.Core.Resources.ProcessModel.ProcessModelStandIn.Register();
             var manifests = new List<KeyValuePair<string, XmlElement>>();
             foreach (string dir in Directory.GetDirectories(pluginsFolder).OrderBy(d => d))
             {

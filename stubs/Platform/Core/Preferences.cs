@@ -11,6 +11,7 @@ namespace IXTADOR.AM.Core.Runtime.Preferences
     {
         object GetValue(string section, string key);
         object GetValue(string section, string key, object defaultValue);
+        string GetValue(string section, string key, string defaultValue);
     }
 
     public class PreferenceStore : IReadOnlyPreferences
@@ -26,7 +27,13 @@ namespace IXTADOR.AM.Core.Runtime.Preferences
                     values[(string)e.Attribute("section") + "/" + (string)e.Attribute("key")] = e.Value;
         }
 
-        public object GetValue(string section, string key) { return GetValue(section, key, null); }
+        public object GetValue(string section, string key) { return GetValue(section, key, (object)null); }
+
+        public string GetValue(string section, string key, string defaultValue)
+        {
+            object v = GetValue(section, key, (object)defaultValue);
+            return v == null ? null : v.ToString();
+        }
 
         public object GetValue(string section, string key, object defaultValue)
         {

@@ -121,14 +121,14 @@ namespace IXTADOR.AM.Core.Runtime.Properties
             object adapter = holder.GetSessionProperty(propertyName);
             if (adapter == null)
             {
-                adapter = CreateAdapter(adaptable);
+                adapter = CreateAdapter(adaptable, type);
                 if (adapter != null)
                     holder.SetSessionProperty(propertyName, adapter);
             }
             return adapter;
         }
 
-        protected virtual object CreateAdapter(object adaptable) { return null; }
+        protected virtual object CreateAdapter(object adaptable, Type adapterType) { return null; }
     }
 
     /// <summary>Reads a &lt;properties&gt; element: &lt;property name type&gt;value&lt;/property&gt;.</summary>

@@ -43,12 +43,11 @@ namespace IXTADOR.AM.Core.Resources.Workspace
     public interface IProjectNode : IWorkspaceNode { IProject Project { get; } IPath ProjectPath { get; } }
     public interface IFolderNode : IProjectNode { IFolder ParentFolder { get; } }
 
-    public interface IFile : IFolderNode
+    public interface IFile : IFolderNode, IPropertyPublisher
     {
         string FileExtension { get; }
         string GetPersistableProperty(string propertyName);
         void SetPersistableProperty(string propertyName, string value);
-        event PropertyChangedHandler PropertyChanged;
     }
 
     public interface IFolder : IFolderNode
@@ -62,6 +61,7 @@ namespace IXTADOR.AM.Core.Resources.Workspace
     {
         IFolder RootFolder { get; }
         IFile FindFile(IPath path);
+        IFile FindFile(string projectRelativePath);
         IWorkspaceNode FindResource(IPath path, ResourceFlags flags);
         object EvaluateXPath(string xpath);
         string GetXPath(object target);
@@ -174,6 +174,7 @@ namespace IXTADOR.AM.Core.Resources.Workspace
         }
 
         public IFile FindFile(IPath path) { return FindResource(path, ResourceFlags.File) as IFile; }
+        public IFile FindFile(string projectRelativePath) { return FindFile(new Runtime.Path(projectRelativePath)); }
 
         /// <summary>XPaths of this stand-in: "/relative/file.ext" names a file; a structured-file
         /// manager's own XPath may follow it, e.g. "/risks.csoxrisks//[@Id='7']".</summary>
@@ -223,7 +224,8 @@ namespace IXTADOR.AM.Core.Resources.Workspace
             get { return Directory.GetDirectories(URI).Where(d => !System.IO.Path.GetFileName(d).StartsWith(".")).OrderBy(d => d).Select(d => (IProject)Node(d, p => new WorkspaceProject(this, p))).ToArray(); }
         }
 
-        public IProject FindProject(string name) { return Projects.FirstOrDefault(p => p.Name == name); }
+        /// <summary>The project of that name, or of that folder.</summary>
+        public IProject FindProject(string name) { return Projects.FirstOrDefault(p => p.Name == name || p.URI == name); }
 
         /// <summary>Files whose root a structured-file manager holds open.</summary>
         internal IEnumerable<IFile> OpenFiles

@@ -20,7 +20,7 @@ namespace IXTADOR.AM.Core.Resources.ProcessModel.BPObjects
         public string Name { get; internal set; }
         public string ID { get; internal set; }
         public BPMNTree Tree { get; internal set; }
-        public BPObject Parent { get; internal set; }
+        internal BPObject Parent { get; set; }
 
         /// <summary>The names from the top object (a diagram or a top unit) down to this one, joined by "/".</summary>
         public string CanonicalName

@@ -222,7 +222,9 @@ namespace IXTADOR.AM.Core.Resources.ProcessModel
                 return;
             registered = true;
             StructuredFileTypeManager.Instance.Register("model", new ModelFileManager());
-            new AdapterFactory(new BPObjectTreeAdapter(), typeof(ITreeAdapter), typeof(BPObject)).Register();
+            var treeAdapter = new BPObjectTreeAdapter();
+            new AdapterFactory(treeAdapter, typeof(ITreeAdapter), typeof(BPObject)).Register();
+            new AdapterFactory(new IXTADOR.AM.GUI.Model.WorkbenchAdapter(treeAdapter), typeof(IXTADOR.AM.GUI.Model.IWorkbenchAdapter), typeof(BPObject)).Register();
             var types = new[]
             {
                 new ShortNameType("Diagram", "Diagram", typeof(BPD_Diagram)), new ShortNameType("Pool", "Pool", typeof(BPD_Pool)),

@@ -125,7 +125,7 @@ namespace IXTADOR.AM.GUI.Actions
     /// <summary>An ordered list of contribution items with named groups.</summary>
     public abstract class ContributionManager : IContributionManager
     {
-        protected readonly List<IContributionItem> items = new List<IContributionItem>();
+        private readonly List<IContributionItem> items = new List<IContributionItem>();
 
         public IContributionItem[] Items { get { return items.ToArray(); } }
 

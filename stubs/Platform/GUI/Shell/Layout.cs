@@ -67,7 +67,8 @@ namespace IXTADOR.AM.GUI.Layouts
             IEditor existing = GetEditor(input);
             if (existing != null)
             {
-                Activate(existing);
+                if (!existing.EditorSite.Hidden)
+                    Activate(existing);
                 return existing;
             }
             EditorDescriptor descriptor = window.EditorRegistry.Find(editorId);
@@ -151,7 +152,7 @@ namespace IXTADOR.AM.GUI.Layouts
             return true;
         }
 
-        public View GetView(string viewId) { return views.FirstOrDefault(v => v.Identifier == viewId); }
+        public View GetView(string viewId) { return Navigator != null && Navigator.Identifier == viewId ? Navigator : views.FirstOrDefault(v => v.Identifier == viewId); }
 
         /// <summary>Activates the shown view, else makes the registered view, gives it its saved
         /// memento, adds its registered view actions and shows it in a tab with its tool bar and menu.</summary>

@@ -49,7 +49,7 @@ namespace IXTADOR.AM.GUI.Views.Navigator
             viewer.Open += (s, e) => OpenElement(((IStructuredSelection)e.Selection).FirstElement);
             viewer.SelectionChanged += (s, e) => UpdateActions();
             ((TreeView)viewer.Control).BeforeExpand += (s, e) => OpenFileEditor(e.Node.Tag as IFile);
-            viewer.Control.KeyDown += (s, e) => { if (e.KeyCode == Keys.F2) Run("rename"); };
+            viewer.Control.KeyDown += (s, e) => { if (e.KeyCode == Keys.F2) Run("rename"); else if (e.KeyCode == Keys.Delete) Run("delete"); };
             ResourcesPlugin.Workspace.ResourceChange += Workspace_ResourceChange;
 
             var menu = new MenuManager();
@@ -135,9 +135,10 @@ namespace IXTADOR.AM.GUI.Views.Navigator
                 return;
             var file = element as IFile;
             IEditorDescriptor editor = file != null ? GUIPlugin.Workbench.EditorRegistry.GetDefaultEditor(file) : GUIPlugin.Workbench.EditorRegistry.GetDefaultEditorFor(element);
+            IEditor opened = null;
             if (editor != null)
-                WorkbenchWindow.Guarded(() => GUIPlugin.Workbench.WorkbenchLayout.OpenEditor(file != null ? new FileEditorInput(file) : new ObjectEditorInput(element), editor.Identifier));
-            else if (file == null || viewer.Selection.FirstElement == element)
+                WorkbenchWindow.Guarded(() => opened = GUIPlugin.Workbench.WorkbenchLayout.OpenEditor(file != null ? new FileEditorInput(file) : new ObjectEditorInput(element), editor.Identifier));
+            if (opened != null && opened.EditorSite.Hidden)
                 viewer.SetExpandedElement(element, true);
         }
 

@@ -1,11 +1,12 @@
-// Stand-in for the workbench host: IXTADOR.AM.GUI (workbench parts: editors and views, their
-// sites and inputs, preference pages, clipboard/delete adapters) and IXTADOR.AM.GUI.Workbench
-// (the Editor base, object inputs, sites, selection events, the layout and workbench interfaces,
-// workbench action delegates).
+// Stand-in for the workbench host: IXTADOR.AM.GUI (workbench parts: editors and views, editor
+// inputs and sites, the layout interface, preference pages, clipboard/delete adapters) and
+// IXTADOR.AM.GUI.Workbench (the Editor base, object inputs, part sites, selection events, the
+// workbench interface).
 using System;
 using System.Windows.Forms;
 using System.Xml;
 using IXTADOR.AM.Core.Runtime;
+using IXTADOR.AM.Core.Runtime.Preferences;
 using IXTADOR.AM.GUI.Actions;
 using IXTADOR.AM.GUI.Layouts;
 using IXTADOR.AM.GUI.Model;
@@ -38,7 +39,6 @@ namespace IXTADOR.AM.GUI
     {
         string Name { get; }
         string ToolTip { get; }
-        ImageDescriptor Icon { get; }
         object Storage { get; }
     }
 
@@ -94,6 +94,21 @@ namespace IXTADOR.AM.GUI
         internal void Save() { SaveToPreferences(); }
     }
 
+    public interface IWorkbenchLayout
+    {
+        IEditor OpenEditor(IEditorInput input, string editorId);
+        IEditor GetEditor(IEditorInput input);
+        bool SaveEditor(IEditor editor, bool prompt);
+        bool CloseEditor(IEditor editor, bool save);
+        IEditor[] Editors { get; }
+        IEditor ActiveEditor { get; }
+        View ShowView(string viewId);
+        View GetView(string viewId);
+        ISelection GetCurrentSelection();
+        event PartSelectionChangedEventHandler SelectionChanged;
+        IWin32Window Workbench { get; }
+    }
+
     public interface IClipboardAdapter
     {
         bool CanCut(object source);
@@ -117,7 +132,7 @@ namespace IXTADOR.AM.GUI.Workbench
     {
         CommonLayout WorkbenchLayout { get; }
         EditorRegistry EditorRegistry { get; }
-        WorkbenchPreferences Preferences { get; }
+        PreferenceStore Preferences { get; }
     }
 
     public delegate void PartSelectionChangedEventHandler(object sender, PartSelectionChangedEventArgs args);
@@ -127,21 +142,6 @@ namespace IXTADOR.AM.GUI.Workbench
         public PartSelectionChangedEventArgs(IWorkbenchPart part, ISelection selection) { Part = part; Selection = selection; }
         public IWorkbenchPart Part { get; private set; }
         public ISelection Selection { get; private set; }
-    }
-
-    public interface IWorkbenchLayout
-    {
-        IEditor OpenEditor(IEditorInput input, string editorId);
-        IEditor GetEditor(IEditorInput input);
-        bool SaveEditor(IEditor editor, bool prompt);
-        bool CloseEditor(IEditor editor, bool save);
-        IEditor[] Editors { get; }
-        IEditor ActiveEditor { get; }
-        View ShowView(string viewId);
-        View GetView(string viewId);
-        ISelection GetCurrentSelection();
-        event PartSelectionChangedEventHandler SelectionChanged;
-        IWin32Window Workbench { get; }
     }
 
     public interface IWorkbenchPartSite

@@ -117,19 +117,6 @@ namespace IXTADOR.AM.GUI.Plugin
         }
     }
 
-    /// <summary>The workbench preferences (string values by section and key), kept in
-    /// .metadata/workbench.preferences.xml in the workspace.</summary>
-    public class WorkbenchPreferences : PreferenceStore
-    {
-        public WorkbenchPreferences(string fileName) : base(fileName) { }
-
-        public string GetValue(string section, string key, string defaultValue)
-        {
-            object value = base.GetValue(section, key, (object)defaultValue);
-            return value == null ? null : value.ToString();
-        }
-    }
-
     internal class ViewEntry { public string Id, Label; public Type Type; }
     internal class ObjectMenuEntry { public string TargetType, Extension, Path, Label; }
     internal class ObjectContributionEntry { public string Id, TargetType, Extension, MenuPath, Label, Icon, PluginId; public Type Type; }

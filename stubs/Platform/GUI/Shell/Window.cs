@@ -12,6 +12,7 @@ using IXTADOR.AM.Core.Resources;
 using IXTADOR.AM.Core.Resources.Workspace;
 using IXTADOR.AM.Core.Runtime;
 using IXTADOR.AM.Core.Runtime.Command;
+using IXTADOR.AM.Core.Runtime.Preferences;
 using IXTADOR.AM.GUI.Actions;
 using IXTADOR.AM.GUI.Editors;
 using IXTADOR.AM.GUI.Layouts;
@@ -31,7 +32,7 @@ namespace IXTADOR.AM.GUI.Plugin
         private static readonly string[] EditIds = { "undo", "redo", "cut", "copy", "paste", "delete", "rename" };
         private readonly CommonLayout layout;
         private readonly EditorRegistry editorRegistry = new EditorRegistry();
-        private readonly WorkbenchPreferences preferences;
+        private readonly PreferenceStore preferences;
         private readonly SplitContainer rightSplit;
         private readonly string stateFile;
         private readonly XmlDocument state = new XmlDocument();
@@ -42,7 +43,7 @@ namespace IXTADOR.AM.GUI.Plugin
         {
             string metadata = System.IO.Path.Combine(ResourcesPlugin.Workspace.URI, ".metadata");
             Directory.CreateDirectory(metadata);
-            preferences = new WorkbenchPreferences(System.IO.Path.Combine(metadata, "workbench.preferences.xml"));
+            preferences = new PreferenceStore(System.IO.Path.Combine(metadata, "workbench.preferences.xml"));
             stateFile = System.IO.Path.Combine(metadata, "workbench.xml");
             try { state.Load(stateFile); } catch (Exception) { state.LoadXml("<workbench/>"); }
 
@@ -68,7 +69,7 @@ namespace IXTADOR.AM.GUI.Plugin
 
         public CommonLayout WorkbenchLayout { get { return layout; } }
         public EditorRegistry EditorRegistry { get { return editorRegistry; } }
-        public WorkbenchPreferences Preferences { get { return preferences; } }
+        public PreferenceStore Preferences { get { return preferences; } }
 
         /// <summary>Runs a UI command; an error is logged and, under a message loop, shown (else rethrown).</summary>
         internal static void Guarded(System.Action command)
@@ -409,7 +410,6 @@ namespace IXTADOR.AM.GUI.Preferences
     }
 }
 
-namespace IXTADOR.AM.GUI.Views { internal static class ShellNamespaceMarker { } }
 namespace IXTADOR.AM.GUI.Views.ViewSelections { internal static class ShellNamespaceMarker { } }
 namespace IXTADOR.AM.GUI.Views.ProcessModel.BPObjects { internal static class ShellNamespaceMarker { } }
 namespace IXTADOR.AM.GUI.Views.ExplorerView { internal static class ShellNamespaceMarker { } }
