@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 
+// One platform, one workspace, one undo stack and one WinForms thread state for all tests: run them one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     /// <summary>Starts the platform once, as the program's Main does (without the message loop),

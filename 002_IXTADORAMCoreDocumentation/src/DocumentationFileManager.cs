@@ -186,6 +186,15 @@ namespace IXTADOR.AM.Core.Documentation
 			return root != null ? root.GetChildById(match.Groups["id"].Value) : null;
 		}
 
+		/// <summary>
+		/// The navigator shows the top elements of the open root under the file.
+		/// </summary>
+		public override object[] GetElements(IFile file)
+		{
+			DocumentationRoot root = GetRoot(file);
+			return root != null ? root.Children : EmptyElements;
+		}
+
 		#endregion
 	}
 }

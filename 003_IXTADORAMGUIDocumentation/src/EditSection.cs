@@ -27,7 +27,7 @@ namespace IXTADOR.AM.GUI.Documentation
 				return;
 			// The editor is keyed by the section object itself, so the same section reuses one
 			// editor.
-			Part.Site.WorkbenchLayout.OpenEditor(new ObjectEditorInput(editSection as DocumentationSection), "IXTADOR.AM.GUI.Documentation.Gallery.GalleryEditor.GalleryFile");
+			Part.Site.WorkbenchLayout.OpenEditor(new ObjectEditorInput(editSection as DocumentationSection), SectionEditor.Identifier);
 		}
 	}
 }

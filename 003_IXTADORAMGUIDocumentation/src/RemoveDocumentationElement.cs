@@ -32,7 +32,7 @@ namespace IXTADOR.AM.GUI.Documentation
 
 			transaction.Do();
 			refreshParent = true;
-			SelectInNavigator(transaction.TargetObject);
+			SelectInNavigator(removeParent);
 
 			// The editor lookup comes after removal; it is saved without prompting and closed so
 			// it does not stay bound to a removed element.

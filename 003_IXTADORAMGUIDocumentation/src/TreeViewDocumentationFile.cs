@@ -368,7 +368,7 @@ namespace IXTADOR.AM.GUI.Documentation
 
       // And now, we should proposed the TreeNode corresponding
       // to the given file for the next step.
-      return InternalFindItem(null, element);
+      return InternalFindItem(null, elements[0]);
     }
   }
 }

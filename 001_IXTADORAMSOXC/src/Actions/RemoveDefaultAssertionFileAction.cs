@@ -20,7 +20,7 @@ namespace IXTADOR.AM.SOXC.Actions
             // Only the first element counts; further selected files are ignored.
             IFile file = ((s != null && !s.IsEmpty) ? s.FirstElement as IFile : null);
             if (file != null)
-                SOXPlugin.Manager.ProjectDefaultAssertions.SetDefault(file.Project, null);
+                SOXPlugin.Manager.ProjectDefaultAssertions.SetDefault(file.Project, (IFile)null);
 		}
 	}
 }

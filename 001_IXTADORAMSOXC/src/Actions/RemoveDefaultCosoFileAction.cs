@@ -21,7 +21,7 @@ namespace IXTADOR.AM.SOXC.Actions
             // Only the first element counts; further selected files are ignored.
             IFile file = ((s != null && !s.IsEmpty) ? s.FirstElement as IFile : null);
             if (file != null)
-                SOXPlugin.Manager.ProjectDefaultCoso.SetDefault(file.Project, null);
+                SOXPlugin.Manager.ProjectDefaultCoso.SetDefault(file.Project, (IFile)null);
         }
 	}
 }

@@ -22,7 +22,7 @@ namespace IXTADOR.AM.SOXC.Actions
             // nothing.
             IFile file = ((s != null && !s.IsEmpty) ? s.FirstElement as IFile : null);
             if (file != null)
-                SOXPlugin.Manager.ProjectDefaultRatings.SetDefault(file.Project, null);
+                SOXPlugin.Manager.ProjectDefaultRatings.SetDefault(file.Project, (IFile)null);
 		}
 	}
 }

@@ -66,7 +66,7 @@ namespace IXTADOR.AM.SOXC.Editors
 		/// Called when the watched file raises PropertyChanged; the title is rebuilt from the
 		/// input's name.
 		/// </summary>
-		protected void TargetFile_PropertyChanged(object sender, PropertyChangedArgs pca)
+		protected void TargetFile_PropertyChanged(object sender, IXTADOR.AM.Core.Runtime.PropertyChangedArgs pca)
 		{
 			// this event is only received when the file is renamed, reflect this in the title
 			UpdateTitle();
@@ -97,7 +97,7 @@ namespace IXTADOR.AM.SOXC.Editors
 			}
 		}
 
-		protected override void OnPropertyChanged(PropertyChangedArgs pca)
+		protected override void OnPropertyChanged(IXTADOR.AM.GUI.PropertyChangedArgs pca)
 		{
 			base.OnPropertyChanged(pca);
 			if (pca.Name.Equals("IsDirty"))

@@ -61,7 +61,7 @@ namespace IXTADOR.AM.SOXC.Editors
 				pp.PropertyChanged += new IXTADOR.AM.Core.Runtime.PropertyChangedHandler(this.TargetFile_PropertyChanged);			
 		}
 
-		protected void TargetFile_PropertyChanged(object sender, PropertyChangedArgs pca)
+		protected void TargetFile_PropertyChanged(object sender, IXTADOR.AM.Core.Runtime.PropertyChangedArgs pca)
 		{
 			// this event is only received when the file is renamed, reflect this in the title
 			UpdateTitle();
@@ -99,7 +99,7 @@ namespace IXTADOR.AM.SOXC.Editors
 		/// <summary>
 		/// The title gets a "*" whenever the dirty flag changes.
 		/// </summary>
-		protected override void OnPropertyChanged(PropertyChangedArgs pca)
+		protected override void OnPropertyChanged(IXTADOR.AM.GUI.PropertyChangedArgs pca)
 		{
 			base.OnPropertyChanged(pca);
 			if (pca.Name.Equals("IsDirty"))

@@ -27,6 +27,25 @@ namespace IXTADOR.AM.SOXC.Reports
         private Excel.AppEvents_SheetSelectionChangeEventHandler Event_SelectionChange;
 
         /// <summary>
+        /// Starts Excel on first use, opens a new workbook for this report and hooks the
+        /// application events to the handlers below; BeforeBookClose unhooks them again.
+        /// </summary>
+        public GeneralReportTypeExternalXL(object selectedObject)
+        {
+            this.selectedObject = selectedObject;
+            if (application == null)
+                application = new Excel.Application();
+            book = application.Workbooks.Add(Type.Missing);
+
+            EventDel_BeforeBookClose = new Excel.AppEvents_WorkbookBeforeCloseEventHandler(BeforeBookClose);
+            Event_SheetBeforeDoubleClick = new Excel.AppEvents_SheetBeforeDoubleClickEventHandler(DoSheetBeforeDoubleClick);
+            Event_SelectionChange = new Excel.AppEvents_SheetSelectionChangeEventHandler(DocEvents_SelectionChange);
+            application.WorkbookBeforeClose += EventDel_BeforeBookClose;
+            application.SheetBeforeDoubleClick += Event_SheetBeforeDoubleClick;
+            application.SheetSelectionChange += Event_SelectionChange;
+        }
+
+        /// <summary>
         /// Shuts down a workbook
         /// </summary>
         public static void TakeDown()

@@ -155,6 +155,8 @@ namespace IXTADOR.AM.SOXC.Reports {
 		protected int nBulletedCount=35;
 
 		protected bool bBorders=true;
+		protected int HeaderRowHeight=35;
+		protected bool WrapHeaderCellText=true;
 
 
 		protected IXTADOR.AM.Core.Runtime.IProgressMonitor progressmonitor=null;

@@ -308,7 +308,7 @@ namespace IXTADOR.AM.SOXC.Reports
                     // A null ParentDiagram throws here and the row is left partly filled.
                     SetCellText( LastRow, XlateColumn(Cols.Diagram), bag.SOXedObject.ParentDiagram.Name); 
                     SetCellText( LastRow, XlateColumn(Cols.Location), bag.SOXedObject.CanonicalName); 
-                    SetCellText( LastRow, XlateColumn(Cols.Organization), SOXPlugin.Manager.GetOrgUnitName( bag.SOXedObject) );
+                    SetCellText( LastRow, XlateColumn(Cols.Organization), SOXPlugin.Manager.GetOrgUnitName( (BPD_Object)bag.SOXedObject) );
                     SetCellText( LastRow, XlateColumn(Cols.Activity_Name), bag.SOXedObject.Name);
 					SetCellText( LastRow, XlateColumn(Cols.Activity_Definition), bag.ActivityDefinition);
 					SetTextWrap( LastRow, XlateColumn(Cols.Activity_Definition) ) ;

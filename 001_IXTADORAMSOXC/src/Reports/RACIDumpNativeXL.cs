@@ -135,8 +135,8 @@ namespace IXTADOR.AM.SOXC.Reports
 					false);
 				SetRowAlignment(
 					(int)HeaderRows.Headings,
-					xlsgen.enumVerticalAlignment.xlVAlignCenter,
-					xlsgen.enumHorizontalAlignment.xlHAlignCenter,
+					xlsgen.enumVerticalAlignment.enumVerticalAlignCenter,
+					xlsgen.enumHorizontalAlignment.enumHorizontalAlignCenter,
 					headerrowheight,
 					wraptext
 				    );
@@ -479,7 +479,7 @@ namespace IXTADOR.AM.SOXC.Reports
 							    CreateEmptyRow();
 
 							    // reset wrap to default after (w)repeating rows
-							    DefaultStyle.Alignment.Vertical = xlsgen.enumVerticalAlignment.xlVAlignTop;
+							    DefaultStyle.Alignment.Vertical = xlsgen.enumVerticalAlignment.enumVerticalAlignTop;
 							    DefaultStyle.Alignment.Wrap = 1;
 							    
 							    SetCellText(

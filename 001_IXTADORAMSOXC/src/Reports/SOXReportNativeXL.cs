@@ -176,10 +176,10 @@ namespace IXTADOR.AM.SOXC.Reports
                 SetTextWrap(CurrentRow, XlateColumn(Cols.SubTestName));
                 // Applies the heading font to sheet row 1 only. Rows 2 and 3 keep the fonts given
                 // when their cells were written.
-                SetRowFont(1, headingFont.Name, headingrowfontcolor, (int)headingFont.Size, true, false);
+                SetRowFont(1, headingfont.Name, headingrowfontcolor, (int)headingfont.Size, true, false);
                 SetRowAlignment(1,
-                    xlsgen.enumVerticalAlignment.xlsgenVertAlignCenter,
-                    xlsgen.enumHorizontalAlignment.xlsgenHorAlignCenter,
+                    xlsgen.enumVerticalAlignment.enumVerticalAlignCenter,
+                    xlsgen.enumHorizontalAlignment.enumHorizontalAlignCenter,
                     HeaderRowHeight, WrapHeaderCellText);
                 // Borders start at row 3, the property-name row, and end at the last real column,
                 // xEndColumn - 1.
@@ -201,16 +201,16 @@ namespace IXTADOR.AM.SOXC.Reports
         {            
             string s = GUIPlugin.Workbench.Preferences.GetValue(SOXPreferencesSection, "DiagramBreakColor", "LightSteelBlue");
             if (!String.IsNullOrEmpty(s))
-                diagramBreakColor = Munge(Color.FromName(s));
+                diagramcolor = Munge(Color.FromName(s));
             s = GUIPlugin.Workbench.Preferences.GetValue(SOXPreferencesSection, "HeaderCellColor", "Gray");
             if (!String.IsNullOrEmpty(s))
-                headerCellColor = Munge(Color.FromName(s));
+                headingcolor = Munge(Color.FromName(s));
             s = GUIPlugin.Workbench.Preferences.GetValue(SOXPreferencesSection, "PoolBreakColor", "LightCyan");
             if (!String.IsNullOrEmpty(s))
-                poolBreakColor = Munge(Color.FromName(s));
+                poolcolor = Munge(Color.FromName(s));
             s = GUIPlugin.Workbench.Preferences.GetValue(SOXPreferencesSection, "LaneBreakColor", "Wheat");
             if (!String.IsNullOrEmpty(s))
-                laneBreakColor = Munge(Color.FromName(s));
+                lanecolor = Munge(Color.FromName(s));
              // Convert.ToInt32 throws on a stored value that is not an integer, and
              // Convert.ToBoolean throws on anything but "true" or "false" text. The exception
              // propagates to the caller.
@@ -227,16 +227,16 @@ namespace IXTADOR.AM.SOXC.Reports
             FontConverter f = new FontConverter();
             s = (string)GUIPlugin.Workbench.Preferences.GetValue(SOXPreferencesSection, "HeaderFont");
             if (s is string)
-                headingFont = (Font)f.ConvertFromString(s);
+                headingfont = (Font)f.ConvertFromString(s);
             s = (string)GUIPlugin.Workbench.Preferences.GetValue(SOXPreferencesSection, "CellFont");
             if (s is string)
-                defaultFont = (Font)f.ConvertFromString(s);
+                normalfont = (Font)f.ConvertFromString(s);
             s = GUIPlugin.Workbench.Preferences.GetValue(SOXPreferencesSection, "HeaderFontColor", "White");
             if (!String.IsNullOrEmpty(s))
-                headingFontColor = Munge(Color.FromName(s));
+                headingfontcolor = Munge(Color.FromName(s));
             s = GUIPlugin.Workbench.Preferences.GetValue(SOXPreferencesSection, "CellFontColor", "Black");
             if (!String.IsNullOrEmpty(s))
-                defaultFontColor = Munge(Color.FromName(s));
+                normalfontcolor = Munge(Color.FromName(s));
             s = GUIPlugin.Workbench.Preferences.GetValue(SOXPreferencesSection, "AssertionColor", "Yellow");
             if (!String.IsNullOrEmpty(s))
                 attributescolor = Munge(Color.FromName(s));
@@ -270,8 +270,8 @@ namespace IXTADOR.AM.SOXC.Reports
             foreach (IXTADOR.AM.SOXC.RiskControl.SOXAssertion c in SOXPlugin.Manager.Criteria.list)
             {
                 ColumnCount += 1;
-                SetVerticalCellText(row, ColumnCount, c.Criteria, headingFont.Name,
-                                    headingFont.Size, true, propertiesrowfontcolor);
+                SetVerticalCellText(row, ColumnCount, c.Criteria, headingfont.Name,
+                                    headingfont.Size, true, propertiesrowfontcolor);
                 ColorFill(row, ColumnCount, ColumnCount, attributescolor, true);
                 SetColumnWidth(ColumnCount, 4);
                 assertioncount++;
@@ -280,7 +280,7 @@ namespace IXTADOR.AM.SOXC.Reports
             DefaultStyle.Apply();
             // Spans Assertions to Assertions + assertioncount - 1. With 5 criteria that is columns
             // 12 to 16.
-            SetCoveredCells(row - 1, (int)Cols.Assertions, assertioncount - 1 + (int)Cols.Assertions, s, headingFont.Name, headingFont.Size, true, 
+            SetCoveredCells(row - 1, (int)Cols.Assertions, assertioncount - 1 + (int)Cols.Assertions, s, headingfont.Name, headingfont.Size, true, 
                 categoriesrowfontcolor);
             ColorFill(row - 1, (int)Cols.Assertions, assertioncount - 1 + (int)Cols.Assertions, attributescolor, true);
         }
@@ -293,8 +293,8 @@ namespace IXTADOR.AM.SOXC.Reports
             foreach (IXTADOR.AM.SOXC.RiskControl.SOXAssertion c in SOXPlugin.Manager.Cosos.list)
             {
                 ColumnCount += 1;
-                SetVerticalCellText(row, ColumnCount, c.Criteria, headingFont.Name,
-                                    headingFont.Size, true, propertiesrowfontcolor);
+                SetVerticalCellText(row, ColumnCount, c.Criteria, headingfont.Name,
+                                    headingfont.Size, true, propertiesrowfontcolor);
                 ColorFill(row, ColumnCount, ColumnCount, cososcolor, true);
                 SetColumnWidth(ColumnCount, 4);
                 cosocount++;
@@ -303,7 +303,7 @@ namespace IXTADOR.AM.SOXC.Reports
             DefaultStyle.Apply();
             // Uses XlateColumn(Cols.Cosos) as the start, which is only correct once assertioncount
             // is final.
-            SetCoveredCells(row - 1, XlateColumn(Cols.Cosos), cosocount - 1 + XlateColumn(Cols.Cosos), s, headingFont.Name, headingFont.Size, true,
+            SetCoveredCells(row - 1, XlateColumn(Cols.Cosos), cosocount - 1 + XlateColumn(Cols.Cosos), s, headingfont.Name, headingfont.Size, true,
                 categoriesrowfontcolor);
             ColorFill(row - 1, XlateColumn(Cols.Cosos), cosocount - 1 + XlateColumn(Cols.Cosos), cososcolor, true);
         }
@@ -318,16 +318,16 @@ namespace IXTADOR.AM.SOXC.Reports
             GetDefaultSettings(); // initialize the parameters for formatting
             CreateEmptyRow();
             String s = SOXPlugin.Message.GetString("Location.Name");
-            SetCoveredCells(2, (int)Cols.Diagram, (int)Cols.Lane, s, headingFont.Name, headingFont.Size,
+            SetCoveredCells(2, (int)Cols.Diagram, (int)Cols.Lane, s, headingfont.Name, headingfont.Size,
                 true, categoriesrowfontcolor);
             ColorFill(2, (int)Cols.Diagram, (int)Cols.Lane, processmodelcolor, true);
             ColorFill(2, (int)Cols.Activity_Definition, (int)Cols.Activity_Definition, processmodelcolor, false);
             s = SOXPlugin.Message.GetString("Message.Scoring");
-            SetCoveredCells(2, (int)Cols.Actual_Rating, (int)Cols.Evaluation, s, headingFont.Name, headingFont.Size,
+            SetCoveredCells(2, (int)Cols.Actual_Rating, (int)Cols.Evaluation, s, headingfont.Name, headingfont.Size,
                 true, categoriesrowfontcolor);
             ColorFill(2, (int)Cols.Actual_Rating, (int)Cols.Actual_Rating, riskcolor, true);
             s = SOXPlugin.Message.GetString("Message.Identification");
-            SetCoveredCells(2, (int)Cols.Risk, (int)Cols.RiskName, s, headingFont.Name, headingFont.Size,
+            SetCoveredCells(2, (int)Cols.Risk, (int)Cols.RiskName, s, headingfont.Name, headingfont.Size,
                 true, categoriesrowfontcolor);
             ColorFill(2, (int)Cols.Risk, (int)Cols.RiskDescription, riskcolor, true);
             CreateEmptyRow();
@@ -337,189 +337,189 @@ namespace IXTADOR.AM.SOXC.Reports
             ColumnCount = 0;
             int propertiesrow = 3;
             s = SOXPlugin.Message.GetString("Diagram.Name");
-            SetVerticalCellText(propertiesrow, (int)Cols.Diagram, s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, (int)Cols.Diagram, s, headingfont.Name, headingfont.Size,
                                 true, propertiesrowfontcolor);
             ColorFill(propertiesrow, (int)Cols.Diagram, (int)Cols.Diagram, processmodelcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("Pool.Name");
-            SetVerticalCellText(propertiesrow, (int)Cols.Pool, s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, (int)Cols.Pool, s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, (int)Cols.Pool, (int)Cols.Pool, processmodelcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("Lane.Name");
-            SetVerticalCellText(propertiesrow, (int)Cols.Lane, s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, (int)Cols.Lane, s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, (int)Cols.Lane, (int)Cols.Lane, processmodelcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("ProcessEntity.Name");
-            SetVerticalCellText(propertiesrow, (int)Cols.Activity_Definition, s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, (int)Cols.Activity_Definition, s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, (int)Cols.Activity_Definition, (int)Cols.Activity_Definition, processmodelcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("PropertyNames.ActualComplianceRating");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.Actual_Rating), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.Actual_Rating), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.Actual_Rating), XlateColumn(Cols.Actual_Rating), riskcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("PropertyNames.Evaluation");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.Evaluation), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.Evaluation), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, (int)Cols.Evaluation, (int)Cols.Evaluation, riskcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("RiskNumber.Name");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.Risk), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.Risk), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.Risk), XlateColumn(Cols.Risk), riskcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("Risk.Name");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.RiskName), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.RiskName), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.RiskName), XlateColumn(Cols.RiskName), riskcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("Kind.Name");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.RiskKind), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.RiskKind), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.RiskKind), XlateColumn(Cols.RiskKind), riskcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("Importance.Name");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.RiskImportance), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.RiskImportance), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.RiskImportance), XlateColumn(Cols.RiskImportance), riskcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("Message.Description");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.RiskDescription), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.RiskDescription), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.RiskDescription), XlateColumn(Cols.RiskDescription), riskcolor, true);
             ColumnCount += 1;
             CreateAssertionColumns(propertiesrow);
             CreateCOSOColumns(propertiesrow);
             s = SOXPlugin.Message.GetString("Message.ControlPoints");
-            SetCoveredCells(propertiesrow - 1, XlateColumn(Cols.CPName), XlateColumn(Cols.Start_Workflow), s, headingFont.Name, headingFont.Size,
+            SetCoveredCells(propertiesrow - 1, XlateColumn(Cols.CPName), XlateColumn(Cols.Start_Workflow), s, headingfont.Name, headingfont.Size,
                 true, categoriesrowfontcolor);
             // Row 2 is propertiesrow - 1, so this fill matches the covered cells written just
             // above.
             ColorFill(2, XlateColumn(Cols.CPName), XlateColumn(Cols.Start_Workflow), controlpointcolor, true);
             s = SOXPlugin.Message.GetString("Message.TestPoints");
-            SetCoveredCells(propertiesrow - 1, XlateColumn(Cols.TestName), XlateColumn(Cols.TestDescription), s, headingFont.Name, headingFont.Size,
+            SetCoveredCells(propertiesrow - 1, XlateColumn(Cols.TestName), XlateColumn(Cols.TestDescription), s, headingfont.Name, headingfont.Size,
                 true, categoriesrowfontcolor);
             ColorFill(2, XlateColumn(Cols.TestName), XlateColumn(Cols.TestDescription), controlpointcolor, true);
 
             s = SOXPlugin.Message.GetString("Message.Name");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.CPName), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.CPName), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.CPName), XlateColumn(Cols.CPName), controlpointcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("Message.IDCode");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.CPCode), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.CPCode), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.CPCode), XlateColumn(Cols.CPCode), controlpointcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("PropertyNames.ControlType");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.CPControlType), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.CPControlType), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.CPControlType), XlateColumn(Cols.CPControlType), controlpointcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("PropertyNames.Frequency");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.CPFrequency), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.CPFrequency), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.CPFrequency), XlateColumn(Cols.CPFrequency), controlpointcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("Message.Description");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.CPDescription), s, headingFont.Name, 
-                headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.CPDescription), s, headingfont.Name, 
+                headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.CPDescription), XlateColumn(Cols.CPDescription), controlpointcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("PropertyNames.StartWorkflowItem");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.Start_Workflow), s, headingFont.Name, 
-                headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.Start_Workflow), s, headingfont.Name, 
+                headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.Start_Workflow), XlateColumn(Cols.Start_Workflow), controlpointcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("Message.Test");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.TestName), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.TestName), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.TestName), XlateColumn(Cols.TestName), controlpointcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("Message.Code");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.TestCode), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.TestCode), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.TestCode), XlateColumn(Cols.TestCode), controlpointcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("Message.SubTest");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.SubTestName), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.SubTestName), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.SubTestName), XlateColumn(Cols.SubTestName), controlpointcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("Message.ControlPattern");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.ControlPattern), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.ControlPattern), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.ControlPattern), XlateColumn(Cols.ControlPattern), controlpointcolor, true);
             ColumnCount += 1; 
             s = "Control evidence";
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.CheckingMethod), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.CheckingMethod), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.CheckingMethod), XlateColumn(Cols.CheckingMethod), controlpointcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("Message.NumberOfSamples");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.NumberOfSamples), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.NumberOfSamples), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.NumberOfSamples), XlateColumn(Cols.NumberOfSamples), controlpointcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("Message.SampleErrors");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.SampleErrors), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.SampleErrors), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.SampleErrors), XlateColumn(Cols.SampleErrors), controlpointcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("Message.Description");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.TestDescription), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.TestDescription), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.TestDescription), XlateColumn(Cols.TestDescription), controlpointcolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("PropertyNames.LastEvaluated");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.LastEvaluation), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.LastEvaluation), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.LastEvaluation), XlateColumn(Cols.LastEvaluation), compliancecolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("PropertyNames.LastEvaluator");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.LastEvaluator), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.LastEvaluator), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.LastEvaluator), XlateColumn(Cols.LastEvaluator), compliancecolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("PropertyNames.LastUpdated");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.LastUpdate), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.LastUpdate), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.LastUpdate), XlateColumn(Cols.LastUpdate), compliancecolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("PropertyNames.LastToUpdate");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.LastUpdater), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.LastUpdater), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.LastUpdater), XlateColumn(Cols.LastUpdater), compliancecolor, true);
             ColumnCount += 1;
             s = SOXPlugin.Message.GetString("PropertyNames.LastExternalReview");
-            SetVerticalCellText(propertiesrow, XlateColumn(Cols.LastExternalReview), s, headingFont.Name, headingFont.Size,
+            SetVerticalCellText(propertiesrow, XlateColumn(Cols.LastExternalReview), s, headingfont.Name, headingfont.Size,
                                  true, propertiesrowfontcolor);
             ColorFill(propertiesrow, XlateColumn(Cols.LastExternalReview), XlateColumn(Cols.LastExternalReview), compliancecolor, true);
             ColumnCount += 1;
             // write title row with categories    
             DefaultStyle.Apply();
             s = SOXPlugin.Message.GetString("Message.ProcessContext");
-            SetCoveredCells(1, XlateColumn(Cols.Diagram), XlateColumn(Cols.Activity_Definition), s, headingFont.Name, headingFont.Size,
+            SetCoveredCells(1, XlateColumn(Cols.Diagram), XlateColumn(Cols.Activity_Definition), s, headingfont.Name, headingfont.Size,
                 true, headingrowfontcolor);
             s = SOXPlugin.Message.GetString("Risk.Name");
             ColorFill(1, (int)Cols.Diagram, (int)Cols.Activity_Definition, processmodelcolor, true);
-            SetCoveredCells(1, XlateColumn(Cols.Actual_Rating), XlateColumn(Cols.Cosos) - 1, s, headingFont.Name, headingFont.Size,
+            SetCoveredCells(1, XlateColumn(Cols.Actual_Rating), XlateColumn(Cols.Cosos) - 1, s, headingfont.Name, headingfont.Size,
                 true, headingrowfontcolor);
             ColorFill(1, XlateColumn(Cols.Actual_Rating), XlateColumn(Cols.Cosos) - 1, riskcolor, true);
             s = SOXPlugin.Message.GetString("Message.Control");
             // The Control band covers the COSO block as well as the control-point and test
             // columns.
-            SetCoveredCells(1, XlateColumn(Cols.Cosos), XlateColumn(Cols.TestDescription), s, headingFont.Name, headingFont.Size,
+            SetCoveredCells(1, XlateColumn(Cols.Cosos), XlateColumn(Cols.TestDescription), s, headingfont.Name, headingfont.Size,
                 true, headingrowfontcolor);
             ColorFill(1, XlateColumn(Cols.Cosos), XlateColumn(Cols.TestDescription), controlpointcolor, true);
             s = SOXPlugin.Message.GetString("Message.ComplianceReview");
             SetCoveredCells(1, XlateColumn(Cols.LastEvaluation), XlateColumn(Cols.LastExternalReview), s,
-                headingFont.Name, headingFont.Size,
+                headingfont.Name, headingfont.Size,
                 true, headingrowfontcolor);
             ColorFill(1, XlateColumn(Cols.LastEvaluation), XlateColumn(Cols.LastExternalReview), compliancecolor, true);
             ColorFill(2, XlateColumn(Cols.LastEvaluation), XlateColumn(Cols.LastExternalReview), compliancecolor, true);
@@ -535,13 +535,13 @@ namespace IXTADOR.AM.SOXC.Reports
         {
             Color color = Color.White; // default
             if (o is BPD_Diagram)
-                color = diagramBreakColor;
+                color = diagramcolor;
             else
                 if (o is BPD_Pool)
-                color = poolBreakColor;
+                color = poolcolor;
             else
                     if (o is BPD_Swimlane)
-                color = laneBreakColor;
+                color = lanecolor;
             return color;
         }
 
@@ -578,25 +578,25 @@ namespace IXTADOR.AM.SOXC.Reports
             ColorFillEach(LastRow, 1, ColumnCount, Color.White, true); // erase the second row default (possible extra color)
             if (container is BPD_Diagram)
             {
-                SetCellText(LastRow, (int)Cols.Diagram, container.Name, defaultFont.Name, defaultFont.Size,
-                                true, defaultFontColor);
-                ColorFill(LastRow, (int)Cols.Diagram, XlateColumn(Cols.xEndColumn) - 1, diagramBreakColor, false);
+                SetCellText(LastRow, (int)Cols.Diagram, container.Name, normalfont.Name, normalfont.Size,
+                                true, normalfontcolor);
+                ColorFill(LastRow, (int)Cols.Diagram, XlateColumn(Cols.xEndColumn) - 1, diagramcolor, false);
             }
             else
                 if (container is BPD_Pool)
                 {
                     // Pools and lanes are labelled with the manager's organisation-unit name,
                     // while a diagram is labelled with its own Name.
-                    SetCellText(LastRow, (int)Cols.Pool, SOXPlugin.Manager.GetOrgUnitName(container as BPD_Grouping), defaultFont.Name, defaultFont.Size,
-                                true, defaultFontColor);
-                    ColorFill(LastRow, (int)Cols.Pool, XlateColumn(Cols.xEndColumn) - 1, poolBreakColor, false);
+                    SetCellText(LastRow, (int)Cols.Pool, SOXPlugin.Manager.GetOrgUnitName(container as BPD_Grouping), normalfont.Name, normalfont.Size,
+                                true, normalfontcolor);
+                    ColorFill(LastRow, (int)Cols.Pool, XlateColumn(Cols.xEndColumn) - 1, poolcolor, false);
                 }
                 else
                     if (container is BPD_Swimlane)
                     {
-                        SetCellText(LastRow, (int)Cols.Lane, SOXPlugin.Manager.GetOrgUnitName(container as BPD_Grouping), defaultFont.Name, defaultFont.Size,
-                                true, defaultFontColor);
-                        ColorFill(LastRow, (int)Cols.Lane, XlateColumn(Cols.xEndColumn) - 1, laneBreakColor, false);
+                        SetCellText(LastRow, (int)Cols.Lane, SOXPlugin.Manager.GetOrgUnitName(container as BPD_Grouping), normalfont.Name, normalfont.Size,
+                                true, normalfontcolor);
+                        ColorFill(LastRow, (int)Cols.Lane, XlateColumn(Cols.xEndColumn) - 1, lanecolor, false);
                     }
             DefaultStyle.Apply();
         }
@@ -828,7 +828,7 @@ namespace IXTADOR.AM.SOXC.Reports
                 else
                     SetCellText(LastRow, XlateColumn(Cols.LastExternalReview), bag.LastExternalReview.ToShortDateString(), DefaultStyle);
                 SetCellText(LastRow, XlateColumn(Cols.LastUpdater), bag.LastToUpdate, DefaultStyle);
-                SetRowFont(LastRow, defaultFont.Name, defaultFontColor, (int)defaultFont.Size, false, false);
+                SetRowFont(LastRow, normalfont.Name, normalfontcolor, (int)normalfont.Size, false, false);
             }
             catch (Exception e)
             {

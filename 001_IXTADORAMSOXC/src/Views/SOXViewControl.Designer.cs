@@ -59,6 +59,29 @@ namespace IXTADOR.AM.SOXC.Views
             {
                 return propertyGrid1.SelectedObject;
             }
+            set
+            {
+                bag = value as SOXBag;
+                propertyGrid1.SelectedObject = bag;
+                if (bag == null)
+                    return;
+                // Filling the boxes runs their TextChanged handlers, which write the shown text
+                // back into the bag; the Changed flag is put back afterwards so that loading does
+                // not count as an edit.
+                bool changed = bag.Changed;
+                activityExplanation.Text = bag.ActivityDefinition;
+                textBox_Responsible.Text = FilterRACI(bag.Responsible);
+                textBox_Accountable.Text = FilterRACI(bag.Accountable);
+                textBox_Consulted.Text = FilterRACI(bag.Consulted);
+                textBox_Informed.Text = FilterRACI(bag.Informed);
+                textBox_Supportive.Text = FilterRACI(bag.Supportive);
+                textBox_Verifies.Text = FilterRACI(bag.Verifies);
+                textBox_Signs.Text = FilterRACI(bag.Signs);
+                UpdateRiskList();
+                UpdateControlPointList();
+                bag.Changed = changed;
+                UpdateApply();
+            }
         }
 
         public void SetStatus(bool status)
@@ -1415,6 +1438,7 @@ namespace IXTADOR.AM.SOXC.Views
             this.propertyGrid1.PropertySort = System.Windows.Forms.PropertySort.Alphabetical;
             this.propertyGrid1.Size = new System.Drawing.Size(391, 107);
             this.propertyGrid1.TabIndex = 35;
+            this.propertyGrid1.PropertyValueChanged += new System.Windows.Forms.PropertyValueChangedEventHandler(this.propertyGrid1_PropertyValueChanged);
             // 
             // splitContainer1
             // 
