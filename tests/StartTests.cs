@@ -3,6 +3,7 @@ using System.Linq;
 using IXTADOR.AM.Core.Documentation;
 using IXTADOR.AM.Core.Resources;
 using IXTADOR.AM.Core.Runtime;
+using Path = System.IO.Path;
 using IXTADOR.AM.GUI.Documentation;
 using IXTADOR.AM.GUI.Documentation.Gallery;
 using IXTADOR.AM.GUI.Editors;
@@ -23,7 +24,7 @@ namespace Tests
             Assert.NotNull(TestPlatform.Workspace);
             var ids = Platform.PluginRegistry.PluginDescriptors.Select(d => d.Identifier).ToArray();
             Assert.Contains(DocumentationPlugin.Identifier, ids);
-            Assert.Contains(DocumentationGuiPlugin.Identifier, ids);
+            Assert.Contains("IXTADOR.AM.GUI.Documentation", ids);
             Assert.Contains("IXTADOR.AM.SOXC", ids);
             Assert.All(Platform.PluginRegistry.PluginDescriptors, d => Assert.NotNull(d.Plugin));
 

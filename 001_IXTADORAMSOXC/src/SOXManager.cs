@@ -19,6 +19,7 @@ using IXTADOR.AM.SOXC.Views ;
 using IXTADOR.AM.Core.Resources ;
 using IXTADOR.AM.Core.Resources.Workspace ;
 using IXTADOR.AM.GUI.Views;
+using Path = System.IO.Path;
 namespace IXTADOR.AM.SOXC
 {
 

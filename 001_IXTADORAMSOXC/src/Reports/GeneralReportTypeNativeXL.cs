@@ -18,6 +18,7 @@ using IXTADOR.AM.Core.Resources.ProcessModel.BPObjects.BPMN;
 using Microsoft.Win32;
 
 using IXTADOR.AM.GUI.Editors;
+using Path = System.IO.Path;
 
 namespace IXTADOR.AM.SOXC.Reports {
     public class GeneralReportTypeNativeXL : IReportType {

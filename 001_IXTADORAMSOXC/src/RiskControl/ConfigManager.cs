@@ -21,6 +21,7 @@ using IXTADOR.AM.Core.Resources.ProcessModel.BPObjects.BPMN.Grouping;
 using IXTADOR.AM.Core.OrgStructure;
 using IXTADOR.AM.Core.Runtime.Licensing;
 using IXTADOR.AM.SOXC.Editors;
+using Path = System.IO.Path;
 
 namespace IXTADOR.AM.SOXC.RiskControl
 {
