@@ -102,12 +102,6 @@ namespace IXTADOR.AM.Core.Resources.Workspace
         public IFolder ParentFolder { get { return this is WorkspaceProject ? null : workspaceImpl.FolderOf(System.IO.Path.GetDirectoryName(URI)); } }
         public IPath ProjectPath { get { return new Runtime.Path(URI).RelativeTo(new Runtime.Path(Project.URI)); } }
 
-        public override void SetSessionProperty(string name, object value)
-        {
-            base.SetSessionProperty(name, value);
-            workspaceImpl.Fire(WorkspaceChangeFlags.SessionPropertyChanged, this);
-        }
-
         public override string ToString() { return Name; }
     }
 
