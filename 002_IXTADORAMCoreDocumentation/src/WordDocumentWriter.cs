@@ -254,6 +254,8 @@ namespace IXTADOR.AM.Core.Documentation
 							}
 							catch (Exception)
 							{
+                                // The exported-document builder is made current again so the error is compiled at the end.
+                                errorBuilder.SetExportedDocument(filename);
                                 errorBuilder.ExportedDocumentBuilder.AddSaveExportDocumentError();
 							}
 						}

@@ -66,7 +66,7 @@ namespace IXTADOR.AM.GUI.Documentation
 
 			// The section is wrapped in a fresh root because the writer serialises a whole root.
 			DocumentationRoot exportRoot = new DocumentationRoot();
-			exportRoot.Add(exportSection);
+			exportRoot.Add(exportSection.Clone());
 
 			DocumentationFileWriter writer = new DocumentationFileWriter(exportRoot);
 

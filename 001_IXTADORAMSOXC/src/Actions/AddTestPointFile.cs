@@ -47,11 +47,10 @@ namespace IXTADOR.AM.SOXC.Actions
 			if (transaction != null)
 				transaction.Do();
 
-            // Test point files open in the same control point editor as control point files.
             IFile file = transaction.WorkspaceNode as IFile;
             if (file != null)
                 GUIPlugin.Workbench.WorkbenchLayout.OpenEditor(new SOXFileEditorInput(file),
-                    "IXTADOR.AM.SOXC.Editors.ControlPointEditor");
+                    "IXTADOR.AM.SOXC.Editors.TestPointEditor");
 
 			return transaction.WorkspaceNode;
 		}

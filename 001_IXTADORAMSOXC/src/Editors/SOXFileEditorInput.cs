@@ -15,12 +15,11 @@ namespace IXTADOR.AM.SOXC.Editors
         { }
 
         /// <summary>
-        /// Hash stays the base value while Equals also matches on URI, so two equal inputs may hash
-        /// differently.
+        /// Hashes the URI, which Equals matches on.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return File.URI.GetHashCode();
         }
 
         /// <summary>

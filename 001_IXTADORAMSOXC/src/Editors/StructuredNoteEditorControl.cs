@@ -328,10 +328,12 @@ namespace IXTADOR.AM.SOXC.Editors
 				this.toolBarButton3.Enabled = selNote.ParentId == null || selNote.ParentId == "";
 				this.toolBarButton2.Enabled = true;
 				// Assigning Rtf raises TextChanged, and that handler writes the re-encoded text
-				// back into this note and sets IsDirty. Selecting a row can therefore mark the
-				// editor dirty.
+				// back into this note and sets IsDirty; the flag is put back, since selecting a
+				// row is no edit.
+				bool dirty = this.ed.IsDirty;
 				this.SetDocumentation(selNote.Documentation);
 				this.SetSpecifications(selNote.Specifications);
+				this.ed.IsDirty = dirty;
 			}
 			else
 			{

@@ -311,9 +311,10 @@ namespace IXTADOR.AM.SOXC.Reports
 							// manager and the model agree on which elements hold compliance data.
 							view.Manager.DisAssociate (selectedobject) ;
 							view.UpdateApply ();
-							// Since the element was just disassociated, this lookup gives the
-							// state after the disconnect for ReflectState.
-							SOXBag oldbag = view.Manager.Lookup (selectedobject) ;
+							// The element's bag, now disconnected, is associated again so that
+							// ReflectState enables Connect.
+							SOXBag oldbag = SOXManager.BagFromHostObject (selectedobject as BPD_Base) ;
+							view.Manager.Associate (selectedobject,oldbag) ;
 							selectedobject.Tree.EnqueueModification (selectedobject);
 							selectedobject.Tree.PostChanges ();
 							view.ReflectState (selectedobject,oldbag) ;

@@ -22,15 +22,14 @@ using Path = System.IO.Path;
 
 namespace IXTADOR.AM.SOXC.Reports {
     public class GeneralReportTypeNativeXL : IReportType {
-		private const string ExcelPreferencesSection = "IXTADOR.AM.Analysis.Core.Preferences";
+		private const string ExcelPreferencesSection = "IXTADOR.AM.SOXC.Preferences";
 
 		/// <summary>
 		/// Highest row an unlicensed copy may reach. CreateEmptyRow clamps lastrow here and writes
 		/// its notice at row rowLimit+2, which is 18.
 		/// </summary>
 		private const int rowLimit=16;
-		[DllImport("xlsgen.dll")]
-		private static extern xlsgen.IXlsEngine Start();
+		private static xlsgen.IXlsEngine Start() { return new xlsgen.CoXlsEngine(); }
 
 		public void SetProperties(string Appname,string author,string title) {
 			book.Properties.SummaryProperties.ApplicationName=Appname;
@@ -394,7 +393,7 @@ namespace IXTADOR.AM.SOXC.Reports {
  				sPath=Environment.GetFolderPath(Environment.SpecialFolder.Personal).ToString();
  			} else
  			{
- 				sPath=Path.GetDirectoryName(project.URI);
+ 				sPath=project.RootFolder.URI;
  			}
  			string sFilePath="";
  			// SafeName turns spaces into underscores and removes hyphens in the combined name. The
@@ -440,7 +439,7 @@ namespace IXTADOR.AM.SOXC.Reports {
 			GetDefaultSettings();
 			OutputFileName=MakeFileName(selectedObject);
 			book=engine.New(OutputFileName);
-			SetProperties("Obdevo BPM Foundation","Obdevo BPM Foundation: Process Analytics Plugin","");
+			SetProperties(SOXPlugin.Instance.GetResourceString("Plugin.Name"),SOXPlugin.Instance.GetResourceString("Plugin.Name"),"");
 			NewSheet(SafeName(sheetname));
 			CreateDefaultStyles();
 		}
@@ -491,14 +490,15 @@ namespace IXTADOR.AM.SOXC.Reports {
 		/// <summary>
 		/// Only the outermost report finishes the workbook. While any nested frame is still pushed,
 		/// the call does nothing, so nested reports can call Close freely. Once the workbook is
-		/// closed, the file is opened with its associated application, and the engine COM object is
-		/// released and cleared.
+		/// closed, the file is opened with its associated application through the host shell (a
+		/// failure to open it is ignored), and the engine is released if it is a COM object, then
+		/// cleared.
 		/// </summary>
 		public void Close() {
 			if (SheetStackEmpty()) {
 				Workbook.Close();
-				Process.Start(OutputFileName);
-				Marshal.ReleaseComObject(engine);
+				IXTADOR.AM.Util.Win32Api.Shell.ShellExecute(IntPtr.Zero, "open", OutputFileName, string.Empty, string.Empty, 1);
+				if (Marshal.IsComObject(engine)) Marshal.ReleaseComObject(engine);
 				engine=null;
 			}
 		}
@@ -694,9 +694,8 @@ namespace IXTADOR.AM.SOXC.Reports {
 		}
 
 		public void SetRowFont(int row,string name,Color color,int size,bool bold,bool italic) {
-			// The range covers only the single cell at column ColumnCount of the row, not the
-			// whole row.
-			string arearange=Worksheet.get_AreaToRangeAXAX(row,ColumnCount,row,ColumnCount);
+			// The range covers the row from column 1 to ColumnCount.
+			string arearange=Worksheet.get_AreaToRangeAXAX(row,1,row,ColumnCount);
 			xlsgen.IXlsRange oRange=Worksheet.NewRange(arearange);
 			oRange.Style.Font.Name=name;
 			oRange.Style.Font.Color=RGB(color);
@@ -793,7 +792,7 @@ namespace IXTADOR.AM.SOXC.Reports {
 
 		public void SetVerticalCellText(int row,int column,string txt,string name,float size,bool bold,Color color) {
 			if (txt == null) txt="";
-			Worksheet.set_Label(row,column,txt);
+			SetCellText(row,column,txt,name,size,bold,color);
 			SetOrientation(row,column,90); 
 		}
 

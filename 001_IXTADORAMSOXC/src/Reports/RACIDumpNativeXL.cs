@@ -108,8 +108,7 @@ namespace IXTADOR.AM.SOXC.Reports
 		}
 
 		/// <summary>
-		/// Column widths are auto-fitted here, from CreateColumns, so they are fitted before any
-		/// data row is added.
+		/// Column widths are auto-fitted here, from Do after the data rows, so they fit the data.
 		/// </summary>
 		public void SetColumnAttributes()
 		    {
@@ -459,10 +458,6 @@ namespace IXTADOR.AM.SOXC.Reports
 				    attributescolor,
 				    true);
 				ColumnCount++;
-
-				// Must run after all headings are written, so that auto-fit and the heading-row
-				// font and alignment see the finished heading row.
-				SetColumnAttributes();
 		    }
 
 		/// <summary>
@@ -701,6 +696,7 @@ namespace IXTADOR.AM.SOXC.Reports
 									        AddSOXRecordEntry(bag);
 							        }
 						    }
+					    SetColumnAttributes();
 
 					    // Any ProcessColor other than Green puts the unlicensed watermark on the
 					    // sheet.

@@ -612,7 +612,8 @@ namespace IXTADOR.AM.SOXC.Reports
             foreach (SOXAssertion c in SOXPlugin.Manager.Criteria.list)
             {
                 if (risk.Assertions.Contains(c.Id))
-                    SetCellText(LastRow, col++, sb);
+                    SetCellText(LastRow, col, sb);
+                col++;
             }
         }
         /// <summary>
@@ -627,7 +628,8 @@ namespace IXTADOR.AM.SOXC.Reports
             foreach (SOXAssertion c in SOXPlugin.Manager.Cosos.list)
             {
                 if (cp.Cosos.Contains(c.Id))
-                    SetCellText(LastRow, col++, sb);
+                    SetCellText(LastRow, col, sb);
+                col++;
             }
         }
         /// <summary>

@@ -87,8 +87,8 @@ namespace IXTADOR.AM.SOXC.RiskControl
 
         /// <summary>
         /// Name of the organisation unit for a grouping. It uses the first unit the org structure
-        /// assigns to it, or else the grouping's own name. It returns an empty string when no
-        /// OrgStructureManager exists for the object.
+        /// assigns to it, or else the grouping's own name, also when no OrgStructureManager exists
+        /// for the object.
         /// </summary>
         public string GetOrgUnitName(BPD_Grouping act)
         {
@@ -103,6 +103,8 @@ namespace IXTADOR.AM.SOXC.RiskControl
                 else
                     toReturn = ((BPD_Object)(act)).CanonicalName;
             }
+            else
+                toReturn = ((BPD_Object)(act)).CanonicalName;
             
             return toReturn;
 
@@ -110,8 +112,8 @@ namespace IXTADOR.AM.SOXC.RiskControl
 
         /// <summary>
         /// Name of the organisation unit for a single model object. With an org structure, the
-        /// units are always looked up on the enclosing pool. When the pool has none, the name falls
-        /// back to the lane if there is one, otherwise the pool. Without an org structure, a pool
+        /// units are looked up on the enclosing lane if there is one, otherwise the pool. When it has
+        /// none, the name falls back to that lane or pool. Without an org structure, a pool
         /// names itself, and other objects use their lane or pool name.
         /// </summary>
         public string GetOrgUnitName(BPD_Object act)
@@ -124,7 +126,7 @@ namespace IXTADOR.AM.SOXC.RiskControl
                 object[] toExtract;
                 if (act.EnclosingLane != null)
                 {
-                    toExtract = manager.GetOrganizationUnits((BPD_Grouping)(act.EnclosingPool));
+                    toExtract = manager.GetOrganizationUnits((BPD_Grouping)(act.EnclosingLane));
                     if (toExtract.Length > 0)
                         toReturn = (toExtract[0] as BPObject).CanonicalName;
                     else
@@ -446,7 +448,6 @@ namespace IXTADOR.AM.SOXC.RiskControl
 		/// </summary>
 		private void LoadWeaknessPointsConfigs(Context context)
 		{
-			WeaknessPoints.Clear();
 			IPluginRegistry registry = Platform.PluginRegistry;
 			IPluginDescriptor myPlugin = registry.GetPluginDescriptor("IXTADOR.AM.SOXC");
 			string pathInDlls = Path.Combine(myPlugin.InstallLocation.ToOSString() , "Tests.csoxtests");
@@ -471,10 +472,9 @@ namespace IXTADOR.AM.SOXC.RiskControl
 			{
 				if(File.Exists(pathInDlls))
 				{
-					// The copied file is not parsed in this call, so the list stays as cleared
-					// above until the next load. File.Copy throws if the target appears in the
-					// meantime.
+					// File.Copy throws if the target appears in the meantime.
 					File.Copy(pathInDlls,path);
+					SOXPlugin.Manager.XmlToTestPoints(File.ReadAllText(path));
 				}
 				else
 				{
@@ -494,7 +494,6 @@ namespace IXTADOR.AM.SOXC.RiskControl
 
 		private void LoadControlPointsConfigs(Context context)
 		{
-			ControlPoints.Clear();
 			IPluginRegistry registry = Platform.PluginRegistry;
 			IPluginDescriptor myPlugin = registry.GetPluginDescriptor("IXTADOR.AM.SOXC");
 			string pathInDlls = Path.Combine(myPlugin.InstallLocation.ToOSString() , "ControlPoints.csoxcontrolpoints");
@@ -518,6 +517,7 @@ namespace IXTADOR.AM.SOXC.RiskControl
 				if(File.Exists(pathInDlls))
 				{
 					File.Copy(pathInDlls,path);
+					SOXPlugin.Manager.XmlToControlPoints(File.ReadAllText(path));
 				}
 				else
 				{
@@ -580,7 +580,6 @@ namespace IXTADOR.AM.SOXC.RiskControl
 
 		private void LoadRiskConfigs(Context context)
 		{
-			Risks.Clear();
 			IPluginRegistry registry = Platform.PluginRegistry;
 			IPluginDescriptor myPlugin = registry.GetPluginDescriptor("IXTADOR.AM.SOXC");
 			string pathInDlls = Path.Combine(myPlugin.InstallLocation.ToOSString() , "Risks.csoxrisks");
@@ -605,6 +604,7 @@ namespace IXTADOR.AM.SOXC.RiskControl
 				if(File.Exists(pathInDlls))
 				{
 					File.Copy(pathInDlls,path);
+					SOXPlugin.Manager.XmlToRisks(File.ReadAllText(path));
 				}
 				else
 				{
@@ -622,7 +622,6 @@ namespace IXTADOR.AM.SOXC.RiskControl
 
 		private void LoadRatingConfigs(Context context)
 		{
-			Ratings.Clear();
 			IPluginRegistry registry = Platform.PluginRegistry;
 			IPluginDescriptor myPlugin = registry.GetPluginDescriptor("IXTADOR.AM.SOXC");
 			string pathInDlls = Path.Combine(myPlugin.InstallLocation.ToOSString() , "Ratings.csoxratings");
@@ -647,6 +646,7 @@ namespace IXTADOR.AM.SOXC.RiskControl
 				if(File.Exists(pathInDlls))
 				{
 					File.Copy(pathInDlls,path);
+					SOXPlugin.Manager.XmlToRatings(File.ReadAllText(path));
 				}
 				else
 				{
@@ -664,7 +664,6 @@ namespace IXTADOR.AM.SOXC.RiskControl
 
 		private void LoadCososConfigs(Context context)
 		{
-			Cosos.Clear();
 			IPluginRegistry registry = Platform.PluginRegistry;
 			IPluginDescriptor myPlugin = registry.GetPluginDescriptor("IXTADOR.AM.SOXC");
 			string pathInDlls = Path.Combine(myPlugin.InstallLocation.ToOSString() , "COSO Attributes.csoxcosos");
@@ -689,6 +688,7 @@ namespace IXTADOR.AM.SOXC.RiskControl
 				if(File.Exists(pathInDlls))
 				{
 					File.Copy(pathInDlls,path);
+					SOXPlugin.Manager.XmlToCosos(File.ReadAllText(path));
 				}
 				else
 				{
@@ -706,7 +706,6 @@ namespace IXTADOR.AM.SOXC.RiskControl
 
 		private void LoadCriteriaConfigs(Context context)
 		{
-			Criteria.Clear();
 			IPluginRegistry registry = Platform.PluginRegistry;
 			IPluginDescriptor myPlugin = registry.GetPluginDescriptor("IXTADOR.AM.SOXC");
 			string pathInDlls = Path.Combine(myPlugin.InstallLocation.ToOSString() , "Assertions.csoxassertions");
@@ -734,6 +733,7 @@ namespace IXTADOR.AM.SOXC.RiskControl
 				if(File.Exists(pathInDlls))
 				{
 					File.Copy(pathInDlls,path);
+					SOXPlugin.Manager.XmlToCriteria(File.ReadAllText(path));
 				}
 				else
 				{

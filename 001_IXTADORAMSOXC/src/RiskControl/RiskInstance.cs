@@ -74,12 +74,11 @@ namespace IXTADOR.AM.SOXC.RiskControl
 		public string ID
 		{
 			// Reading the ID refreshes the stored ID from the attached risk. With no risk attached
-			// it returns "" even if an ID was set, so an instance that was never resolved
-			// serializes with an empty ID.
+			// it returns the ID that was set, so an unresolved instance keeps its reference.
 			get
 			{
 				if (risk == null)
-					return "";
+					return riskid;
 				else
 				{
 					riskid = risk.RiskID;

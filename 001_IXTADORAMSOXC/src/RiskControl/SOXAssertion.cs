@@ -115,7 +115,7 @@ namespace IXTADOR.AM.SOXC.RiskControl
             {
                 // On failure this logs and returns null, so callers must check for null.
                 String str = SOXPlugin.Message.GetString("Message.BagToHostError");
-                GUIPlugin.Log(str + ex.Message + ex.InnerException.Message);
+                GUIPlugin.Log(str + ex.Message + (ex.InnerException == null ? "" : ex.InnerException.Message));
                 return null;
             }
         }

@@ -180,7 +180,7 @@ namespace IXTADOR.AM.SOXC.RiskControl
 			catch(Exception e) 
 			{
 				string strMessage = SOXPlugin.Message.GetString("Message.BagToHostError") ;
-				GUIPlugin.Log(strMessage+e.Message + e.InnerException.Message) ;			
+				GUIPlugin.Log(strMessage+e.Message + (e.InnerException == null ? "" : e.InnerException.Message)) ;			
 				return null ;
 			}
 		}

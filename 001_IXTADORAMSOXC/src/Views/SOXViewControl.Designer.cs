@@ -617,6 +617,7 @@ namespace IXTADOR.AM.SOXC.Views
         private void textBox_Responsible_TextChanged(object sender, EventArgs e)
         {
             bag.Responsible = FilterRACI(textBox_Responsible.Text);
+            bag.Changed = true;
             UpdateApply();
         }
 
@@ -701,7 +702,6 @@ namespace IXTADOR.AM.SOXC.Views
         private void buttonEditControlPoints_Click(object sender, EventArgs e)
         {
             List<ControlPoint> preset = bag.GetControlPointsFromRisks();
-            preset.Clear();
             List<ControlPoint> bPreset = new List<ControlPoint>(preset);
             bPreset.AddRange(bag.GetIndependentControlPoints());
             ControlPointPicker cpp = new ControlPointPicker(SOXPlugin.Manager.ControlPoints, bPreset);

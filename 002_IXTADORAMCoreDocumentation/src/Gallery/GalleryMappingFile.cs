@@ -342,7 +342,7 @@ namespace IXTADOR.AM.Core.Documentation.Gallery
 
         #endregion
 
-        public virtual object Clone()
+        public override object Clone()
         {
             return new GalleryMappingFile(this);
         }

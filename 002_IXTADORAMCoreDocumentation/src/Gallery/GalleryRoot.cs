@@ -64,13 +64,13 @@ namespace IXTADOR.AM.Core.Documentation.Gallery
 
         /// <summary>
         /// Extensions here keep the leading separator, so they compare against a name that includes
-        /// the dot; the last entry is written without one.
+        /// the dot.
         /// </summary>
         public static readonly string[] WordFileExtensions = {
                                                                 ".doc",
                                                                 ".docx",
                                                                 ".dot",
-                                                                "dotx"
+                                                                ".dotx"
                                                              };
 
         /// <summary>

@@ -52,8 +52,8 @@ namespace IXTADOR.AM.Core.Documentation.Transactions
                 }
                 bool retValue = new WordDocumentReader(container).Read(fileName, monitor);
                 // Walks the children from the end so that removing a child does not shift the ones
-                // still to be visited. addedSections is therefore filled from the last new child
-                // to the first.
+                // still to be visited. Each new child is inserted at the front of addedSections,
+                // which so keeps the document order.
                 for (int i = container.Children.Length - 1; i >= 0; i--)
                 {
                     DocumentationSection section = container.Children[i] as DocumentationSection;
@@ -62,7 +62,7 @@ namespace IXTADOR.AM.Core.Documentation.Transactions
                         // If the read fails, the sections it already added are taken out again and
                         // nothing is recorded, so undo and redo have no sections to touch.
                         if (retValue)
-                            addedSections.Add(section);
+                            addedSections.Insert(0, section);
                         else
                             container.Remove(section);
                     }

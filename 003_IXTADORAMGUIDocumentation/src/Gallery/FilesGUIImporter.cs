@@ -175,7 +175,7 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
             if (filesToOverwrite == null)
                 return false;
 
-            FilesCoreFilteredCopy copy = new FilesCoreFilteredCopy(filePaths, filesToOverwrite, filesToOverwrite);
+            FilesCoreFilteredCopy copy = new FilesCoreFilteredCopy(filePaths, filesToOverwrite, fileFilters.ToArray());
             if (!copy.Copy(targetFolder.Location.ToOSString()))
                 return false;
 

@@ -120,7 +120,7 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery {
 					return;
 				foreach ( GalleryFolder childFolder in folder.FolderChildren ) {
 					// Submenus are skipped by label so repeated showings do not add duplicates.
-					if ( menu.Find( childFolder.Label ) != null )
+					if ( menu.Find( childFolder.Location.LastSegment ) != null )
 						continue;
 					IMenuManager subMenu = new GalleryMenuManager( childFolder, childFolder.Label, selection );
 					subMenu.Add( new ActionItem( GalleryFileAction.Empty ) );

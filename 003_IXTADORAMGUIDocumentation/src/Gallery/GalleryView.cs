@@ -217,8 +217,8 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
             // first.
             this.ViewSite.ActionBars.MenuManager.Add(new GroupMarkerItem("Edit", true));
 
-            // InsertBefore expects an "Edit" marker to already be in the toolbar; "New" is placed
-            // ahead of it.
+            // InsertBefore expects an "Edit" marker in the toolbar; "New" is placed ahead of it.
+            this.ViewSite.ActionBars.ToolBarManager.Add(new GroupMarkerItem("Edit", true));
             this.ViewSite.ActionBars.ToolBarManager.InsertBefore(
                     "Edit", new GroupMarkerItem("New", true));
 
@@ -416,9 +416,9 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
         {
             // Gallery root events may be raised off the UI thread, so the handler re-invokes
             // itself on the control's thread before it touches the controls.
-            if (this.InvokeRequired)
+            if (this.control.InvokeRequired)
             {
-                this.Invoke(new EventHandler<GalleryRootLocationChangedEventArgs>(
+                this.control.Invoke(new EventHandler<GalleryRootLocationChangedEventArgs>(
                         this.Instance_RootLocationChanged),
                         new object[] { sender, e });
                 return;
@@ -443,9 +443,9 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 
         void Instance_RootReloaded(object sender, EventArgs e)
         {
-            if (this.InvokeRequired)
+            if (this.control.InvokeRequired)
             {
-                this.Invoke(new EventHandler<EventArgs>(
+                this.control.Invoke(new EventHandler<EventArgs>(
                         this.Instance_RootReloaded),
                         new object[] { sender, e });
                 return;

@@ -66,9 +66,10 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 
 			try
 			{
-				// The file must be read before MapOldPathToNewPath, which walks its mappings.
+				// The file must be read before MapOldPathToNewPath, which walks its mappings; relative
+				// doclets are those exported beside it, in "Export Doclets".
 				mappingFile = new GalleryMappingFile(null, sourcePath);
-				mappingFile.Read();
+				mappingFile.Read(sourcePath.RemoveLastSegments(1).Append(GalleryRoot.DocletsFolderRelativePath));
 			} catch (Exception e)
 			{
 				DocumentationGuiPlugin.Log(e);

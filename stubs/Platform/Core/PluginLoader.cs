@@ -69,6 +69,9 @@ namespace IXTADOR.AM.Core.Runtime
                 string id = root.GetAttribute("id");
                 var resources = root.SelectNodes("resource").Cast<XmlElement>().ToDictionary(r => r.GetAttribute("key"), r => r.InnerText);
                 string state = System.IO.Path.Combine(workspaceFolder, ".metadata", ".plugins", id);
+                // As the product's installer does: a new state folder starts with the data shipped under the plug-in's "install" folder.
+                if (!Directory.Exists(state) && Directory.Exists(System.IO.Path.Combine(m.Key, "install")))
+                    CopyTree(System.IO.Path.Combine(m.Key, "install"), state);
                 Directory.CreateDirectory(state);
                 var descriptor = new PluginDescriptor(id, new Path(System.IO.Path.GetFullPath(m.Key)), new Path(System.IO.Path.GetFullPath(state)), resources);
                 Platform.PluginRegistry.Add(descriptor);
@@ -87,6 +90,15 @@ namespace IXTADOR.AM.Core.Runtime
             if (Started != null)
                 Started();
             return plugins.ToArray();
+        }
+
+        private static void CopyTree(string source, string target)
+        {
+            Directory.CreateDirectory(target);
+            foreach (string file in Directory.GetFiles(source))
+                File.Copy(file, System.IO.Path.Combine(target, System.IO.Path.GetFileName(file)));
+            foreach (string dir in Directory.GetDirectories(source))
+                CopyTree(dir, System.IO.Path.Combine(target, System.IO.Path.GetFileName(dir)));
         }
 
         private static IEnumerable<string> Requires(XmlElement manifest)

@@ -254,9 +254,13 @@ namespace IXTADOR.AM.Core.Runtime
             return dot < 0 ? propertyName : propertyName.Substring(0, dot);
         }
 
+        /// <summary>The name after "Prefix.Type." (it may hold dots, e.g. "SOX.*.Risks.Names");
+        /// with fewer dots, the part after the last one.</summary>
         public string GetPropertyName(string propertyName)
         {
-            int dot = propertyName.LastIndexOf('.');
+            int first = propertyName.IndexOf('.');
+            int dot = first < 0 ? -1 : propertyName.IndexOf('.', first + 1);
+            if (dot < 0) dot = propertyName.LastIndexOf('.');
             return dot < 0 ? propertyName : propertyName.Substring(dot + 1);
         }
 

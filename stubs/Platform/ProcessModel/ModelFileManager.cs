@@ -242,7 +242,12 @@ namespace IXTADOR.AM.Core.Resources.ProcessModel
     /// the objects inside it; the model root's children are the organisation units.</summary>
     internal class BPObjectTreeAdapter : TreeAdapter
     {
-        public override object GetParent(object element) { return ((BPObject)element).Parent; }
+        /// <summary>The model root and the diagrams are shown under their file.</summary>
+        public override object GetParent(object element)
+        {
+            BPObject o = (BPObject)element;
+            return o.Parent == null || o is BPD_Diagram ? (object)ModelFileManager.GetFile(o.Tree) : o.Parent;
+        }
 
         public override object[] GetChildren(object element)
         {

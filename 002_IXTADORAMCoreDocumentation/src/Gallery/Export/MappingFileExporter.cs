@@ -76,7 +76,7 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Export
 					tmpMappingFile.SetMapping(m.Type, new IXTADOR.AM.Core.Runtime.Path(pathMapping[m.Path.ToOSString()]));
 				}
 
-				tmpMappingFile.Save();
+				tmpMappingFile.Save(false, docletsDestination);
 			}
 			catch (Exception ex)
 			{

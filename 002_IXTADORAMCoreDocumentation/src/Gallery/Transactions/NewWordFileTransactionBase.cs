@@ -65,8 +65,9 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Transactions
                 if (templatePath != null && File.Exists(templatePath.ToOSString()))
                 {
                     // The new file takes the template's extension, so a path "Notes" with template
-                    // "Base.dotx" becomes "Notes.dotx".
-                    this.path = this.path.AddFileExtension(templatePath.FileExtension);
+                    // "Base.dotx" becomes "Notes.dotx"; only on the first run, a redo reuses the path.
+                    if (file == null)
+                        this.path = this.path.AddFileExtension(templatePath.FileExtension);
                     try
                     {
                         File.Copy(templatePath.ToOSString(), this.path.ToOSString());

@@ -487,21 +487,10 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery.GalleryActions {
 		}
 
 		private void ImportMappingFileToGallery(GalleryFolder parentFolder, string sourceFile) {
-			OpenFileDialog mopen = new OpenFileDialog();
-			mopen.Title = DocumentationGuiPlugin.Message.GetString("Action.ImportMappingFile.Title");
-			mopen.Filter = DocumentationGuiPlugin.Message.GetString("Action.ImportMappingFiles.Filter");
-			mopen.Multiselect = false;
-			mopen.RestoreDirectory = true;
-
-			if (mopen.ShowDialog() != DialogResult.OK) {
-				return;
-			}
-			string mpath = mopen.FileName;
 			// Mapped RTF files are placed in the doclets folder, or null is passed when there is
 			// none.
 			string rtffolder = ((GalleryRoot.DocletsFolder != null) ?
 					GalleryRoot.DocletsFolder.Location.ToOSString() : null);
-			// The second dialog's file is not passed to the importer; only sourceFile is imported.
 			new GuiMappingFileImporter(sourceFile, parentFolder, rtffolder).Import();
 			RefreshViewer();
 		}
@@ -547,9 +536,9 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery.GalleryActions {
 				return false;
 			}
 			string selectedPath = dialog.SelectedPath;
-			// The RTF files go to a "Doclets" subfolder of the chosen target folder.
+			// The RTF files go to an "Export Doclets" subfolder of the chosen target folder.
 			return new GuiMappingFileExporter(mappingFile, selectedPath,
-				new IXTADOR.AM.Core.Runtime.Path(selectedPath).Append("Doclets").ToOSString(), null).Export();
+				new IXTADOR.AM.Core.Runtime.Path(selectedPath).Append(GalleryRoot.DocletsFolderRelativePath).ToOSString(), null).Export();
 		}
 
 		private bool ExportFile(GalleryFile file) {

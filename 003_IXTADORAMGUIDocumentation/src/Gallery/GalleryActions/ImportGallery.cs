@@ -317,9 +317,10 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery.GalleryActions
             mappingFilesImporter = new GuiMappingFilesFolderImporter(
                 importMappingFilesPath.ToOSString(),
                 oldToNewFilePathMapping);
-            // The mapping files importer is always created and run with the same overwrite list,
-            // even when the mapping files folder was not found.
-            mappingFilesImporter.ImportNoUserInterface(filesToOverwrite);
+            // The mapping files importer runs with the same overwrite list when the mapping files
+            // folder was found.
+            if (Directory.Exists(importMappingFilesPath.ToOSString()))
+                mappingFilesImporter.ImportNoUserInterface(filesToOverwrite);
         }
 
         #endregion //Public methods

@@ -1,0 +1,407 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using IXTADOR.AM.Core.Resources;
+using IXTADOR.AM.Core.Resources.ProcessModel.BPObjects;
+using IXTADOR.AM.Core.Resources.ProcessModel.BPObjects.BPMN;
+using IXTADOR.AM.Core.Resources.Workspace;
+using IXTADOR.AM.GUI;
+using IXTADOR.AM.GUI.Actions;
+using IXTADOR.AM.GUI.Editors;
+using IXTADOR.AM.GUI.Layouts;
+using IXTADOR.AM.GUI.Plugin;
+using IXTADOR.AM.GUI.Viewers;
+using IXTADOR.AM.GUI.Views.Navigator;
+using IXTADOR.AM.SOXC;
+using IXTADOR.AM.SOXC.Actions;
+using IXTADOR.AM.SOXC.Editors;
+using IXTADOR.AM.SOXC.RiskControl;
+using IXTADOR.AM.SOXC.Views;
+using Xunit;
+using IOPath = System.IO.Path;
+using Action = System.Action;
+using HostAction = IXTADOR.AM.GUI.Actions.Action;
+
+namespace Tests
+{
+    /// <summary>The SOX view and the six catalogues (part 001), run as the host runs them: the view
+    /// from Window > Show View following the navigator selection, its toolbar actions and buttons,
+    /// File > New / Add existing, the catalogue editors, the navigator's object actions.</summary>
+    public class SoxJobsTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+        private static IProject Project { get { return ResourcesPlugin.Workspace.FindProject("Project"); } }
+        private static CommonLayout Layout { get { return GUIPlugin.Workbench.WorkbenchLayout; } }
+        private static ConfigManager Manager { get { return SOXPlugin.Manager; } }
+
+        public SoxJobsTests() { Assert.NotNull(TestPlatform.Workspace); }
+
+        private static IFile Write(string name, string text)
+        {
+            File.WriteAllText(IOPath.Combine(TestPlatform.ProjectFolder, name), text);
+            return Project.FindFile(name);
+        }
+
+        private static BPMNTree Model(string name)
+        {
+            IFile file = Write(name, "<model><department id=\"D1\" name=\"Sales\"><role id=\"R1\" name=\"Clerk\"/></department>" +
+                "<diagram id=\"1\" name=\"Orders\"><pool id=\"2\" name=\"Company\" units=\"D1\"><lane id=\"3\" name=\"Desk\" units=\"R1\">" +
+                "<task id=\"4\" name=\"Check order\"/></lane></pool></diagram></model>");
+            ResourcesPlugin.StructuredFileTypeManager.GetManager(file).Open(file, null);
+            return ModelFileManager.GetTree(file);
+        }
+
+        private static BPD_Base Find(BPMNTree tree, string id) { return (BPD_Base)tree.FindByID(id)[0]; }
+        private static string Text(BPMNTree tree) { return File.ReadAllText(ModelFileManager.GetFile(tree).URI); }
+        private static T Field<T>(object o, string name) { return (T)o.GetType().GetField(name, Any).GetValue(o); }
+        private static void Click(Control c) { typeof(Control).GetMethod("OnClick", Any).Invoke(c, new object[] { EventArgs.Empty }); }
+
+        private static SOXView View() { return (SOXView)Layout.ShowView("IXTADOR.AM.SOXC.Views.SOXView"); }
+
+        /// <summary>The user clicks into the navigator and selects the element there.</summary>
+        private static void Select(object element)
+        {
+            typeof(CommonLayout).GetMethod("SetActivePart", Any).Invoke(Layout, new object[] { ResourceNavigator.Instance });
+            ResourceNavigator.Instance.Viewer.Refresh();
+            ResourceNavigator.Instance.Viewer.Selection = new StructuredSelection(element);
+        }
+
+        private static void Run<T>(object element) where T : ObjectActionDelegate, new()
+        {
+            var action = new T();
+            typeof(ObjectActionDelegate).GetProperty("Part").SetValue(action, ResourceNavigator.Instance);
+            action.SelectionChanged(null, new StructuredSelection(element));
+            action.Run(null);
+        }
+
+        /// <summary>Presses a button of an editor control's tool bar.</summary>
+        private static void Press(Control control, string button)
+        {
+            var b = Field<ToolBarButton>(control, button);
+            typeof(ToolBar).GetMethod("OnButtonClick", Any).Invoke(b.Parent, new object[] { new ToolBarButtonClickEventArgs(b) });
+        }
+
+        /// <summary>Runs the job while a timer answers each modal dialog once (as DocumentationJobsTests).</summary>
+        private static void WithDialog(Action<Form> answer, Action job)
+        {
+            var seen = new System.Collections.Generic.HashSet<Form>();
+            Exception error = null;
+            using (var timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += delegate
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+                        if (!seen.Add(f))
+                            f.Close();
+                        else
+                            try { answer(f); } catch (Exception e) { error = e; f.Close(); }
+                };
+                timer.Start();
+                job();
+            }
+            if (error != null)
+                throw error;
+        }
+
+        private static void CheckAllAndOk(Form f)
+        {
+            foreach (ListView list in All(f).OfType<ListView>())
+                foreach (ListViewItem item in list.Items)
+                    item.Checked = true;
+            Click((Button)f.AcceptButton);
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> All(Control c)
+        {
+            foreach (Control child in c.Controls)
+            {
+                yield return child;
+                foreach (Control d in All(child))
+                    yield return d;
+            }
+        }
+
+        // ---- issue 10: the SOX view ----
+
+        [Fact]
+        public void SoxView_FollowsSelection_ConnectApplyReopenDisconnect_InModelFile()
+        {
+            BPMNTree tree = Model("view.model");
+            SOXView view = View();
+            var control = (SOXViewControl)view.Control;
+            var connect = Field<HostAction>(view, "connectAction");
+            var disconnect = Field<HostAction>(view, "disconnectAction");
+            foreach (string id in new[] { "1", "2", "3", "4" })
+            {
+                Select(Find(tree, id));
+                Assert.Same(Find(tree, id), ((SOXBag)control.SelectedObject).SOXedObject);
+                Assert.True(connect.Enabled && !disconnect.Enabled);
+            }
+            Select(tree.FindByID("D1")[0]);
+            Assert.False(connect.Enabled || disconnect.Enabled);
+
+            Select(Find(tree, "4"));
+            connect.Run();
+            Assert.Contains("name=\"SOXcBag\"", Text(tree));
+            Assert.Contains("hidden=\"true\"", Text(tree));
+            Assert.True(disconnect.Enabled && !connect.Enabled);
+
+            Field<TextBox>(control, "activityExplanation").Text = "Checks every order";
+            Field<TextBox>(control, "textBox_Signs").Text = "Boss";
+            Assert.True(Field<Button>(control, "Applybutton").Enabled);
+            Click(Field<Button>(control, "Applybutton"));
+            Assert.Contains("Checks every order", Text(tree));
+
+            IFile file = ModelFileManager.GetFile(tree);
+            var manager = ResourcesPlugin.StructuredFileTypeManager.GetManager(file);
+            manager.Close(file, null);
+            manager.Open(file, null);
+            tree = ModelFileManager.GetTree(file);
+            Select(Find(tree, "4"));
+            var bag = (SOXBag)control.SelectedObject;
+            Assert.True(bag.IsConnected);
+            Assert.Equal("Checks every order", bag.ActivityDefinition);
+            Assert.Equal("Boss", bag.Signs);
+
+            disconnect.Run();
+            Assert.DoesNotContain("SOXcBag", Text(tree));
+            Assert.True(connect.Enabled && !disconnect.Enabled);
+        }
+
+        [Fact]
+        public void SoxView_RaciRolesPickedThroughOrgPicker_AppliedIntoModel()
+        {
+            BPMNTree tree = Model("raci.model");
+            var control = (SOXViewControl)View().Control;
+            Select(Find(tree, "4"));
+            Field<HostAction>(View(), "connectAction").Run();
+            var bag = (SOXBag)control.SelectedObject;
+            bag.Changed = false;
+            string[] roles = { "Responsible", "Accountable", "Consulted", "KeepInformed", "Verifies", "Signs" };
+            foreach (string role in roles)
+                WithDialog(f => Click((Button)f.AcceptButton), () => Click(Field<Button>(control, "button_" + role + "_Choose")));
+            WithDialog(f => Click((Button)f.AcceptButton), () => Click(Field<Button>(control, "button1_Supportive")));
+            Assert.True(bag.Changed);
+            Assert.Equal(new[] { "Sales/Clerk" }, new[] { bag.Responsible, bag.Accountable, bag.Consulted, bag.Informed, bag.Verifies, bag.Signs, bag.Supportive }.Distinct());
+            Click(Field<Button>(control, "Applybutton"));
+            Assert.Equal(7, Text(tree).Split(new[] { "Sales/Clerk" }, StringSplitOptions.None).Length - 1);
+        }
+
+        [Fact]
+        public void SoxView_ProjectDefaultCatalogues_RisksAndControlPointsPicked_AppliedIntoModel()
+        {
+            var inherited = new ControlPoint { Name = "Four eyes" };
+            var standalone = new ControlPoint { Name = "Log review" };
+            IFile cps = Write("view.csoxcontrolpoints", ControlPoint.ToXml(new ControlPointBag(new ArrayList { inherited, standalone })));
+            var risk = new Risk(41, "Fraud", "Unapproved payment");
+            risk.ControlPoints.Add(inherited.Id);
+            IFile risks = Write("view.csoxrisks", Risk.ToXml(new RiskBag(new ArrayList { risk })));
+            BPMNTree tree = Model("risks.model");
+            var control = (SOXViewControl)View().Control;
+            Select(Find(tree, "4"));
+            Run<SetDefaultControlPointsFileAction>(cps);
+            Run<SetDefaultRiskFileAction>(risks);
+            try
+            {
+                Select(Find(tree, "3"));
+                Select(Find(tree, "4"));
+                Assert.Equal(new[] { "Fraud" }, Manager.Risks.list.Cast<Risk>().Select(r => r.RiskName));
+                Field<HostAction>(View(), "connectAction").Run();
+                var bag = (SOXBag)control.SelectedObject;
+
+                WithDialog(CheckAllAndOk, () => Click(Field<Button>(control, "risktreeAddRisk")));
+                Assert.Equal("41", ((RiskInstance)Assert.Single(bag.Risks)).ID);
+                WithDialog(CheckAllAndOk, () => Click(Field<Button>(control, "buttonEditControlPoints")));
+                Assert.Equal(new[] { standalone.Id }, bag.ControlPointsIds);
+                Click(Field<Button>(control, "Applybutton"));
+                Assert.Contains(standalone.Id, Text(tree));
+                Assert.Contains("&lt;ID&gt;41&lt;/ID&gt;", Text(tree));
+            }
+            finally
+            {
+                Run<RemoveDefaultRiskFileAction>(risks);
+                Run<RemoveDefaultControlPointsFileAction>(cps);
+            }
+            Assert.Null(Manager.ProjectDefaultRisks.GetDefault(Project));
+            Assert.DoesNotContain(Manager.Risks.list.Cast<Risk>(), r => r.RiskName == "Fraud");
+        }
+
+        [Fact]
+        public void SoxView_StatusTimer_SetsUnlicensedState()
+        {
+            SOXView old = View();
+            typeof(CommonLayout).GetMethod("CloseView", Any).Invoke(Layout, new object[] { old });
+            Manager.ProcessColor = Color.Green;
+            try
+            {
+                SOXView view = View();
+                var timer = Field<Timer>(view, "t");
+                for (int i = 0; i < 80 && timer.Enabled; i++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(100);
+                }
+                Assert.False(timer.Enabled);
+            }
+            finally
+            {
+                Color state = Manager.ProcessColor;
+                Manager.ProcessColor = Color.White;
+                Assert.Equal(Color.White, state);
+            }
+        }
+
+        // ---- issue 11: the six catalogues ----
+
+        private static IFile New(NewFile wizard, string name)
+        {
+            var file = (IFile)wizard.Create(Project.RootFolder, IOPath.Combine(TestPlatform.ProjectFolder, name));
+            Assert.True(File.Exists(file.URI));
+            return file;
+        }
+
+        private static void SelectCell(Control control, int row)
+        {
+            DataGridView grid = All(Field<XPTable.Models.Table>(control, "table1")).OfType<DataGridView>().First();
+            grid.ClearSelection();
+            grid.Rows[row].Cells[0].Selected = true;
+        }
+
+        [Fact]
+        public void NewCatalogueFiles_AreCreatedAndOpenInTheirOwnEditors()
+        {
+            var jobs = new Tuple<NewFile, string, Type>[]
+            {
+                Tuple.Create((NewFile)new AddRiskFile(), ".csoxrisks", typeof(RiskEditor)),
+                Tuple.Create((NewFile)new AddRatingFile(), ".csoxratings", typeof(RatingEditor)),
+                Tuple.Create((NewFile)new AddCriteriaFile(), ".csoxassertions", typeof(CriteriaEditor)),
+                Tuple.Create((NewFile)new AddCosoFile(), ".csoxcosos", typeof(CososEditor)),
+                Tuple.Create((NewFile)new AddControlPointFile(), ".csoxcontrolpoints", typeof(ControlPointEditor)),
+                Tuple.Create((NewFile)new AddTestPointFile(), ".csoxtests", typeof(TestPointEditor)),
+            };
+            foreach (var job in jobs)
+            {
+                IFile file = New(job.Item1, "new" + job.Item2);
+                Assert.Same(file, Project.FindFile("new" + job.Item2));
+                IEditor editor = Layout.ActiveEditor;
+                Assert.IsType(job.Item3, editor);
+                Assert.Equal(file.URI, ((FileEditorInput)editor.EditorInput).File.URI);
+                Layout.CloseEditor(editor, false);
+            }
+        }
+
+        [Fact]
+        public void AddExistingRiskFile_NavigatorShowsEntries_DoubleClickOpensRiskEditor()
+        {
+            string source = IOPath.Combine(IOPath.GetTempPath(), Guid.NewGuid().ToString("N") + ".csoxrisks");
+            File.WriteAllText(source, Risk.ToXml(new RiskBag(new ArrayList { new Risk(1, "Theft", "a"), new Risk(2, "Loss", "b") })));
+            MethodInfo add = typeof(AddExistingFile).GetMethod("Add", Any);
+            IFile file = null;
+            WithDialog(f => { }, () => file = (IFile)add.Invoke(new AddExistingRiskFile(), new object[] { Project.RootFolder, source, "Add" }));
+            Assert.True(File.Exists(IOPath.Combine(TestPlatform.ProjectFolder, IOPath.GetFileName(source))));
+
+            var viewer = ResourceNavigator.Instance.Viewer;
+            viewer.Refresh();
+            viewer.SetExpandedElement(file, true);
+            TreeNode node = Nodes(((TreeView)viewer.Control).Nodes).First(n => n.Tag == file);
+            Assert.Equal(new[] { "Theft", "Loss" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            Assert.True(node.Nodes.Cast<TreeNode>().All(n => n.Tag is Risk));
+
+            typeof(ResourceNavigator).GetMethod("OpenElement", Any).Invoke(ResourceNavigator.Instance, new object[] { file });
+            var editor = Assert.IsType<RiskEditor>(Layout.ActiveEditor);
+            Assert.Equal(2, Field<XPTable.Models.Table>(editor.Control, "table1").TableModel.Rows.Count());
+            Layout.CloseEditor(editor, false);
+        }
+
+        private static System.Collections.Generic.IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
+        {
+            foreach (TreeNode n in nodes)
+            {
+                yield return n;
+                foreach (TreeNode d in Nodes(n.Nodes))
+                    yield return d;
+            }
+        }
+
+        [Fact]
+        public void ControlPointEditor_AddEditRemoveSubPoint_SavedToFile()
+        {
+            IFile file = New(new AddControlPointFile(), "edit.csoxcontrolpoints");
+            var editor = Assert.IsType<ControlPointEditor>(Layout.ActiveEditor);
+            Control control = editor.Control;
+            Press(control, "toolBarButton1");
+            Press(control, "toolBarButton1");
+            var table = Field<XPTable.Models.Table>(control, "table1");
+            table.TableModel.Rows[0].Cells[0].Text = "Approval";
+            SelectCell(control, 1);
+            Press(control, "toolBarButton2");
+            SelectCell(control, 0);
+            Press(control, "toolBarButton3");
+            Assert.True(editor.IsDirty);
+            Layout.SaveEditor(editor, false);
+            Assert.False(editor.IsDirty);
+            Layout.CloseEditor(editor, false);
+
+            var point = (ControlPoint)Assert.Single(ControlPoint.FromXml(File.ReadAllText(file.URI)).Points);
+            Assert.Equal("Approval", point.Name);
+            Assert.Equal(point.Id, ((ControlPoint)Assert.Single(point.SubNotes)).ParentId);
+        }
+
+        [Fact]
+        public void GatedCatalogueEditors_DoNotWriteUnlicensed()
+        {
+            Assert.NotEqual(Color.Green, Manager.ProcessColor);
+            foreach (NewFile wizard in new NewFile[] { new AddRiskFile(), new AddRatingFile(), new AddCriteriaFile(), new AddCosoFile(), new AddTestPointFile() })
+            {
+                IFile file = New(wizard, "gated" + wizard.GetType().Name + ".x");
+                IEditor editor = Layout.ActiveEditor;
+                Press(editor.Control, "toolBarButton1");
+                Assert.True(editor.IsDirty);
+                Layout.SaveEditor(editor, false);
+                Assert.True(editor.IsDirty);
+                Assert.Equal("", File.ReadAllText(file.URI));
+                Layout.CloseEditor(editor, false);
+            }
+        }
+
+        [Fact]
+        public void SetAndRemoveDefault_MakeTheFileTheProjectCatalogue_UsedByViewToolbar()
+        {
+            SOXView view = View();
+            string state = SOXPlugin.Instance.StateLocation.ToOSString();
+            var jobs = new Tuple<string, Action<IFile>, Action<IFile>, Func<IFile>, string, string>[]
+            {
+                Tuple.Create(".csoxrisks", (Action<IFile>)(f => Run<SetDefaultRiskFileAction>(f)), (Action<IFile>)(f => Run<RemoveDefaultRiskFileAction>(f)), (Func<IFile>)(() => Manager.ProjectDefaultRisks.GetDefault(Project)), "editRisks", "Risks.csoxrisks"),
+                Tuple.Create(".csoxratings", (Action<IFile>)(f => Run<SetDefaultRatingFileAction>(f)), (Action<IFile>)(f => Run<RemoveDefaultRatingFileAction>(f)), (Func<IFile>)(() => Manager.ProjectDefaultRatings.GetDefault(Project)), "editEvaluations", "Ratings.csoxratings"),
+                Tuple.Create(".csoxassertions", (Action<IFile>)(f => Run<SetDefaultAssertionFileAction>(f)), (Action<IFile>)(f => Run<RemoveDefaultAssertionFileAction>(f)), (Func<IFile>)(() => Manager.ProjectDefaultAssertions.GetDefault(Project)), "editCriteria", "Assertions.csoxassertions"),
+                Tuple.Create(".csoxcosos", (Action<IFile>)(f => Run<SetDefaultCosoFileAction>(f)), (Action<IFile>)(f => Run<RemoveDefaultCosoFileAction>(f)), (Func<IFile>)(() => Manager.ProjectDefaultCoso.GetDefault(Project)), "editCosos", "COSO Attributes.csoxcosos"),
+                Tuple.Create(".csoxcontrolpoints", (Action<IFile>)(f => Run<SetDefaultControlPointsFileAction>(f)), (Action<IFile>)(f => Run<RemoveDefaultControlPointsFileAction>(f)), (Func<IFile>)(() => Manager.ProjectDefaultControlPoint.GetDefault(Project)), "editControlPoints", "ControlPoints.csoxcontrolpoints"),
+                Tuple.Create(".csoxtests", (Action<IFile>)(f => Run<SetDefaultTestFileAction>(f)), (Action<IFile>)(f => Run<RemoveDefaultTestFileAction>(f)), (Func<IFile>)(() => Manager.ProjectDefaulTestPoint.GetDefault(Project)), "EditTestPoints", "Tests.csoxtests"),
+            };
+            foreach (var job in jobs)
+            {
+                IFile file = Write("default" + job.Item1, "");
+                Select(file);
+                job.Item2(file);
+                Assert.Same(file, job.Item4());
+                Assert.Equal(file.URI, OpenFromToolbar(view, job.Item5));
+                job.Item3(file);
+                Assert.Null(job.Item4());
+                Assert.Equal(IOPath.Combine(state, job.Item6), OpenFromToolbar(view, job.Item5));
+            }
+        }
+
+        private static string OpenFromToolbar(SOXView view, string action)
+        {
+            Field<HostAction>(view, action).Run();
+            IEditor editor = Layout.ActiveEditor;
+            string uri = ((FileEditorInput)editor.EditorInput).File.URI;
+            Layout.CloseEditor(editor, false);
+            return uri;
+        }
+    }
+}
