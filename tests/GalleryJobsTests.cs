@@ -1,17 +1,24 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using IXTADOR.AM.Core.Documentation;
 using IXTADOR.AM.Core.Documentation.Gallery;
+using IXTADOR.AM.Core.Resources;
+using IXTADOR.AM.Core.Resources.Workspace;
 using IXTADOR.AM.Core.Runtime.Command;
+using IXTADOR.AM.GUI;
 using IXTADOR.AM.GUI.Actions;
 using IXTADOR.AM.GUI.Documentation;
 using IXTADOR.AM.GUI.Documentation.Gallery;
 using IXTADOR.AM.GUI.Documentation.Gallery.GalleryActions;
 using IXTADOR.AM.GUI.Documentation.Gallery.GalleryViewActions;
 using IXTADOR.AM.GUI.Plugin;
+using IXTADOR.AM.GUI.Editors;
+using IXTADOR.AM.GUI.Internal;
 using IXTADOR.AM.GUI.Viewers;
+using IXTADOR.AM.GUI.Views.Navigator;
 using Xunit;
 using Action = System.Action;
 using IOPath = System.IO.Path;
@@ -27,9 +34,15 @@ namespace Tests
 
         public GalleryJobsTests() { Assert.NotNull(TestPlatform.Workspace); }
 
+        private const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Instance;
         private static GalleryView ShowView() { return (GalleryView)GUIPlugin.Workbench.WorkbenchLayout.ShowView(GalleryView.Identifier); }
+        private static void Do(string method, object target) { target.GetType().GetMethod(method, Any).Invoke(target, new object[] { null, EventArgs.Empty }); }
+        private static string[] Files(GalleryFolder folder) { return folder.FileChildren.Select(f => f.Location.LastSegment).OrderBy(n => n).ToArray(); }
+        private static GalleryMapping Mapping(GalleryMappingFile file, string type) { return file.Mappings.Single(m => m.Type == type); }
+        private static string Os(GalleryElement e, string name) { return e.Location.Append(name).ToOSString(); }
+        private static string Temp(string prefix) { return Directory.CreateDirectory(IOPath.Combine(IOPath.GetTempPath(), prefix + Guid.NewGuid().ToString("N"))).FullName; }
 
-        /// <summary>A view action of the gallery view's tool bar or menus on a selected element.</summary>
+        /// <summary>A tool bar/menu action of the gallery view, or a manifest view or object action, on a selected element.</summary>
         private static void Run(GalleryViewActionBase action, object element)
         {
             action.UpdateState(new StructuredSelection(element));
@@ -37,17 +50,18 @@ namespace Tests
             action.Run();
         }
 
-        /// <summary>A manifest view action of the gallery view on a selected element.</summary>
-        private static void Run<T>(object element) where T : GalleryViewActionDelegate, new()
+        private static void Run<T>(object element) where T : IActionDelegate, new()
         {
             var action = new T();
-            typeof(ViewActionDelegate).GetProperty("View").SetValue(action, ShowView());
+            if (action is ViewActionDelegate)
+                typeof(ViewActionDelegate).GetProperty("View").SetValue(action, ShowView());
+            else
+                typeof(ObjectActionDelegate).GetProperty("Part").SetValue(action, ResourceNavigator.Instance);
             action.SelectionChanged(null, new StructuredSelection(element));
             action.Run(null);
         }
 
-        /// <summary>Runs the job while a timer answers each modal dialog once (a dialog still open at
-        /// the next tick is closed).</summary>
+        /// <summary>Runs the job while a timer answers each modal dialog once (one still open at the next tick is closed).</summary>
         private static void WithDialog(Action<Form> answer, Action job)
         {
             var seen = new System.Collections.Generic.HashSet<Form>();
@@ -69,7 +83,6 @@ namespace Tests
                 throw error;
         }
 
-
         private static T Find<T>(Control parent, Func<T, bool> test) where T : Control
         {
             foreach (Control c in parent.Controls)
@@ -81,7 +94,7 @@ namespace Tests
             return null;
         }
 
-        /// <summary>Answers a type dialog with the given type, or a file dialog with the given path.</summary>
+        /// <summary>Answers the type dialog with the type, a file or folder dialog with the path.</summary>
         private static void Answer(Form f, string type, string file)
         {
             if (f is DialogSelectType)
@@ -91,7 +104,7 @@ namespace Tests
                 Find<Button>(f, b => b.Text == "OK").PerformClick();
                 return;
             }
-            var owner = f.GetType().GetField("owner", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            var owner = f.GetType().GetField("owner", Any);
             var folders = owner == null ? null : owner.GetValue(f) as FolderBrowserDialog;
             if (folders != null)
             {
@@ -99,21 +112,44 @@ namespace Tests
                 f.DialogResult = DialogResult.OK;
                 return;
             }
-            if (MessageText(f) != null) throw new Exception("box: " + MessageText(f));
             Find<ComboBox>(f, c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
             Find<Button>(f, b => b.Text.Contains("Save") || b.Text.Contains("Open")).PerformClick();
         }
 
-        /// <summary>The text of a message box (Mono's message box form keeps it in a field).</summary>
+        /// <summary>The text of a message box (Mono's form keeps it in a field).</summary>
         private static string MessageText(Form f)
         {
-            var field = f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            var field = f.GetType().GetField("msgbox_text", Any);
             return field == null ? null : (string)field.GetValue(f);
         }
 
-        private static void Do(string privateMethod, object target)
+        /// <summary>A double click on the element in the gallery view's tree.</summary>
+        private static IEditor Open(GalleryView view, object element)
         {
-            target.GetType().GetMethod(privateMethod, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(target, new object[] { null, EventArgs.Empty });
+            view.Viewer.Selection = new StructuredSelection(element);
+            typeof(StructuredViewer).GetMethod("FireOpen", Any).Invoke(view.Viewer, null);
+            return GUIPlugin.Workbench.WorkbenchLayout.ActiveEditor;
+        }
+
+        /// <summary>Runs the item for the gallery file in the element's context sub-menu, as the navigator fills and shows it.</summary>
+        private static void RunMenuItem(object element, string menuPath, string fileName)
+        {
+            var menu = new MenuManager();
+            typeof(ObjectActionContributorManager).GetMethod("Contribute", Any).Invoke(ObjectActionContributorManager.Manager, new object[] { ResourceNavigator.Instance, menu, new StructuredSelection(element) });
+            var sub = (MenuManager)menu.FindMenuUsingPath(menuPath);
+            typeof(MenuManager).GetMethod("FireAboutToShow", Any).Invoke(sub, null);
+            sub.Items.OfType<ActionItem>().Single(i => i.Identifier == fileName).WrappedAction.Run();
+        }
+
+        /// <summary>Waits for the gallery watcher (it reports on a timer thread).</summary>
+        private static bool WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 50 && !condition(); i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(100);
+            }
+            return condition();
         }
 
         /// <summary>The one element the job adds to the list.</summary>
@@ -124,12 +160,6 @@ namespace Tests
             return items().Except(before).Single();
         }
 
-        private static string[] Files(GalleryFolder folder) { return folder.FileChildren.Select(f => f.Location.LastSegment).OrderBy(n => n).ToArray(); }
-
-        private static GalleryMapping Mapping(GalleryMappingFile file, string type) { return file.Mappings.Single(m => m.Type == type); }
-
-        private static string Os(GalleryElement e, string name) { return e.Location.Append(name).ToOSString(); }
-
         private static void Rename(GalleryView view, GalleryElement element, string label)
         {
             var edit = new TextCancelEventArgs(label);
@@ -139,7 +169,7 @@ namespace Tests
         }
 
         [Fact]
-        public void DefaultGallery_ShippedInStateFolder_SectionTemplateFromDefaultParts_ViewShowsIt()
+        public void DefaultGallery_ShippedInStateFolder_SectionTemplateFromDefaultParts_ViewFollowsDisk()
         {
             string library = IOPath.Combine(DocumentationPlugin.Instance.StateLocation.ToOSString(), "Library");
             Assert.Equal(library, Gallery.Location.ToOSString());
@@ -152,6 +182,12 @@ namespace Tests
             GalleryView view = ShowView();
             view.Viewer.Selection = new StructuredSelection(GalleryRoot.DefaultSectionFile);
             Assert.Same(GalleryRoot.DefaultSectionFile, ((IStructuredSelection)view.Viewer.Selection).FirstElement);
+
+            string outside = Os(GalleryRoot.ContentTemplatesFolder, "Outside.documentation");
+            File.WriteAllText(outside, "<documentation/>");
+            Assert.True(WaitFor(() => Files(GalleryRoot.ContentTemplatesFolder).Contains("Outside.documentation")));
+            File.Delete(outside);
+            Assert.True(WaitFor(() => !Files(GalleryRoot.ContentTemplatesFolder).Contains("Outside.documentation")));
         }
 
         [Fact]
@@ -223,7 +259,7 @@ namespace Tests
         [Fact]
         public void LicenceCheck_HeadFolderWithThreeItems_RefusesNewItemWithMessage()
         {
-            GalleryFolder head = GalleryRoot.ContentTemplatesFolder;
+            GalleryFolder head = GalleryRoot.ExportTemplatesFolder;
             int before = head.Children.Length;
             for (int i = before; i < 3; i++)
                 Run<NewFolder>(head);
@@ -247,8 +283,12 @@ namespace Tests
             Assert.True(File.Exists(activity));
             Assert.Equal(activity, Mapping(mappings, "Activity").Path.ToOSString());
             Assert.Contains("Activity doclet.rtf", File.ReadAllText(mappings.Location.ToOSString()));
-            string target = IOPath.Combine(IOPath.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(target);
+            var mappingEditor = Assert.IsType<MappingEditor>(Open(view, Mapping(mappings, "Activity")));
+            mappingEditor.RtfControl.RtfContents = @"{\rtf1 Activity text\par}";
+            mappingEditor.DoSave(null);
+            Assert.Contains("Activity text", File.ReadAllText(activity));
+            GUIPlugin.Workbench.WorkbenchLayout.CloseEditor(mappingEditor, false);
+            string target = Temp("export-");
             WithDialog(f => Answer(f, null, target), () => Run<Export>(mappings));
             string exported = IOPath.Combine(target, mappings.Location.LastSegment);
             Assert.True(File.Exists(IOPath.Combine(target, "Export Doclets", "Activity doclet.rtf")));
@@ -264,6 +304,17 @@ namespace Tests
             Assert.Equal(other, Mapping(mappings, "Pool").Path.ToOSString());
             Stack.Undo();
             Assert.Equal(activity, Mapping(mappings, "Pool").Path.ToOSString());
+
+            GalleryFile docletFile = null;
+            Assert.True(WaitFor(() => (docletFile = GalleryRoot.DocletsFolder.FileChildren.FirstOrDefault(f => f.Location.ToOSString() == activity)) != null));
+            string offered = null;
+            WithDialog(f => { offered = f.GetType().Name; Find<Button>(f, b => b.Text == "OK").PerformClick(); }, () => Rename(view, docletFile, "Renamed"));
+            Assert.Equal("ListSelectionDialog", offered);
+            Assert.Equal(Os(GalleryRoot.DocletsFolder, "Renamed.rtf"), Mapping(mappings, "Pool").Path.ToOSString());
+            Assert.Contains("Renamed.rtf", File.ReadAllText(mappings.Location.ToOSString()));
+            Stack.Undo();
+            Assert.Equal(activity, Mapping(mappings, "Pool").Path.ToOSString());
+            Assert.True(File.Exists(activity));
 
             Run<RemoveItem>(Mapping(mappings, "Pool"));
             Assert.DoesNotContain("\"Pool\"", File.ReadAllText(mappings.Location.ToOSString()));
@@ -296,13 +347,11 @@ namespace Tests
             Assert.Equal(File.ReadAllText(source), File.ReadAllText(imported));
             Assert.Contains(IOPath.GetFileName(source), Files(sections));
 
-            string target = IOPath.Combine(IOPath.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(target);
+            string target = Temp("export-");
             WithDialog(f => Answer(f, null, target), () => Run<Export>(sections));
             Assert.Single(Directory.GetFiles(target, IOPath.GetFileName(source), SearchOption.AllDirectories));
 
-            target = IOPath.Combine(IOPath.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(target);
+            target = Temp("export-");
             WithDialog(f => Answer(f, null, target), () => Run<ExportGallery>(Gallery));
             Assert.True(File.Exists(IOPath.Combine(target, "Default Parts", "Section.rtf")));
             Assert.True(File.Exists(IOPath.Combine(target, "Section Templates", IOPath.GetFileName(source))));
@@ -315,6 +364,169 @@ namespace Tests
                 WithDialog(f => { shown = MessageText(f); f.Close(); }, import);
                 Assert.False(string.IsNullOrEmpty(shown));
             }
+        }
+            [Fact]
+        public void DoubleClickRtf_OpensRTFEditor_EditSaved()
+        {
+            GalleryView view = ShowView();
+            GalleryFile doclet = Added(() => GalleryRoot.DocletsFolder.FileChildren, () => Run(new NewDoclet(view), GalleryRoot.DocletsFolder));
+            var editor = Assert.IsType<RTFEditor>(Open(view, doclet));
+            editor.RtfControl.RtfContents = @"{\rtf1 Edited doclet\par}";
+            editor.DoSave(null);
+            Assert.Contains("Edited doclet", File.ReadAllText(doclet.Location.ToOSString()));
+            GUIPlugin.Workbench.WorkbenchLayout.CloseEditor(editor, false);
+            Stack.Undo();
+            Assert.False(File.Exists(doclet.Location.ToOSString()));
+        }
+
+        [Fact]
+        public void PreferencesGalleryFolder_MoveReloadsFromNewPlace_ErrorState_SetDefaultBringsItBack()
+        {
+            GalleryView view = ShowView();
+            string home = Gallery.Location.ToOSString();
+            var page = new IXTADOR.AM.GUI.Documentation.Preferences.PreferencesPage();
+            Action<string> call = m => typeof(IXTADOR.AM.GUI.AbstractPreferencePage).GetMethod(m, Any).Invoke(page, null);
+            Func<bool> inError = () => (bool)typeof(GalleryView).GetField("inError", Any).GetValue(view);
+            call("LoadFromPreferences");
+            string moved = Temp("gallery-");
+            try
+            {
+                WithDialog(f => Answer(f, null, moved), () => Do("buttonBrowse_Click", page.Control));
+                call("SaveToPreferences");
+                Assert.Equal(moved, Gallery.Location.ToOSString());
+                Assert.True(Directory.Exists(IOPath.Combine(moved, "Export Doclets")));
+                Assert.Empty(GalleryRoot.DefaultsFolder.Children);
+                Assert.False(inError());
+
+                string blocked = IOPath.Combine(moved, "file");
+                File.WriteAllText(blocked, "");
+                Find<TextBox>(page.Control, t => true).Text = IOPath.Combine(blocked, "Library");
+                call("SaveToPreferences");
+                Assert.False(Gallery.ExistsOnDisk);
+                Assert.True(inError());
+            }
+            finally
+            {
+                Do("buttonSetDefault_Click", page.Control);
+                call("SaveToPreferences");
+            }
+            Assert.Equal(home, Gallery.Location.ToOSString());
+            Assert.False(inError());
+            Assert.Equal(new[] { "Doclet.rtf", "Mapper File.mapping", "Section.rtf" }, Files(GalleryRoot.DefaultsFolder));
+        }
+            [Fact]
+        public void ExportSectionAndFileToGallery_NewFromGalleryMenus_NewDocumentationFromContentTemplate()
+        {
+            IProject project = ResourcesPlugin.Workspace.FindProject("Project");
+            string uri = IOPath.Combine(TestPlatform.ProjectFolder, "Guide.documentation");
+            var file = (IFile)new AddDocumentationFile().Create(project.RootFolder, uri);
+            GUIPlugin.Workbench.WorkbenchLayout.OpenEditor(new FileEditorInput(file), "IXTADOR.AM.GUI.Documentation.DocumentationFileEditor");
+            DocumentationRoot root = DocumentationFileManager.GetRoot(file);
+            var section = new DocumentationSection("Scope", @"{\rtf1 Scope text\par}");
+            root.Add(section);
+
+            Run<ExportSectionToGallery>(section);
+            string sectionTemplate = Os(GalleryRoot.SectionTemplatesFolder, "Scope.rtf");
+            Assert.Contains("Scope text", File.ReadAllText(sectionTemplate));
+            Run<ExportContentToGallery>(section);
+            Assert.Same(root, section.Root);
+            string content = Os(GalleryRoot.ContentTemplatesFolder, "Scope.documentation");
+            Assert.Contains("Scope", File.ReadAllText(content));
+            Run<ExportDocumentationFileAsContentTemplate>(file);
+            string fileTemplate = Os(GalleryRoot.ContentTemplatesFolder, "Guide.documentation");
+            Assert.True(File.Exists(fileTemplate));
+            Run<Refresh>(Gallery);
+
+            RunMenuItem(file, "New/SectionMenu", "Scope.rtf");
+            Assert.Equal(2, root.Children.Length);
+            Assert.Contains("Scope text", ((DocumentationSection)root.Children[1]).Description);
+            RunMenuItem(file, "New/ContentMenu", "Scope.documentation");
+            Assert.Equal(3, root.Children.Length);
+
+            RunMenuItem(project, "New/ContentCollection", "Guide.documentation");
+            string created = IOPath.Combine(TestPlatform.ProjectFolder, "Guide (2).documentation");
+            Assert.True(File.Exists(created), string.Join(",", Directory.GetFiles(TestPlatform.ProjectFolder)));
+            Assert.Contains("Scope", File.ReadAllText(created));
+
+            foreach (string f in new[] { sectionTemplate, content, fileTemplate })
+                File.Delete(f);
+            Run<Refresh>(Gallery);
+            Assert.DoesNotContain("Scope.rtf", Files(GalleryRoot.SectionTemplatesFolder));
+        }
+            [Fact]
+        public void CopyPaste_CutPaste_IntoGalleryFolder()
+        {
+            GalleryView view = ShowView();
+            GalleryFolder head = GalleryRoot.SectionTemplatesFolder;
+            GalleryFolder folder = Added(() => head.FolderChildren, () => Run<NewFolder>(head));
+            GalleryFile file = Added(() => head.FileChildren, () => Run(new NewSectionTemplate(view), head));
+            string name = file.Location.LastSegment;
+            try
+            {
+                Run(new CopyActionHandler(view), file);
+                Run(new PasteActionHandler(view), folder);
+                Assert.True(File.Exists(Os(folder, name)));
+                Assert.True(File.Exists(file.Location.ToOSString()));
+                File.Delete(Os(folder, name));
+                Run<Refresh>(Gallery);
+
+                file = GalleryRoot.SectionTemplatesFolder.FileChildren.Single(f => f.Location.LastSegment == name);
+                folder = GalleryRoot.SectionTemplatesFolder.FolderChildren.Single(f => f.Location.Equals(folder.Location));
+                Run(new CutActionHandler(view), file);
+                Run(new PasteActionHandler(view), folder);
+                Assert.True(File.Exists(Os(folder, name)));
+                Assert.False(File.Exists(file.Location.ToOSString()));
+            }
+            finally
+            {
+                Directory.Delete(folder.Location.ToOSString(), true);
+                File.Delete(file.Location.ToOSString());
+                Run<Refresh>(Gallery);
+            }
+        }
+            [Fact]
+        public void NewProjectData_EditProjectData_PickModelObjectsAndMappingFile()
+        {
+            IProject project = ResourcesPlugin.Workspace.FindProject("Project");
+            File.WriteAllText(IOPath.Combine(TestPlatform.ProjectFolder, "data.model"), "<model><diagram id=\"1\" name=\"Orders\"><pool id=\"2\" name=\"Company\">" +
+                "<lane id=\"3\" name=\"Desk\"><task id=\"4\" name=\"Check order\"/></lane></pool></diagram></model>");
+            IFile model = project.FindFile("data.model");
+            ResourcesPlugin.StructuredFileTypeManager.GetManager(model).Open(model, null);
+            var file = (IFile)new AddDocumentationFile().Create(project.RootFolder, IOPath.Combine(TestPlatform.ProjectFolder, "data.documentation"));
+            GUIPlugin.Workbench.WorkbenchLayout.OpenEditor(new FileEditorInput(file), "IXTADOR.AM.GUI.Documentation.DocumentationFileEditor");
+            GalleryMappingFile mappings = Added(() => GalleryRoot.MappingFilesFolder.MappingFiles, () => Run(new NewMappingFile(ShowView()), GalleryRoot.MappingFilesFolder));
+            Action<Form, string> check = (f, label) =>
+            {
+                TreeView tree = Find<TreeView>(f, t => true);
+                for (int i = 0; i < 6; i++)
+                    foreach (TreeNode n in Nodes(tree.Nodes))
+                        n.Expand();
+                foreach (TreeNode n in Nodes(tree.Nodes))
+                    n.Checked = n.Text == label && Within(n, "data");
+                Find<ComboBox>(f, c => true).SelectedIndex = Array.IndexOf(GalleryRoot.MappingFilesFolder.MappingFiles, mappings);
+                Find<Button>(f, b => b.DialogResult == DialogResult.OK).PerformClick();
+            };
+            try
+            {
+                WithDialog(f => check(f, "Check order"), () => Run<NewProjectData>(file));
+                var data = DocumentationFileManager.GetRoot(file).Children.OfType<DocumentationProjectData>().Single();
+                Assert.Same(mappings, data.MappingFile);
+                Assert.Equal("Check order", Assert.Single(data.Objects).ToString());
+                WithDialog(f => check(f, "Desk"), () => Run<EditProjectData>(data));
+                Assert.Equal("Desk", Assert.Single(data.Objects).ToString());
+            }
+            finally
+            {
+                File.Delete(mappings.Location.ToOSString());
+                Run<Refresh>(Gallery);
+            }
+        }
+
+        private static bool Within(TreeNode n, string file) { return n != null && (n.Text.StartsWith(file) || Within(n.Parent, file)); }
+
+        private static System.Collections.Generic.IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
+        {
+            return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes))).ToArray();
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -170,6 +171,8 @@ namespace Tests
             disconnect.Run();
             Assert.DoesNotContain("SOXcBag", Text(tree));
             Assert.True(connect.Enabled && !disconnect.Enabled);
+            connect.Run();
+            Assert.Contains("name=\"SOXcBag\"", Text(tree));
         }
 
         [Fact]
@@ -183,9 +186,11 @@ namespace Tests
             bag.Changed = false;
             string[] roles = { "Responsible", "Accountable", "Consulted", "KeepInformed", "Verifies", "Signs" };
             foreach (string role in roles)
+            {
                 WithDialog(f => Click((Button)f.AcceptButton), () => Click(Field<Button>(control, "button_" + role + "_Choose")));
+                Assert.True(bag.Changed);
+            }
             WithDialog(f => Click((Button)f.AcceptButton), () => Click(Field<Button>(control, "button1_Supportive")));
-            Assert.True(bag.Changed);
             Assert.Equal(new[] { "Sales/Clerk" }, new[] { bag.Responsible, bag.Accountable, bag.Consulted, bag.Informed, bag.Verifies, bag.Signs, bag.Supportive }.Distinct());
             Click(Field<Button>(control, "Applybutton"));
             Assert.Equal(7, Text(tree).Split(new[] { "Sales/Clerk" }, StringSplitOptions.None).Length - 1);
@@ -228,6 +233,37 @@ namespace Tests
             }
             Assert.Null(Manager.ProjectDefaultRisks.GetDefault(Project));
             Assert.DoesNotContain(Manager.Risks.list.Cast<Risk>(), r => r.RiskName == "Fraud");
+            Assert.Contains(Manager.Risks.list.Cast<Risk>(), r => r.RiskName == "Risk 0");
+        }
+
+        [Fact]
+        public void SoxView_PropertyGrid_RatingFromCatalogueAndEvaluation_AppliedIntoModel()
+        {
+            IFile ratings = Write("grid.csoxratings", Rating.ToXml(new RatingBag(new ArrayList { new Rating("Effective", "a"), new Rating("Weak", "b") })));
+            BPMNTree tree = Model("grid.model");
+            var control = (SOXViewControl)View().Control;
+            Select(Find(tree, "2"));
+            Run<SetDefaultRatingFileAction>(ratings);
+            try
+            {
+                Field<HostAction>(View(), "connectAction").Run();
+                PropertyGrid grid = control.PropertyGrid;
+                var bag = (SOXBag)grid.SelectedObject;
+                PropertyDescriptor rating = TypeDescriptor.GetProperties(bag)["ActualComplianceRating"];
+                Assert.Equal(new[] { "Effective", "Weak" }, rating.Converter.GetStandardValues(null).Cast<string>());
+                bag.Changed = false;
+                rating.SetValue(bag, "Weak");
+                TypeDescriptor.GetProperties(bag)["Evaluation"].SetValue(bag, 7);
+                typeof(PropertyGrid).GetMethod("OnPropertyValueChanged", Any).Invoke(grid, new object[] { new PropertyValueChangedEventArgs(grid.SelectedGridItem, null) });
+                Assert.True(bag.Changed);
+                Click(Field<Button>(control, "Applybutton"));
+                Assert.Contains("&gt;Weak&lt;", Text(tree));
+                Assert.Contains("&lt;Evaluation&gt;7&lt;", Text(tree));
+            }
+            finally
+            {
+                Run<RemoveDefaultRatingFileAction>(ratings);
+            }
         }
 
         [Fact]
@@ -268,6 +304,7 @@ namespace Tests
         {
             DataGridView grid = All(Field<XPTable.Models.Table>(control, "table1")).OfType<DataGridView>().First();
             grid.ClearSelection();
+            grid.CurrentCell = grid.Rows[row].Cells[0];
             grid.Rows[row].Cells[0].Selected = true;
         }
 
@@ -352,12 +389,31 @@ namespace Tests
         }
 
         [Fact]
+        public void TestEditor_ShowsDocumentation_SelectingIsNoEdit_AddSubTest()
+        {
+            var note = new StructuredNote { Name = "Walkthrough", Documentation = Manager.base64Encode(@"{\rtf1\ansi Steps to follow\par}") };
+            IFile file = Write("walk.csoxtests", StructuredNote.ToXml(new StructuredNoteBag(new ArrayList { note })));
+            typeof(ResourceNavigator).GetMethod("OpenElement", Any).Invoke(ResourceNavigator.Instance, new object[] { file });
+            var editor = Assert.IsType<TestPointEditor>(Layout.ActiveEditor);
+            SelectCell(editor.Control, 0);
+            Assert.Contains("Steps to follow", Field<RichTextBox>(editor.Control, "richTextBox1").Text);
+            Assert.False(editor.IsDirty);
+            Press(editor.Control, "toolBarButton3");
+            Assert.True(editor.IsDirty);
+            var read = (StructuredNote)Assert.Single(Manager.WeaknessPoints.Notes);
+            Assert.Equal(read.Id, ((StructuredNote)Assert.Single(read.SubNotes)).ParentId);
+            Layout.CloseEditor(editor, false);
+        }
+
+        [Fact]
         public void GatedCatalogueEditors_DoNotWriteUnlicensed()
         {
             Assert.NotEqual(Color.Green, Manager.ProcessColor);
-            foreach (NewFile wizard in new NewFile[] { new AddRiskFile(), new AddRatingFile(), new AddCriteriaFile(), new AddCosoFile(), new AddTestPointFile() })
+            var wizards = new NewFile[] { new AddRiskFile(), new AddRatingFile(), new AddCriteriaFile(), new AddCosoFile(), new AddTestPointFile() };
+            var extensions = new[] { ".csoxrisks", ".csoxratings", ".csoxassertions", ".csoxcosos", ".csoxtests" };
+            for (int i = 0; i < wizards.Length; i++)
             {
-                IFile file = New(wizard, "gated" + wizard.GetType().Name + ".x");
+                IFile file = New(wizards[i], "gated" + extensions[i]);
                 IEditor editor = Layout.ActiveEditor;
                 Press(editor.Control, "toolBarButton1");
                 Assert.True(editor.IsDirty);

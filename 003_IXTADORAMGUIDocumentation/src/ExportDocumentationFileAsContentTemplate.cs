@@ -55,7 +55,7 @@ namespace IXTADOR.AM.GUI.Documentation
 				existingNames[i] = existingFiles[i].Location.LastSegment;
 			}
 
-			string galleryName = file.Name;
+			string galleryName = file.Name + ".documentation";
 			// The target name is made unique against the existing template names so the copy does
 			// not collide.
 			galleryName = IXTADOR.AM.Core.Runtime.NumberedName.WindowsFile.GetName(galleryName, existingNames);

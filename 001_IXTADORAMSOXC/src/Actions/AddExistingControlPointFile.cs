@@ -11,11 +11,11 @@ namespace IXTADOR.AM.SOXC.Actions
 	public class AddExistingControlPointFile : AddExistingFile
 	{
         /// <summary>
-        /// The filter limits the dialog to control point files; the error text reuses the target
-        /// file message key.
+        /// The filter limits the dialog to control point files, with the control point file error
+        /// text.
         /// </summary>
         public AddExistingControlPointFile()
-            : base(SOXPlugin.Instance.GetResourceString("Act.ControlPointsFile.Filter"), SOXPlugin.Message.GetString("AddExistingTargetFile.ErrorMessage"))
+            : base(SOXPlugin.Instance.GetResourceString("Act.ControlPointsFile.Filter"), SOXPlugin.Message.GetString("AddExistingControlPointFile.ErrorMessage"))
         { }
 	}
 }

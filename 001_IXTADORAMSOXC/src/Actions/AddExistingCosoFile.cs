@@ -12,11 +12,10 @@ namespace IXTADOR.AM.SOXC.Actions
 	public class AddExistingCosoFile : AddExistingFile
 	{
         /// <summary>
-        /// The filter limits the file dialog to COSO files; the error text passed here is the risk
-        /// file message.
+        /// The filter limits the file dialog to COSO files, with the COSO file error text.
         /// </summary>
         public AddExistingCosoFile()
-            : base(SOXPlugin.Instance.GetResourceString("Act.CosoFile.Filter"), SOXPlugin.Message.GetString("AddExistingRiskFile.ErrorMessage"))
+            : base(SOXPlugin.Instance.GetResourceString("Act.CosoFile.Filter"), SOXPlugin.Message.GetString("AddExistingCosoFile.ErrorMessage"))
         { }
 	}
 }

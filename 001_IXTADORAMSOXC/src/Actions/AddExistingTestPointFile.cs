@@ -11,11 +11,10 @@ namespace IXTADOR.AM.SOXC.Actions
 	public class AddExistingTestPointFile : AddExistingFile
 	{
         /// <summary>
-        /// The filter limits the dialog to test point files; the error text reuses the target file
-        /// message key.
+        /// The filter limits the dialog to test point files, with the test point file error text.
         /// </summary>
         public AddExistingTestPointFile()
-            : base(SOXPlugin.Instance.GetResourceString("Act.TestPointsFile.Filter"), SOXPlugin.Message.GetString("AddExistingTargetFile.ErrorMessage"))
+            : base(SOXPlugin.Instance.GetResourceString("Act.TestPointsFile.Filter"), SOXPlugin.Message.GetString("AddExistingTestPointFile.ErrorMessage"))
         { }
 	}
 }

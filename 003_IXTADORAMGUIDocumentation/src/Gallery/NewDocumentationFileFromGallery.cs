@@ -61,7 +61,7 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery {
 			IFile[] files = folder.Files;
 			string[] names = new string[ files.Length ];
 			for(int i = 0, n = files.Length; i < n; ++i)
-				names[i] = System.IO.Path.GetFileNameWithoutExtension( files[i].Name );
+				names[i] = files[i].Name;
 			
 			// Existing file names in the folder are passed so the numbered name does not clash,
 			// for example "Intro" becoming a numbered variant when "Intro" already exists.
