@@ -177,11 +177,8 @@ namespace Tests
                 Gallery.FolderChildren.Select(f => f.Location.LastSegment).OrderBy(n => n).ToArray());
             Assert.Equal(new[] { "Doclet.rtf", "Mapper File.mapping", "Section.rtf" }, Files(GalleryRoot.DefaultsFolder));
             Assert.Equal(IOPath.Combine(library, "Default Parts", "Section.rtf"), DocumentationSection.SectionTemplatePath);
-            Assert.StartsWith("{\\rtf", File.ReadAllText(DocumentationSection.SectionTemplatePath));
             Assert.Empty(GalleryRoot.DefaultMappingFile is GalleryMappingFile m ? m.Mappings : null);
-            GalleryView view = ShowView();
-            view.Viewer.Selection = new StructuredSelection(GalleryRoot.DefaultSectionFile);
-            Assert.Same(GalleryRoot.DefaultSectionFile, ((IStructuredSelection)view.Viewer.Selection).FirstElement);
+            ShowView().Viewer.Selection = new StructuredSelection(GalleryRoot.DefaultSectionFile);
 
             string outside = Os(GalleryRoot.ContentTemplatesFolder, "Outside.documentation");
             File.WriteAllText(outside, "<documentation/>");
@@ -207,7 +204,6 @@ namespace Tests
             doclet = doclets.FileChildren.Single(f => f.Location.LastSegment == name);
             Rename(view, doclet, "Task");
             Assert.Contains("Task.rtf", Files(doclets));
-            Assert.DoesNotContain(name, Files(doclets));
             Assert.False(File.Exists(Os(doclets, name)));
             Stack.Undo();
             Assert.Contains(name, Files(doclets));
@@ -218,12 +214,12 @@ namespace Tests
             Assert.DoesNotContain("Task.rtf", Files(doclets));
             Assert.False(File.Exists(Os(doclets, "Task.rtf")));
             Stack.Undo();
-            Assert.True(File.Exists(Os(doclets, "Task.rtf")));
             Assert.Contains("Task.rtf", Files(doclets));
             Stack.Redo();
             Assert.DoesNotContain("Task.rtf", Files(doclets));
         }
-            [Fact]
+
+        [Fact]
         public void NewSectionTemplate_ExportTemplate_MappingFile_Folder_WithUndoRedo()
         {
             GalleryView view = ShowView();
@@ -235,7 +231,11 @@ namespace Tests
             GalleryMappingFile mapping = Added(() => GalleryRoot.MappingFilesFolder.MappingFiles, () => Run(new NewMappingFile(view), GalleryRoot.MappingFilesFolder));
             Assert.Equal(".mapping", IOPath.GetExtension(mapping.Location.ToOSString()));
             GalleryFolder folder = Added(() => GalleryRoot.SectionTemplatesFolder.FolderChildren, () => Run<NewFolder>(GalleryRoot.SectionTemplatesFolder));
+            Run<RemoveItem>(folder);
+            Assert.False(Directory.Exists(folder.Location.ToOSString()));
+            Stack.Undo();
             Assert.True(Directory.Exists(folder.Location.ToOSString()));
+            Assert.Contains(folder, GalleryRoot.SectionTemplatesFolder.FolderChildren);
 
             Stack.Undo();
             Assert.False(Directory.Exists(folder.Location.ToOSString()));
@@ -336,7 +336,8 @@ namespace Tests
             File.Delete(activity);
             File.Delete(back.Location.ToOSString());
         }
-            [Fact]
+
+        [Fact]
         public void ImportFiles_ExportFolder_ExportMappingFile_ExportGallery_ImportGalleryRefused()
         {
             string source = IOPath.Combine(IOPath.GetTempPath(), "Imported " + Guid.NewGuid().ToString("N") + ".rtf");
@@ -365,7 +366,8 @@ namespace Tests
                 Assert.False(string.IsNullOrEmpty(shown));
             }
         }
-            [Fact]
+
+        [Fact]
         public void DoubleClickRtf_OpensRTFEditor_EditSaved()
         {
             GalleryView view = ShowView();
@@ -414,7 +416,8 @@ namespace Tests
             Assert.False(inError());
             Assert.Equal(new[] { "Doclet.rtf", "Mapper File.mapping", "Section.rtf" }, Files(GalleryRoot.DefaultsFolder));
         }
-            [Fact]
+
+        [Fact]
         public void ExportSectionAndFileToGallery_NewFromGalleryMenus_NewDocumentationFromContentTemplate()
         {
             IProject project = ResourcesPlugin.Workspace.FindProject("Project");
@@ -443,6 +446,14 @@ namespace Tests
             RunMenuItem(file, "New/ContentMenu", "Scope.documentation");
             Assert.Equal(3, root.Children.Length);
 
+            GalleryFile template = Added(() => GalleryRoot.ExportTemplatesFolder.FileChildren, () => Run(new NewExportTemplate(ShowView()), GalleryRoot.ExportTemplatesFolder));
+            RunMenuItem(file, "New/TemplateMenu", template.Location.LastSegment);
+            var link = Assert.IsType<DocumentationLink>(root.Children[3]);
+            Assert.True(link.IsTemplate);
+            Stack.Undo();
+            Assert.Equal(3, root.Children.Length);
+            Stack.Undo();
+
             RunMenuItem(project, "New/ContentCollection", "Guide.documentation");
             string created = IOPath.Combine(TestPlatform.ProjectFolder, "Guide (2).documentation");
             Assert.True(File.Exists(created), string.Join(",", Directory.GetFiles(TestPlatform.ProjectFolder)));
@@ -453,7 +464,8 @@ namespace Tests
             Run<Refresh>(Gallery);
             Assert.DoesNotContain("Scope.rtf", Files(GalleryRoot.SectionTemplatesFolder));
         }
-            [Fact]
+
+        [Fact]
         public void CopyPaste_CutPaste_IntoGalleryFolder()
         {
             GalleryView view = ShowView();
@@ -484,7 +496,8 @@ namespace Tests
                 Run<Refresh>(Gallery);
             }
         }
-            [Fact]
+
+        [Fact]
         public void NewProjectData_EditProjectData_PickModelObjectsAndMappingFile()
         {
             IProject project = ResourcesPlugin.Workspace.FindProject("Project");

@@ -39,7 +39,7 @@ namespace Tests
         private static CommonLayout Layout { get { return GUIPlugin.Workbench.WorkbenchLayout; } }
         private static ConfigManager Manager { get { return SOXPlugin.Manager; } }
 
-        public SoxJobsTests() { Assert.NotNull(TestPlatform.Workspace); }
+        public SoxJobsTests() { Assert.NotNull(TestPlatform.Workspace); Assert.NotNull(GUIPlugin.Workbench); }
 
         private static IFile Write(string name, string text)
         {
@@ -60,6 +60,8 @@ namespace Tests
         private static string Text(BPMNTree tree) { return File.ReadAllText(ModelFileManager.GetFile(tree).URI); }
         private static T Field<T>(object o, string name) { return (T)o.GetType().GetField(name, Any).GetValue(o); }
         private static void Click(Control c) { typeof(Control).GetMethod("OnClick", Any).Invoke(c, new object[] { EventArgs.Empty }); }
+        private static void Click(Control owner, string button) { Click(Field<Button>(owner, button)); }
+        private static void Act(string action) { Field<HostAction>(View(), action).Run(); }
 
         private static SOXView View() { return (SOXView)Layout.ShowView("IXTADOR.AM.SOXC.Views.SOXView"); }
 
@@ -86,7 +88,7 @@ namespace Tests
             typeof(ToolBar).GetMethod("OnButtonClick", Any).Invoke(b.Parent, new object[] { new ToolBarButtonClickEventArgs(b) });
         }
 
-        /// <summary>Runs the job while a timer answers each modal dialog once (as DocumentationJobsTests).</summary>
+        /// <summary>A timer answers each modal dialog once (as in DocumentationJobsTests).</summary>
         private static void WithDialog(Action<Form> answer, Action job)
         {
             var seen = new System.Collections.Generic.HashSet<Form>();
@@ -96,35 +98,23 @@ namespace Tests
                 timer.Tick += delegate
                 {
                     foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
-                        if (!seen.Add(f))
-                            f.Close();
-                        else
-                            try { answer(f); } catch (Exception e) { error = e; f.Close(); }
+                        if (!seen.Add(f)) f.Close();
+                        else try { answer(f); } catch (Exception e) { error = e; f.Close(); }
                 };
                 timer.Start();
                 job();
             }
-            if (error != null)
-                throw error;
+            if (error != null) throw error;
         }
 
         private static void CheckAllAndOk(Form f)
         {
-            foreach (ListView list in All(f).OfType<ListView>())
-                foreach (ListViewItem item in list.Items)
-                    item.Checked = true;
+            foreach (ListViewItem item in All(f).OfType<ListView>().SelectMany(l => l.Items.Cast<ListViewItem>()))
+                item.Checked = true;
             Click((Button)f.AcceptButton);
         }
 
-        private static System.Collections.Generic.IEnumerable<Control> All(Control c)
-        {
-            foreach (Control child in c.Controls)
-            {
-                yield return child;
-                foreach (Control d in All(child))
-                    yield return d;
-            }
-        }
+        private static System.Collections.Generic.IEnumerable<Control> All(Control c) { return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x))); }
 
         // ---- issue 10: the SOX view ----
 
@@ -154,7 +144,7 @@ namespace Tests
             Field<TextBox>(control, "activityExplanation").Text = "Checks every order";
             Field<TextBox>(control, "textBox_Signs").Text = "Boss";
             Assert.True(Field<Button>(control, "Applybutton").Enabled);
-            Click(Field<Button>(control, "Applybutton"));
+            Click(control, "Applybutton");
             Assert.Contains("Checks every order", Text(tree));
 
             IFile file = ModelFileManager.GetFile(tree);
@@ -181,23 +171,23 @@ namespace Tests
             BPMNTree tree = Model("raci.model");
             var control = (SOXViewControl)View().Control;
             Select(Find(tree, "4"));
-            Field<HostAction>(View(), "connectAction").Run();
+            Act("connectAction");
             var bag = (SOXBag)control.SelectedObject;
             bag.Changed = false;
             string[] roles = { "Responsible", "Accountable", "Consulted", "KeepInformed", "Verifies", "Signs" };
             foreach (string role in roles)
             {
-                WithDialog(f => Click((Button)f.AcceptButton), () => Click(Field<Button>(control, "button_" + role + "_Choose")));
+                WithDialog(f => Click((Button)f.AcceptButton), () => Click(control, "button_" + role + "_Choose"));
                 Assert.True(bag.Changed);
             }
-            WithDialog(f => Click((Button)f.AcceptButton), () => Click(Field<Button>(control, "button1_Supportive")));
+            WithDialog(f => Click((Button)f.AcceptButton), () => Click(control, "button1_Supportive"));
             Assert.Equal(new[] { "Sales/Clerk" }, new[] { bag.Responsible, bag.Accountable, bag.Consulted, bag.Informed, bag.Verifies, bag.Signs, bag.Supportive }.Distinct());
-            Click(Field<Button>(control, "Applybutton"));
+            Click(control, "Applybutton");
             Assert.Equal(7, Text(tree).Split(new[] { "Sales/Clerk" }, StringSplitOptions.None).Length - 1);
         }
 
         [Fact]
-        public void SoxView_ProjectDefaultCatalogues_RisksAndControlPointsPicked_AppliedIntoModel()
+        public void SoxView_ProjectDefaultCatalogues_RisksControlPointsAndGridEdited_AppliedIntoModel()
         {
             var inherited = new ControlPoint { Name = "Four eyes" };
             var standalone = new ControlPoint { Name = "Log review" };
@@ -205,65 +195,49 @@ namespace Tests
             var risk = new Risk(41, "Fraud", "Unapproved payment");
             risk.ControlPoints.Add(inherited.Id);
             IFile risks = Write("view.csoxrisks", Risk.ToXml(new RiskBag(new ArrayList { risk })));
+            IFile ratings = Write("view.csoxratings", Rating.ToXml(new RatingBag(new ArrayList { new Rating("Effective", "a"), new Rating("Weak", "b") })));
             BPMNTree tree = Model("risks.model");
             var control = (SOXViewControl)View().Control;
             Select(Find(tree, "4"));
             Run<SetDefaultControlPointsFileAction>(cps);
             Run<SetDefaultRiskFileAction>(risks);
+            Run<SetDefaultRatingFileAction>(ratings);
             try
             {
                 Select(Find(tree, "3"));
                 Select(Find(tree, "4"));
                 Assert.Equal(new[] { "Fraud" }, Manager.Risks.list.Cast<Risk>().Select(r => r.RiskName));
-                Field<HostAction>(View(), "connectAction").Run();
+                Act("connectAction");
                 var bag = (SOXBag)control.SelectedObject;
 
-                WithDialog(CheckAllAndOk, () => Click(Field<Button>(control, "risktreeAddRisk")));
+                WithDialog(CheckAllAndOk, () => Click(control, "risktreeAddRisk"));
                 Assert.Equal("41", ((RiskInstance)Assert.Single(bag.Risks)).ID);
-                WithDialog(CheckAllAndOk, () => Click(Field<Button>(control, "buttonEditControlPoints")));
+                WithDialog(CheckAllAndOk, () => Click(control, "buttonEditControlPoints"));
                 Assert.Equal(new[] { standalone.Id }, bag.ControlPointsIds);
-                Click(Field<Button>(control, "Applybutton"));
+                Click(control, "Applybutton");
                 Assert.Contains(standalone.Id, Text(tree));
                 Assert.Contains("&lt;ID&gt;41&lt;/ID&gt;", Text(tree));
-            }
-            finally
-            {
-                Run<RemoveDefaultRiskFileAction>(risks);
-                Run<RemoveDefaultControlPointsFileAction>(cps);
-            }
-            Assert.Null(Manager.ProjectDefaultRisks.GetDefault(Project));
-            Assert.DoesNotContain(Manager.Risks.list.Cast<Risk>(), r => r.RiskName == "Fraud");
-            Assert.Contains(Manager.Risks.list.Cast<Risk>(), r => r.RiskName == "Risk 0");
-        }
 
-        [Fact]
-        public void SoxView_PropertyGrid_RatingFromCatalogueAndEvaluation_AppliedIntoModel()
-        {
-            IFile ratings = Write("grid.csoxratings", Rating.ToXml(new RatingBag(new ArrayList { new Rating("Effective", "a"), new Rating("Weak", "b") })));
-            BPMNTree tree = Model("grid.model");
-            var control = (SOXViewControl)View().Control;
-            Select(Find(tree, "2"));
-            Run<SetDefaultRatingFileAction>(ratings);
-            try
-            {
-                Field<HostAction>(View(), "connectAction").Run();
-                PropertyGrid grid = control.PropertyGrid;
-                var bag = (SOXBag)grid.SelectedObject;
                 PropertyDescriptor rating = TypeDescriptor.GetProperties(bag)["ActualComplianceRating"];
                 Assert.Equal(new[] { "Effective", "Weak" }, rating.Converter.GetStandardValues(null).Cast<string>());
                 bag.Changed = false;
                 rating.SetValue(bag, "Weak");
                 TypeDescriptor.GetProperties(bag)["Evaluation"].SetValue(bag, 7);
-                typeof(PropertyGrid).GetMethod("OnPropertyValueChanged", Any).Invoke(grid, new object[] { new PropertyValueChangedEventArgs(grid.SelectedGridItem, null) });
-                Assert.True(bag.Changed);
-                Click(Field<Button>(control, "Applybutton"));
+                typeof(PropertyGrid).GetMethod("OnPropertyValueChanged", Any).Invoke(control.PropertyGrid, new object[] { new PropertyValueChangedEventArgs(control.PropertyGrid.SelectedGridItem, null) });
+                Assert.True(bag.Changed && Field<Button>(control, "Applybutton").Enabled);
+                Click(control, "Applybutton");
                 Assert.Contains("&gt;Weak&lt;", Text(tree));
                 Assert.Contains("&lt;Evaluation&gt;7&lt;", Text(tree));
             }
             finally
             {
                 Run<RemoveDefaultRatingFileAction>(ratings);
+                Run<RemoveDefaultRiskFileAction>(risks);
+                Run<RemoveDefaultControlPointsFileAction>(cps);
             }
+            Assert.Null(Manager.ProjectDefaultRisks.GetDefault(Project));
+            Assert.DoesNotContain(Manager.Risks.list.Cast<Risk>(), r => r.RiskName == "Fraud");
+            Assert.Contains(Manager.Risks.list.Cast<Risk>(), r => r.RiskName == "Risk 0");
         }
 
         [Fact]
@@ -276,11 +250,8 @@ namespace Tests
             {
                 SOXView view = View();
                 var timer = Field<Timer>(view, "t");
-                for (int i = 0; i < 80 && timer.Enabled; i++)
-                {
+                for (int i = 0; i < 80 && timer.Enabled; i++, System.Threading.Thread.Sleep(100))
                     Application.DoEvents();
-                    System.Threading.Thread.Sleep(100);
-                }
                 Assert.False(timer.Enabled);
             }
             finally
@@ -302,7 +273,7 @@ namespace Tests
 
         private static void SelectCell(Control control, int row)
         {
-            DataGridView grid = All(Field<XPTable.Models.Table>(control, "table1")).OfType<DataGridView>().First();
+            DataGridView grid = All(Table(control)).OfType<DataGridView>().First();
             grid.ClearSelection();
             grid.CurrentCell = grid.Rows[row].Cells[0];
             grid.Rows[row].Cells[0].Selected = true;
@@ -311,24 +282,20 @@ namespace Tests
         [Fact]
         public void NewCatalogueFiles_AreCreatedAndOpenInTheirOwnEditors()
         {
-            var jobs = new Tuple<NewFile, string, Type>[]
-            {
-                Tuple.Create((NewFile)new AddRiskFile(), ".csoxrisks", typeof(RiskEditor)),
-                Tuple.Create((NewFile)new AddRatingFile(), ".csoxratings", typeof(RatingEditor)),
-                Tuple.Create((NewFile)new AddCriteriaFile(), ".csoxassertions", typeof(CriteriaEditor)),
-                Tuple.Create((NewFile)new AddCosoFile(), ".csoxcosos", typeof(CososEditor)),
-                Tuple.Create((NewFile)new AddControlPointFile(), ".csoxcontrolpoints", typeof(ControlPointEditor)),
-                Tuple.Create((NewFile)new AddTestPointFile(), ".csoxtests", typeof(TestPointEditor)),
-            };
-            foreach (var job in jobs)
-            {
-                IFile file = New(job.Item1, "new" + job.Item2);
-                Assert.Same(file, Project.FindFile("new" + job.Item2));
-                IEditor editor = Layout.ActiveEditor;
-                Assert.IsType(job.Item3, editor);
-                Assert.Equal(file.URI, ((FileEditorInput)editor.EditorInput).File.URI);
-                Layout.CloseEditor(editor, false);
-            }
+            NewOpens<RiskEditor>(new AddRiskFile(), ".csoxrisks");
+            NewOpens<RatingEditor>(new AddRatingFile(), ".csoxratings");
+            NewOpens<CriteriaEditor>(new AddCriteriaFile(), ".csoxassertions");
+            NewOpens<CososEditor>(new AddCosoFile(), ".csoxcosos");
+            NewOpens<ControlPointEditor>(new AddControlPointFile(), ".csoxcontrolpoints");
+            NewOpens<TestPointEditor>(new AddTestPointFile(), ".csoxtests");
+        }
+
+        private static void NewOpens<T>(NewFile wizard, string ext) where T : IEditor
+        {
+            IFile file = New(wizard, "new" + ext);
+            Assert.Same(file, Project.FindFile("new" + ext));
+            Assert.Equal(file.URI, ((FileEditorInput)Assert.IsType<T>(Layout.ActiveEditor).EditorInput).File.URI);
+            Layout.CloseEditor(Layout.ActiveEditor, false);
         }
 
         [Fact]
@@ -348,21 +315,15 @@ namespace Tests
             Assert.Equal(new[] { "Theft", "Loss" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
             Assert.True(node.Nodes.Cast<TreeNode>().All(n => n.Tag is Risk));
 
-            typeof(ResourceNavigator).GetMethod("OpenElement", Any).Invoke(ResourceNavigator.Instance, new object[] { file });
+            DoubleClick(file);
             var editor = Assert.IsType<RiskEditor>(Layout.ActiveEditor);
-            Assert.Equal(2, Field<XPTable.Models.Table>(editor.Control, "table1").TableModel.Rows.Count());
+            Assert.Equal(2, Table(editor.Control).TableModel.Rows.Count());
             Layout.CloseEditor(editor, false);
         }
 
-        private static System.Collections.Generic.IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
-        {
-            foreach (TreeNode n in nodes)
-            {
-                yield return n;
-                foreach (TreeNode d in Nodes(n.Nodes))
-                    yield return d;
-            }
-        }
+        private static void DoubleClick(IFile file) { typeof(ResourceNavigator).GetMethod("OpenElement", Any).Invoke(ResourceNavigator.Instance, new object[] { file }); }
+        private static XPTable.Models.Table Table(Control editorControl) { return Field<XPTable.Models.Table>(editorControl, "table1"); }
+        private static System.Collections.Generic.IEnumerable<TreeNode> Nodes(TreeNodeCollection n) { return n.Cast<TreeNode>().SelectMany(x => new[] { x }.Concat(Nodes(x.Nodes))); }
 
         [Fact]
         public void ControlPointEditor_AddEditRemoveSubPoint_SavedToFile()
@@ -372,8 +333,7 @@ namespace Tests
             Control control = editor.Control;
             Press(control, "toolBarButton1");
             Press(control, "toolBarButton1");
-            var table = Field<XPTable.Models.Table>(control, "table1");
-            table.TableModel.Rows[0].Cells[0].Text = "Approval";
+            Table(control).TableModel.Rows[0].Cells[0].Text = "Approval";
             SelectCell(control, 1);
             Press(control, "toolBarButton2");
             SelectCell(control, 0);
@@ -393,7 +353,7 @@ namespace Tests
         {
             var note = new StructuredNote { Name = "Walkthrough", Documentation = Manager.base64Encode(@"{\rtf1\ansi Steps to follow\par}") };
             IFile file = Write("walk.csoxtests", StructuredNote.ToXml(new StructuredNoteBag(new ArrayList { note })));
-            typeof(ResourceNavigator).GetMethod("OpenElement", Any).Invoke(ResourceNavigator.Instance, new object[] { file });
+            DoubleClick(file);
             var editor = Assert.IsType<TestPointEditor>(Layout.ActiveEditor);
             SelectCell(editor.Control, 0);
             Assert.Contains("Steps to follow", Field<RichTextBox>(editor.Control, "richTextBox1").Text);
@@ -427,33 +387,31 @@ namespace Tests
         [Fact]
         public void SetAndRemoveDefault_MakeTheFileTheProjectCatalogue_UsedByViewToolbar()
         {
-            SOXView view = View();
-            string state = SOXPlugin.Instance.StateLocation.ToOSString();
-            var jobs = new Tuple<string, Action<IFile>, Action<IFile>, Func<IFile>, string, string>[]
-            {
-                Tuple.Create(".csoxrisks", (Action<IFile>)(f => Run<SetDefaultRiskFileAction>(f)), (Action<IFile>)(f => Run<RemoveDefaultRiskFileAction>(f)), (Func<IFile>)(() => Manager.ProjectDefaultRisks.GetDefault(Project)), "editRisks", "Risks.csoxrisks"),
-                Tuple.Create(".csoxratings", (Action<IFile>)(f => Run<SetDefaultRatingFileAction>(f)), (Action<IFile>)(f => Run<RemoveDefaultRatingFileAction>(f)), (Func<IFile>)(() => Manager.ProjectDefaultRatings.GetDefault(Project)), "editEvaluations", "Ratings.csoxratings"),
-                Tuple.Create(".csoxassertions", (Action<IFile>)(f => Run<SetDefaultAssertionFileAction>(f)), (Action<IFile>)(f => Run<RemoveDefaultAssertionFileAction>(f)), (Func<IFile>)(() => Manager.ProjectDefaultAssertions.GetDefault(Project)), "editCriteria", "Assertions.csoxassertions"),
-                Tuple.Create(".csoxcosos", (Action<IFile>)(f => Run<SetDefaultCosoFileAction>(f)), (Action<IFile>)(f => Run<RemoveDefaultCosoFileAction>(f)), (Func<IFile>)(() => Manager.ProjectDefaultCoso.GetDefault(Project)), "editCosos", "COSO Attributes.csoxcosos"),
-                Tuple.Create(".csoxcontrolpoints", (Action<IFile>)(f => Run<SetDefaultControlPointsFileAction>(f)), (Action<IFile>)(f => Run<RemoveDefaultControlPointsFileAction>(f)), (Func<IFile>)(() => Manager.ProjectDefaultControlPoint.GetDefault(Project)), "editControlPoints", "ControlPoints.csoxcontrolpoints"),
-                Tuple.Create(".csoxtests", (Action<IFile>)(f => Run<SetDefaultTestFileAction>(f)), (Action<IFile>)(f => Run<RemoveDefaultTestFileAction>(f)), (Func<IFile>)(() => Manager.ProjectDefaulTestPoint.GetDefault(Project)), "EditTestPoints", "Tests.csoxtests"),
-            };
-            foreach (var job in jobs)
-            {
-                IFile file = Write("default" + job.Item1, "");
-                Select(file);
-                job.Item2(file);
-                Assert.Same(file, job.Item4());
-                Assert.Equal(file.URI, OpenFromToolbar(view, job.Item5));
-                job.Item3(file);
-                Assert.Null(job.Item4());
-                Assert.Equal(IOPath.Combine(state, job.Item6), OpenFromToolbar(view, job.Item5));
-            }
+            Default<SetDefaultRiskFileAction, RemoveDefaultRiskFileAction>(".csoxrisks", () => Manager.ProjectDefaultRisks.GetDefault(Project), "editRisks", "Risks");
+            Default<SetDefaultRatingFileAction, RemoveDefaultRatingFileAction>(".csoxratings", () => Manager.ProjectDefaultRatings.GetDefault(Project), "editEvaluations", "Ratings");
+            Default<SetDefaultAssertionFileAction, RemoveDefaultAssertionFileAction>(".csoxassertions", () => Manager.ProjectDefaultAssertions.GetDefault(Project), "editCriteria", "Assertions");
+            Default<SetDefaultCosoFileAction, RemoveDefaultCosoFileAction>(".csoxcosos", () => Manager.ProjectDefaultCoso.GetDefault(Project), "editCosos", "COSO Attributes");
+            Default<SetDefaultControlPointsFileAction, RemoveDefaultControlPointsFileAction>(".csoxcontrolpoints", () => Manager.ProjectDefaultControlPoint.GetDefault(Project), "editControlPoints", "ControlPoints");
+            Default<SetDefaultTestFileAction, RemoveDefaultTestFileAction>(".csoxtests", () => Manager.ProjectDefaulTestPoint.GetDefault(Project), "EditTestPoints", "Tests");
         }
 
-        private static string OpenFromToolbar(SOXView view, string action)
+        /// <summary>Set default, then the view's edit action opens that file; Remove default, then it opens the state copy.</summary>
+        private static void Default<TSet, TRemove>(string ext, Func<IFile> current, string action, string stateName)
+            where TSet : ObjectActionDelegate, new() where TRemove : ObjectActionDelegate, new()
         {
-            Field<HostAction>(view, action).Run();
+            IFile file = Write("default" + ext, "");
+            Select(file);
+            Run<TSet>(file);
+            Assert.Same(file, current());
+            Assert.Equal(file.URI, OpenFromToolbar(action));
+            Run<TRemove>(file);
+            Assert.Null(current());
+            Assert.Equal(IOPath.Combine(SOXPlugin.Instance.StateLocation.ToOSString(), stateName + ext), OpenFromToolbar(action));
+        }
+
+        private static string OpenFromToolbar(string action)
+        {
+            Act(action);
             IEditor editor = Layout.ActiveEditor;
             string uri = ((FileEditorInput)editor.EditorInput).File.URI;
             Layout.CloseEditor(editor, false);

@@ -77,7 +77,7 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Transactions
 		public override bool Unexecute()
 		{
 			if (parentFolder == null || folder == null)
-				return base.Execute();
+				return base.Unexecute();
 			
 			if (!Directory.Exists(parentFolder.Location.ToOSString()))
 			{
