@@ -20,6 +20,7 @@ using Xunit;
 using Action = System.Action;
 using IOPath = System.IO.Path;
 using RuntimePath = IXTADOR.AM.Core.Runtime.Path;
+using static Tests.TestPlatform;
 
 namespace Tests
 {
@@ -46,38 +47,6 @@ namespace Tests
 
         private static DocumentationRoot Root(IFile file) { return DocumentationFileManager.GetRoot(file); }
         private static string[] Names(DocumentationContainer c) { return c.Children.Select(e => e.Name).ToArray(); }
-
-        /// <summary>An object action as the navigator's context menu runs it.</summary>
-        private static void Run<T>(object element) where T : ObjectActionDelegate, new()
-        {
-            var action = new T();
-            typeof(ObjectActionDelegate).GetProperty("Part").SetValue(action, ResourceNavigator.Instance);
-            action.SelectionChanged(null, new StructuredSelection(element));
-            action.Run(null);
-        }
-
-        /// <summary>Runs the job while a timer answers each modal dialog it shows, once; a dialog
-        /// still open at the next tick is closed, so the run cannot hang.</summary>
-        private static void WithDialog(Action<Form> answer, Action job)
-        {
-            var seen = new System.Collections.Generic.HashSet<Form>();
-            Exception error = null;
-            using (var timer = new Timer { Interval = 100 })
-            {
-                timer.Tick += delegate
-                {
-                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
-                        if (!seen.Add(f))
-                            f.Close();
-                        else
-                            try { answer(f); } catch (Exception e) { error = e; f.Close(); }
-                };
-                timer.Start();
-                job();
-            }
-            if (error != null)
-                throw error;
-        }
 
         private static void UndoRedo(Action undone, Action redone)
         {

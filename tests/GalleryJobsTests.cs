@@ -22,6 +22,7 @@ using IXTADOR.AM.GUI.Views.Navigator;
 using Xunit;
 using Action = System.Action;
 using IOPath = System.IO.Path;
+using static Tests.TestPlatform;
 
 namespace Tests
 {
@@ -59,28 +60,6 @@ namespace Tests
                 typeof(ObjectActionDelegate).GetProperty("Part").SetValue(action, ResourceNavigator.Instance);
             action.SelectionChanged(null, new StructuredSelection(element));
             action.Run(null);
-        }
-
-        /// <summary>Runs the job while a timer answers each modal dialog once (one still open at the next tick is closed).</summary>
-        private static void WithDialog(Action<Form> answer, Action job)
-        {
-            var seen = new System.Collections.Generic.HashSet<Form>();
-            Exception error = null;
-            using (var timer = new Timer { Interval = 100 })
-            {
-                timer.Tick += delegate
-                {
-                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
-                        if (!seen.Add(f))
-                            f.Close();
-                        else
-                            try { answer(f); } catch (Exception e) { error = e; f.Close(); }
-                };
-                timer.Start();
-                job();
-            }
-            if (error != null)
-                throw error;
         }
 
         private static T Find<T>(Control parent, Func<T, bool> test) where T : Control

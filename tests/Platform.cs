@@ -1,5 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using IXTADOR.AM.GUI.Actions;
+using IXTADOR.AM.GUI.Viewers;
+using IXTADOR.AM.GUI.Views.Navigator;
 
 // One platform, one workspace, one undo stack and one WinForms thread state for all tests: run them one at a time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -32,5 +38,37 @@ namespace Tests
         }
 
         public static string ProjectFolder { get { return Path.Combine(Workspace, "Project"); } }
+
+        /// <summary>An object action as the navigator's context menu runs it.</summary>
+        public static void Run<T>(object element) where T : ObjectActionDelegate, new()
+        {
+            var action = new T();
+            typeof(ObjectActionDelegate).GetProperty("Part").SetValue(action, ResourceNavigator.Instance);
+            action.SelectionChanged(null, new StructuredSelection(element));
+            action.Run(null);
+        }
+
+        /// <summary>Runs the job while a timer answers each modal dialog it shows, once; a dialog
+        /// still open at the next tick is closed, so the run cannot hang.</summary>
+        public static void WithDialog(System.Action<Form> answer, System.Action job)
+        {
+            var seen = new HashSet<Form>();
+            Exception error = null;
+            using (var timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += delegate
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+                        if (!seen.Add(f))
+                            f.Close();
+                        else
+                            try { answer(f); } catch (Exception e) { error = e; f.Close(); }
+                };
+                timer.Start();
+                job();
+            }
+            if (error != null)
+                throw error;
+        }
     }
 }

@@ -26,6 +26,7 @@ using Xunit;
 using IOPath = System.IO.Path;
 using Action = System.Action;
 using HostAction = IXTADOR.AM.GUI.Actions.Action;
+using static Tests.TestPlatform;
 
 namespace Tests
 {
@@ -73,38 +74,11 @@ namespace Tests
             ResourceNavigator.Instance.Viewer.Selection = new StructuredSelection(element);
         }
 
-        private static void Run<T>(object element) where T : ObjectActionDelegate, new()
-        {
-            var action = new T();
-            typeof(ObjectActionDelegate).GetProperty("Part").SetValue(action, ResourceNavigator.Instance);
-            action.SelectionChanged(null, new StructuredSelection(element));
-            action.Run(null);
-        }
-
         /// <summary>Presses a button of an editor control's tool bar.</summary>
         private static void Press(Control control, string button)
         {
             var b = Field<ToolBarButton>(control, button);
             typeof(ToolBar).GetMethod("OnButtonClick", Any).Invoke(b.Parent, new object[] { new ToolBarButtonClickEventArgs(b) });
-        }
-
-        /// <summary>A timer answers each modal dialog once (as in DocumentationJobsTests).</summary>
-        private static void WithDialog(Action<Form> answer, Action job)
-        {
-            var seen = new System.Collections.Generic.HashSet<Form>();
-            Exception error = null;
-            using (var timer = new Timer { Interval = 100 })
-            {
-                timer.Tick += delegate
-                {
-                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
-                        if (!seen.Add(f)) f.Close();
-                        else try { answer(f); } catch (Exception e) { error = e; f.Close(); }
-                };
-                timer.Start();
-                job();
-            }
-            if (error != null) throw error;
         }
 
         private static void CheckAllAndOk(Form f)

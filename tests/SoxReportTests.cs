@@ -21,6 +21,7 @@ using NPOI.SS.UserModel;
 using Xunit;
 using GuiAction = IXTADOR.AM.GUI.Actions.Action;
 using RuntimePath = IXTADOR.AM.Core.Runtime.Path;
+using static Tests.TestPlatform;
 
 namespace Tests
 {
@@ -243,27 +244,5 @@ namespace Tests
             }
         }
 
-        /// <summary>Runs the job while a timer answers the modal dialog once; a dialog still open at
-        /// the next tick is closed, so the run cannot hang.</summary>
-        private static void WithDialog(Action<Form> answer, System.Action job)
-        {
-            var seen = new HashSet<Form>();
-            Exception error = null;
-            using (var timer = new Timer { Interval = 100 })
-            {
-                timer.Tick += delegate
-                {
-                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
-                        if (!seen.Add(f))
-                            f.Close();
-                        else
-                            try { answer(f); } catch (Exception e) { error = e; f.Close(); }
-                };
-                timer.Start();
-                job();
-            }
-            if (error != null)
-                throw error;
-        }
     }
 }

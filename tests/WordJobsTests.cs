@@ -23,6 +23,7 @@ using Xunit;
 using Word = Microsoft.Office.Interop.Word;
 using IOPath = System.IO.Path;
 using RuntimePath = IXTADOR.AM.Core.Runtime.Path;
+using static Tests.TestPlatform;
 
 namespace Tests
 {
@@ -71,36 +72,6 @@ namespace Tests
         private static DocumentationRoot Root(IFile file) { return DocumentationFileManager.GetRoot(file); }
         private static string[] Names(DocumentationContainer c) { return c.Children.Select(e => e.Name).ToArray(); }
         private static T Field<T>(object o, string name) { return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
-
-        private static void Run<T>(object element) where T : ObjectActionDelegate, new()
-        {
-            var action = new T();
-            typeof(ObjectActionDelegate).GetProperty("Part").SetValue(action, ResourceNavigator.Instance);
-            action.SelectionChanged(null, new StructuredSelection(element));
-            action.Run(null);
-        }
-
-        /// <summary>Runs the job while a timer answers each modal dialog once (see DocumentationJobsTests).</summary>
-        private static void WithDialog(Action<Form> answer, System.Action job)
-        {
-            var seen = new HashSet<Form>();
-            Exception error = null;
-            using (var timer = new Timer { Interval = 100 })
-            {
-                timer.Tick += delegate
-                {
-                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
-                        if (!seen.Add(f))
-                            f.Close();
-                        else
-                            try { answer(f); } catch (Exception e) { error = e; f.Close(); }
-                };
-                timer.Start();
-                job();
-            }
-            if (error != null)
-                throw error;
-        }
 
         /// <summary>Answers the Open File dialog with the given file.</summary>
         private static void Choose(Form f, string path)

@@ -51,8 +51,6 @@ namespace IXTADOR.AM.Core.Runtime.Properties
         public virtual void SetPersistentProperty(string name, byte[] value) { Set(name, value); }
         public virtual void SetPersistentProperty(string name, object value) { Set(name, value); }
 
-        public string[] PersistentPropertyNames { get { return new List<string>(values.Keys).ToArray(); } }
-
         private void Set(string name, object value)
         {
             object old = GetPersistentProperty(name);

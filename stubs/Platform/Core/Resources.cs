@@ -77,7 +77,7 @@ namespace IXTADOR.AM.Core.Resources.Workspace
         event WorkspaceEventHandler ResourceChange;
     }
 
-    public enum WorkspaceChangeFlags { Added, Removed, Changed, SessionPropertyChanged, PersistentPropertyChanged }
+    public enum WorkspaceChangeFlags { Added, Removed, SessionPropertyChanged }
 
     public class WorkspaceEventArgs : EventArgs
     {

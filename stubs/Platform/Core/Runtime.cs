@@ -14,7 +14,7 @@ using IXTADOR.AM.Core.Runtime.ProgressMonitors;
 
 namespace IXTADOR.AM.Core.Runtime
 {
-    public enum StatusSeverities { OK = 0, Information = 1, Warning = 2, Error = 4, Cancel = 8 }
+    public enum StatusSeverities { OK = 0, Information = 1, Warning = 2, Error = 4 }
 
     public interface IStatus
     {
@@ -351,7 +351,6 @@ namespace IXTADOR.AM.Core.Runtime
         public MessageResourceManager MessageManager { get { return messageManager; } }
 
         public virtual void Startup() { }
-        public virtual void Shutdown() { }
 
         protected void SetMessageBaseName(string baseName) { messageManager = new MessageResourceManager(baseName, GetType().Assembly); }
 
