@@ -16,46 +16,12 @@ namespace IXTADOR.AM.SOXC.Editors
 	/// selected point (stored as their ids) and hold its documentation. Every change goes straight
 	/// into the manager's list and marks the editor dirty; the editor writes the list out on save.
 	/// </summary>
-	public class ControlPointEditorControl : System.Windows.Forms.UserControl
+	public class ControlPointEditorControl : TabbedGridEditorControl
 	{
-		private XPTable.Models.Table table1;
-		private XPTable.Models.TableModel tableModel1;
-		private XPTable.Models.ColumnModel columnModel1;
-		private System.Windows.Forms.Panel panel1;
-		private System.Windows.Forms.ImageList imageList1;
-		private System.Windows.Forms.ToolBar toolBar1;
-		private System.Windows.Forms.ToolBarButton toolBarButton1;
-		private System.Windows.Forms.ToolBarButton toolBarButton2;
 		private System.Windows.Forms.ToolBarButton toolBarButton3;
 		private ControlPointEditor ed;
-		private System.Windows.Forms.TabControl tabControl1;
-		private System.Windows.Forms.TabPage tabPage1;
-		private System.Windows.Forms.TabPage tabPage2;
-		private System.Windows.Forms.TabPage tabPage3;
-		private System.Windows.Forms.ListView listViewCosos;
-		private System.Windows.Forms.ColumnHeader columnHeader1;
-		private System.Windows.Forms.ListView listViewTests;
-		private System.Windows.Forms.ColumnHeader columnHeader2;
-		private System.Windows.Forms.ColumnHeader columnHeader3;
-		private System.Windows.Forms.RichTextBox richTextBox1;
-		private System.Windows.Forms.SplitContainer splitContainer1;
-		private System.ComponentModel.IContainer components;
-
-		/// <summary>
-		/// Set while the tabs are filled for a newly selected point, so the check and text handlers
-		/// do not take the filling for an edit.
-		/// </summary>
-		private bool updating = false;
 
 		#region properties
-
-		public Table Table
-		{
-			get
-			{
-				return this.table1;
-			}
-		}
 
 		/// <summary>
 		/// Read through the manager each time, because loading a file replaces the bag.
@@ -74,27 +40,11 @@ namespace IXTADOR.AM.SOXC.Editors
 
 		private void XInit()
 		{
-			IXTADOR.AM.GUI.Resources.ImageListImageRegistry imageReg = 
-				IXTADOR.AM.GUI.Plugin.GUIPlugin.Instance.GetImageRegistry("IXTADOR.AM.SOXC.ToolIcons") as IXTADOR.AM.GUI.Resources.ImageListImageRegistry;
-			this.imageList1 = imageReg.ImageList;
-			this.imageList1.TransparentColor = Color.Transparent;
-			this.toolBar1.ImageList = this.imageList1;
-			this.toolBarButton1.ImageIndex = (imageReg.GetImageDescriptor("Add") as IXTADOR.AM.GUI.Resources.ImageListImageDescriptor).ImageIndex;
-			this.toolBarButton1.Text = SOXPlugin.Message.GetString("Message.Add");
-			this.toolBarButton1.ToolTipText = SOXPlugin.Message.GetString("Message.Add.Tooltip");
-			this.toolBarButton1.Style = ToolBarButtonStyle.PushButton;
-			this.toolBarButton2.ImageIndex = (imageReg.GetImageDescriptor("Delete") as IXTADOR.AM.GUI.Resources.ImageListImageDescriptor).ImageIndex;
-			this.toolBarButton2.Text = SOXPlugin.Message.GetString("Message.Remove");
-			this.toolBarButton2.ToolTipText = SOXPlugin.Message.GetString("Message.Remove.Tooltip");
-			this.toolBarButton2.Style = ToolBarButtonStyle.PushButton;
+			IXTADOR.AM.GUI.Resources.ImageListImageRegistry imageReg = this.XInit("Message.COSO", "Message.TestPoints", "Message.Test");
 			this.toolBarButton3.ImageIndex = (imageReg.GetImageDescriptor("Add") as IXTADOR.AM.GUI.Resources.ImageListImageDescriptor).ImageIndex;
 			this.toolBarButton3.Text = SOXPlugin.Message.GetString("Message.AddSubPoint");
 			this.toolBarButton3.ToolTipText = SOXPlugin.Message.GetString("Message.AddSubPoint.Tooltip");
 			this.toolBarButton3.Style = ToolBarButtonStyle.PushButton;
-			this.tabPage1.Text = SOXPlugin.Message.GetString("Message.COSO");
-			this.tabPage2.Text = SOXPlugin.Message.GetString("Message.TestPoints");
-			this.columnHeader2.Text = SOXPlugin.Message.GetString("Message.Test");
-			this.columnHeader3.Text = SOXPlugin.Message.GetString("Message.Code");
 			this.UpdateState();
 		}
 
@@ -118,13 +68,6 @@ namespace IXTADOR.AM.SOXC.Editors
 				}
 			}
 			this.UpdateState();
-		}
-
-		protected Row CreateEmptyRow()
-		{
-			string [] data = new string[this.Table.ColumnModel.Columns.Count];
-			data.Initialize();
-			return new Row( data ); 			
 		}
 
 		/// <summary>
@@ -187,7 +130,7 @@ namespace IXTADOR.AM.SOXC.Editors
 		/// Fills the tabs for the selected point: every COSO component and every top-level test
 		/// with a check box telling whether the point refers to it, and the point's documentation.
 		/// </summary>
-		private void UpdateState()
+		protected override void UpdateState()
 		{
 			ControlPoint cp = this.SelectedPoint;
 			this.toolBarButton2.Enabled = cp != null;
@@ -197,8 +140,8 @@ namespace IXTADOR.AM.SOXC.Editors
 			this.updating = true;
 			try
 			{
-				this.listViewCosos.Items.Clear();
-				this.listViewTests.Items.Clear();
+				this.listView1.Items.Clear();
+				this.listView2.Items.Clear();
 				this.richTextBox1.Clear();
 				if ( cp == null )
 					return;
@@ -207,7 +150,7 @@ namespace IXTADOR.AM.SOXC.Editors
 					ListViewItem item = new ListViewItem(coso.Criteria);
 					item.Tag = new CPTag(coso, cp);
 					item.Checked = cp.Cosos.Contains(coso.Id);
-					this.listViewCosos.Items.Add(item);
+					this.listView1.Items.Add(item);
 				}
 				foreach ( StructuredNote test in SOXPlugin.Manager.WeaknessPoints.Notes )
 				{
@@ -215,7 +158,7 @@ namespace IXTADOR.AM.SOXC.Editors
 					item.SubItems.Add(test.Code);
 					item.Tag = new CPTag(test, cp);
 					item.Checked = cp.Tests.Contains(test.Id);
-					this.listViewTests.Items.Add(item);
+					this.listView2.Items.Add(item);
 				}
 				this.SetDocumentation(cp.Documentation);
 			}
@@ -228,15 +171,26 @@ namespace IXTADOR.AM.SOXC.Editors
 		
 		#region constructors
 
+		/// <summary>
+		/// The Add sub point button goes between Add and Remove.
+		/// </summary>
 		public ControlPointEditorControl()
+			: base("ControlPointEditorControl", "Add new control point", "listViewCosos", "COSO", "COSO component", "listViewTests", "Tests")
 		{
-			InitializeComponent();
+			this.toolBarButton3 = new System.Windows.Forms.ToolBarButton();
+			this.toolBarButton3.Name = "toolBarButton3";
+			this.toolBarButton3.Text = "Add sub point";
+			this.toolBar1.Buttons.Clear();
+			this.toolBar1.Buttons.AddRange(new System.Windows.Forms.ToolBarButton[] {
+            this.toolBarButton1,
+            this.toolBarButton3,
+            this.toolBarButton2});
 		}
 
 		public ControlPointEditorControl(ControlPointEditor e)
+			: this()
 		{
 			this.ed = e;
-			InitializeComponent();
 			TextColumn Column0 = new TextColumn("Control point", 140);
 			Column0.Editable = true;
 			Column0.Sortable = false;
@@ -308,12 +262,7 @@ namespace IXTADOR.AM.SOXC.Editors
 		
 		#region UI components event handlers
 
-		private void table1_SelectionChanged(object sender, XPTable.Events.SelectionEventArgs e)
-		{
-			this.UpdateState();
-		}
-
-		private void toolBar1_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
+		protected override void toolBar1_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
 		{
 			ControlPoint newPoint = null;
 			if ( e.Button == this.toolBarButton1 )
@@ -369,7 +318,7 @@ namespace IXTADOR.AM.SOXC.Editors
 		/// A top-level point takes its name only from the Control point column and a sub point only
 		/// from the Sub point column. An importance that is not a whole number is ignored.
 		/// </summary>
-		private void table1_CellPropertyChanged(object sender, XPTable.Events.CellEventArgs e)
+		protected override void table1_CellPropertyChanged(object sender, XPTable.Events.CellEventArgs e)
 		{
 			ControlPoint cp = this.Table.TableModel.Rows[e.Row].Tag as ControlPoint;
 			if ( cp == null )
@@ -408,7 +357,7 @@ namespace IXTADOR.AM.SOXC.Editors
 		/// <summary>
 		/// The item's tag pairs the COSO component with the point shown; the point keeps ids.
 		/// </summary>
-		private void listViewCosos_ItemChecked(object sender, System.Windows.Forms.ItemCheckedEventArgs e)
+		protected override void listView1_ItemChecked(object sender, System.Windows.Forms.ItemCheckedEventArgs e)
 		{
 			CPTag tag = e.Item.Tag as CPTag;
 			if ( this.updating || tag == null )
@@ -422,7 +371,7 @@ namespace IXTADOR.AM.SOXC.Editors
 			this.ed.IsDirty = true;
 		}
 
-		private void listViewTests_ItemChecked(object sender, System.Windows.Forms.ItemCheckedEventArgs e)
+		protected override void listView2_ItemChecked(object sender, System.Windows.Forms.ItemCheckedEventArgs e)
 		{
 			CPTag tag = e.Item.Tag as CPTag;
 			if ( this.updating || tag == null )
@@ -436,42 +385,13 @@ namespace IXTADOR.AM.SOXC.Editors
 			this.ed.IsDirty = true;
 		}
 
-		private void richTextBox1_TextChanged(object sender, System.EventArgs e)
+		protected override void richTextBox1_TextChanged(object sender, System.EventArgs e)
 		{
 			ControlPoint cp = this.SelectedPoint;
 			if ( this.updating || cp == null )
 				return;
 			cp.Documentation = SOXPlugin.Manager.base64Encode(this.richTextBox1.Rtf);
 			this.ed.IsDirty = true;
-		}
-
-		private void richTextBox1_LinkClicked(object sender, System.Windows.Forms.LinkClickedEventArgs e)
-		{
-			Uri uri;
-			if ( e.LinkText == null || !Uri.TryCreate(e.LinkText.Trim(), UriKind.Absolute, out uri) )
-				return;
-			// Only web and mail links are handed to the shell, as in the test editor.
-			if ( uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps
-				&& uri.Scheme != Uri.UriSchemeMailto && uri.Scheme != Uri.UriSchemeFtp )
-				return;
-			System.Diagnostics.Process.Start(uri.AbsoluteUri);
-		}
-
-		/// <summary>
-		/// The stored value is base64-encoded RTF, as for the tests; an unreadable value shows an
-		/// empty box.
-		/// </summary>
-		private void SetDocumentation(string documentation)
-		{
-			if ( documentation == null )
-				documentation = "";
-			try
-			{
-				this.richTextBox1.Rtf = SOXPlugin.Manager.base64Decode(documentation);
-			}
-			catch(Exception)
-			{
-			}
 		}
 		#endregion
 
@@ -491,259 +411,5 @@ namespace IXTADOR.AM.SOXC.Editors
 			WorkflowURL,
 			Comments
 		}
-		
-		#region private stuff
-
-		protected override void Dispose( bool disposing )
-		{
-			if( disposing )
-			{
-				if (components != null) 
-				{
-					components.Dispose();
-				}
-			}
-			base.Dispose( disposing );
-		}
-		#region Component Designer generated code
-		/// <summary> 
-		/// Required method for Designer support - do not modify 
-		/// the contents of this method with the code editor.
-		/// </summary>
-		private void InitializeComponent()
-		{
-			this.components = new System.ComponentModel.Container();
-			XPTable.Models.DataSourceColumnBinder dataSourceColumnBinder1 = new XPTable.Models.DataSourceColumnBinder();
-			this.table1 = new XPTable.Models.Table();
-			this.columnModel1 = new XPTable.Models.ColumnModel();
-			this.tableModel1 = new XPTable.Models.TableModel();
-			this.panel1 = new System.Windows.Forms.Panel();
-			this.toolBar1 = new System.Windows.Forms.ToolBar();
-			this.toolBarButton1 = new System.Windows.Forms.ToolBarButton();
-			this.toolBarButton3 = new System.Windows.Forms.ToolBarButton();
-			this.toolBarButton2 = new System.Windows.Forms.ToolBarButton();
-			this.imageList1 = new System.Windows.Forms.ImageList(this.components);
-			this.tabControl1 = new System.Windows.Forms.TabControl();
-			this.tabPage1 = new System.Windows.Forms.TabPage();
-			this.listViewCosos = new System.Windows.Forms.ListView();
-			this.columnHeader1 = new System.Windows.Forms.ColumnHeader();
-			this.tabPage2 = new System.Windows.Forms.TabPage();
-			this.listViewTests = new System.Windows.Forms.ListView();
-			this.columnHeader2 = new System.Windows.Forms.ColumnHeader();
-			this.columnHeader3 = new System.Windows.Forms.ColumnHeader();
-			this.tabPage3 = new System.Windows.Forms.TabPage();
-			this.richTextBox1 = new System.Windows.Forms.RichTextBox();
-			this.splitContainer1 = new System.Windows.Forms.SplitContainer();
-			((System.ComponentModel.ISupportInitialize)(this.table1)).BeginInit();
-			this.panel1.SuspendLayout();
-			this.tabControl1.SuspendLayout();
-			this.tabPage1.SuspendLayout();
-			this.tabPage2.SuspendLayout();
-			this.tabPage3.SuspendLayout();
-			this.splitContainer1.Panel1.SuspendLayout();
-			this.splitContainer1.Panel2.SuspendLayout();
-			this.splitContainer1.SuspendLayout();
-			this.SuspendLayout();
-			// 
-			// table1
-			// 
-			this.table1.BorderColor = System.Drawing.Color.Black;
-			this.table1.ColumnModel = this.columnModel1;
-			this.table1.DataMember = null;
-			this.table1.DataSourceColumnBinder = dataSourceColumnBinder1;
-			this.table1.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.table1.FullRowSelect = true;
-			this.table1.GridLines = XPTable.Models.GridLines.Both;
-			this.table1.Location = new System.Drawing.Point(0, 0);
-			this.table1.Name = "table1";
-			this.table1.Size = new System.Drawing.Size(536, 180);
-			this.table1.TabIndex = 0;
-			this.table1.TableModel = this.tableModel1;
-			this.table1.Text = "table1";
-			this.table1.UnfocusedBorderColor = System.Drawing.Color.Black;
-			this.table1.CellPropertyChanged += new XPTable.Events.CellEventHandler(this.table1_CellPropertyChanged);
-			this.table1.SelectionChanged += new XPTable.Events.SelectionEventHandler(this.table1_SelectionChanged);
-			// 
-			// panel1
-			// 
-			this.panel1.Controls.Add(this.toolBar1);
-			this.panel1.Dock = System.Windows.Forms.DockStyle.Top;
-			this.panel1.Location = new System.Drawing.Point(0, 0);
-			this.panel1.Name = "panel1";
-			this.panel1.Size = new System.Drawing.Size(536, 48);
-			this.panel1.TabIndex = 1;
-			// 
-			// toolBar1
-			// 
-			this.toolBar1.Buttons.AddRange(new System.Windows.Forms.ToolBarButton[] {
-            this.toolBarButton1,
-            this.toolBarButton3,
-            this.toolBarButton2});
-			this.toolBar1.DropDownArrows = true;
-			this.toolBar1.Location = new System.Drawing.Point(0, 0);
-			this.toolBar1.Name = "toolBar1";
-			this.toolBar1.ShowToolTips = true;
-			this.toolBar1.Size = new System.Drawing.Size(536, 42);
-			this.toolBar1.TabIndex = 0;
-			this.toolBar1.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.toolBar1_ButtonClick);
-			// 
-			// toolBarButton1
-			// 
-			this.toolBarButton1.Name = "toolBarButton1";
-			this.toolBarButton1.Text = "Add";
-			this.toolBarButton1.ToolTipText = "Add new control point";
-			// 
-			// toolBarButton3
-			// 
-			this.toolBarButton3.Name = "toolBarButton3";
-			this.toolBarButton3.Text = "Add sub point";
-			// 
-			// toolBarButton2
-			// 
-			this.toolBarButton2.Name = "toolBarButton2";
-			this.toolBarButton2.Text = "Remove";
-			this.toolBarButton2.ToolTipText = "Remove selected item";
-			// 
-			// imageList1
-			// 
-			this.imageList1.ColorDepth = System.Windows.Forms.ColorDepth.Depth8Bit;
-			this.imageList1.ImageSize = new System.Drawing.Size(16, 16);
-			this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
-			// 
-			// tabControl1
-			// 
-			this.tabControl1.Controls.Add(this.tabPage1);
-			this.tabControl1.Controls.Add(this.tabPage2);
-			this.tabControl1.Controls.Add(this.tabPage3);
-			this.tabControl1.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.tabControl1.Location = new System.Drawing.Point(0, 0);
-			this.tabControl1.Name = "tabControl1";
-			this.tabControl1.SelectedIndex = 0;
-			this.tabControl1.Size = new System.Drawing.Size(536, 176);
-			this.tabControl1.TabIndex = 2;
-			// 
-			// tabPage1
-			// 
-			this.tabPage1.Controls.Add(this.listViewCosos);
-			this.tabPage1.Location = new System.Drawing.Point(4, 22);
-			this.tabPage1.Name = "tabPage1";
-			this.tabPage1.Size = new System.Drawing.Size(528, 150);
-			this.tabPage1.TabIndex = 0;
-			this.tabPage1.Text = "COSO";
-			// 
-			// listViewCosos
-			// 
-			this.listViewCosos.CheckBoxes = true;
-			this.listViewCosos.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
-            this.columnHeader1});
-			this.listViewCosos.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.listViewCosos.FullRowSelect = true;
-			this.listViewCosos.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.None;
-			this.listViewCosos.Location = new System.Drawing.Point(0, 0);
-			this.listViewCosos.Name = "listViewCosos";
-			this.listViewCosos.Size = new System.Drawing.Size(528, 150);
-			this.listViewCosos.TabIndex = 0;
-			this.listViewCosos.View = System.Windows.Forms.View.Details;
-			this.listViewCosos.ItemChecked += new System.Windows.Forms.ItemCheckedEventHandler(this.listViewCosos_ItemChecked);
-			// 
-			// columnHeader1
-			// 
-			this.columnHeader1.Text = "COSO component";
-			this.columnHeader1.Width = 300;
-			// 
-			// tabPage2
-			// 
-			this.tabPage2.Controls.Add(this.listViewTests);
-			this.tabPage2.Location = new System.Drawing.Point(4, 22);
-			this.tabPage2.Name = "tabPage2";
-			this.tabPage2.Size = new System.Drawing.Size(528, 150);
-			this.tabPage2.TabIndex = 1;
-			this.tabPage2.Text = "Tests";
-			// 
-			// listViewTests
-			// 
-			this.listViewTests.CheckBoxes = true;
-			this.listViewTests.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
-            this.columnHeader2,
-            this.columnHeader3});
-			this.listViewTests.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.listViewTests.FullRowSelect = true;
-			this.listViewTests.Location = new System.Drawing.Point(0, 0);
-			this.listViewTests.Name = "listViewTests";
-			this.listViewTests.Size = new System.Drawing.Size(528, 150);
-			this.listViewTests.TabIndex = 0;
-			this.listViewTests.View = System.Windows.Forms.View.Details;
-			this.listViewTests.ItemChecked += new System.Windows.Forms.ItemCheckedEventHandler(this.listViewTests_ItemChecked);
-			// 
-			// columnHeader2
-			// 
-			this.columnHeader2.Text = "Name";
-			this.columnHeader2.Width = 250;
-			// 
-			// columnHeader3
-			// 
-			this.columnHeader3.Text = "Code";
-			this.columnHeader3.Width = 100;
-			// 
-			// tabPage3
-			// 
-			this.tabPage3.Controls.Add(this.richTextBox1);
-			this.tabPage3.Location = new System.Drawing.Point(4, 22);
-			this.tabPage3.Name = "tabPage3";
-			this.tabPage3.Size = new System.Drawing.Size(528, 150);
-			this.tabPage3.TabIndex = 2;
-			this.tabPage3.Text = "Documentation";
-			// 
-			// richTextBox1
-			// 
-			this.richTextBox1.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.richTextBox1.Location = new System.Drawing.Point(0, 0);
-			this.richTextBox1.Name = "richTextBox1";
-			this.richTextBox1.Size = new System.Drawing.Size(528, 150);
-			this.richTextBox1.TabIndex = 0;
-			this.richTextBox1.Text = "";
-			this.richTextBox1.LinkClicked += new System.Windows.Forms.LinkClickedEventHandler(this.richTextBox1_LinkClicked);
-			this.richTextBox1.TextChanged += new System.EventHandler(this.richTextBox1_TextChanged);
-			// 
-			// splitContainer1
-			// 
-			this.splitContainer1.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.splitContainer1.Location = new System.Drawing.Point(0, 48);
-			this.splitContainer1.Name = "splitContainer1";
-			this.splitContainer1.Orientation = System.Windows.Forms.Orientation.Horizontal;
-			// 
-			// splitContainer1.Panel1
-			// 
-			this.splitContainer1.Panel1.Controls.Add(this.table1);
-			// 
-			// splitContainer1.Panel2
-			// 
-			this.splitContainer1.Panel2.Controls.Add(this.tabControl1);
-			this.splitContainer1.Size = new System.Drawing.Size(536, 360);
-			this.splitContainer1.SplitterDistance = 180;
-			this.splitContainer1.TabIndex = 3;
-			// 
-			// ControlPointEditorControl
-			// 
-			this.Controls.Add(this.splitContainer1);
-			this.Controls.Add(this.panel1);
-			this.Name = "ControlPointEditorControl";
-			this.Size = new System.Drawing.Size(536, 408);
-			((System.ComponentModel.ISupportInitialize)(this.table1)).EndInit();
-			this.panel1.ResumeLayout(false);
-			this.panel1.PerformLayout();
-			this.tabControl1.ResumeLayout(false);
-			this.tabPage1.ResumeLayout(false);
-			this.tabPage2.ResumeLayout(false);
-			this.tabPage3.ResumeLayout(false);
-			this.splitContainer1.Panel1.ResumeLayout(false);
-			this.splitContainer1.Panel2.ResumeLayout(false);
-			this.splitContainer1.ResumeLayout(false);
-			this.ResumeLayout(false);
-
-		}
-		#endregion
-
-		#endregion
 	}
 }
