@@ -89,7 +89,6 @@ namespace Microsoft.Office.Interop.Excel
         public Range Rows { get; }
         public Range Columns { get; }
         public Shapes Shapes { get; } = new Shapes();
-        internal bool ProtectContents;
 
         public Range get_Range(object Cell1, object Cell2)
         {
@@ -104,7 +103,6 @@ namespace Microsoft.Office.Interop.Excel
             object AllowInsertingRows, object AllowInsertingHyperlinks, object AllowDeletingColumns, object AllowDeletingRows,
             object AllowSorting, object AllowFiltering, object AllowUsingPivotTables)
         {
-            ProtectContents = Contents is bool contents ? contents : true;
         }
     }
 
@@ -228,21 +226,15 @@ namespace Microsoft.Office.Interop.Excel
 
     public class Shapes
     {
-        internal readonly List<Shape> Items = new List<Shape>();
-
         public Shape AddTextEffect(MsoPresetTextEffect PresetTextEffect, string Text, string FontName, float FontSize,
             MsoTriState FontBold, MsoTriState FontItalic, float Left, float Top)
         {
-            var shape = new Shape { Text = Text, Left = Left, Top = Top };
-            Items.Add(shape);
-            return shape;
+            return new Shape();
         }
     }
 
     public class Shape
     {
-        internal string Text;
-        internal float Left, Top;
         public FillFormat Fill { get; } = new FillFormat();
         public LineFormat Line { get; } = new LineFormat();
         public bool Locked { get; set; }

@@ -4,11 +4,7 @@ namespace Microsoft.Office.Interop.Word
 {
     public enum WdUnits { wdCharacter = 1, wdParagraph = 4 }
     public enum WdGoToItem { wdGoToHeading = 11 }
-    public enum WdOutlineLevel
-    {
-        wdOutlineLevel1 = 1, wdOutlineLevel2, wdOutlineLevel3, wdOutlineLevel4, wdOutlineLevel5,
-        wdOutlineLevel6, wdOutlineLevel7, wdOutlineLevel8, wdOutlineLevel9, wdOutlineLevelBodyText
-    }
+    public enum WdOutlineLevel { wdOutlineLevelBodyText = 10 }
     public enum WdSaveFormat { wdFormatDocument = 0, wdFormatTemplate = 1, wdFormatRTF = 6 }
     public enum WdRecoveryType { wdPasteDefault = 0, wdListCombineWithExistingList = 24 }
     public enum WdBuiltinStyle

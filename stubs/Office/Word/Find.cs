@@ -13,7 +13,6 @@ namespace Microsoft.Office.Interop.Word
 
         internal Find(Range owner) { this.owner = owner; }
 
-        public string Text { get; set; }
         public object Style { get; set; }
         public Replacement Replacement { get; } = new Replacement();
 
@@ -25,8 +24,8 @@ namespace Microsoft.Office.Interop.Word
             [Optional] ref object Replace, [Optional] ref object MatchKashida, [Optional] ref object MatchDiacritics,
             [Optional] ref object MatchAlefHamza, [Optional] ref object MatchControl)
         {
-            string text = Arg.Get(FindText, Text);
-            string with = Arg.Get(ReplaceWith, Replacement.Text) ?? "";
+            string text = Arg.Get(FindText, (string)null);
+            string with = Arg.Get(ReplaceWith, (string)null) ?? "";
             WdReplace mode = Arg.Get(Replace, WdReplace.wdReplaceNone);
             StringComparison comparison = Arg.Get(MatchCase, false) ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
             if (string.IsNullOrEmpty(text)) return false;
@@ -68,7 +67,6 @@ namespace Microsoft.Office.Interop.Word
 
     public class Replacement
     {
-        public string Text { get; set; }
         public object Style { get; set; }
         public void ClearFormatting() => Style = null;
     }

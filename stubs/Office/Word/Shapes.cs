@@ -18,8 +18,7 @@ namespace Microsoft.Office.Interop.Word
         {
             Range at = Range as Range ?? range;
             InlineShape shape = InlineShape.FromFile(FileName);
-            int s = at.story.Replace(at.start, at.end, new Fragment("\x01", new[] { new Mark(null, shape) }));
-            shape.Range = new Range(at.story, s, s + 1);
+            at.story.Replace(at.start, at.end, new Fragment("\x01", new[] { new Mark(null, shape) }));
             return shape;
         }
     }
@@ -38,7 +37,6 @@ namespace Microsoft.Office.Interop.Word
             Height = height;
         }
 
-        internal Range Range;
         internal float Width, Height;
 
         internal static string Sniff(byte[] d)

@@ -239,7 +239,7 @@ namespace IXTADOR.AM.GUI.Layouts
         {
             selection = newSelection ?? StructuredSelection.Empty;
             if (SelectionChanged != null)
-                SelectionChanged(part, new PartSelectionChangedEventArgs(part, selection));
+                SelectionChanged(part, new PartSelectionChangedEventArgs(selection));
         }
 
         private void FireActiveEditorChanged()

@@ -102,11 +102,8 @@ namespace IXTADOR.AM.GUI
         bool CloseEditor(IEditor editor, bool save);
         IEditor[] Editors { get; }
         IEditor ActiveEditor { get; }
-        View ShowView(string viewId);
-        View GetView(string viewId);
         ISelection GetCurrentSelection();
         event PartSelectionChangedEventHandler SelectionChanged;
-        IWin32Window Workbench { get; }
     }
 
     public interface IClipboardAdapter
@@ -139,8 +136,7 @@ namespace IXTADOR.AM.GUI.Workbench
 
     public class PartSelectionChangedEventArgs : EventArgs
     {
-        public PartSelectionChangedEventArgs(IWorkbenchPart part, ISelection selection) { Part = part; Selection = selection; }
-        public IWorkbenchPart Part { get; private set; }
+        public PartSelectionChangedEventArgs(ISelection selection) { Selection = selection; }
         public ISelection Selection { get; private set; }
     }
 

@@ -93,9 +93,8 @@ namespace IXTADOR.AM.GUI.Resources
         private static readonly Dictionary<string, ImageListImageRegistry> registries = new Dictionary<string, ImageListImageRegistry>();
         private readonly Dictionary<string, ImageListImageDescriptor> descriptors = new Dictionary<string, ImageListImageDescriptor>();
 
-        public ImageListImageRegistry(string name)
+        public ImageListImageRegistry()
         {
-            Name = name;
             ImageList = new ImageList { ColorDepth = ColorDepth.Depth32Bit, ImageSize = new Size(16, 16) };
         }
 
@@ -105,11 +104,10 @@ namespace IXTADOR.AM.GUI.Resources
             name = name ?? "";
             ImageListImageRegistry registry;
             if (!registries.TryGetValue(name, out registry))
-                registries[name] = registry = new ImageListImageRegistry(name);
+                registries[name] = registry = new ImageListImageRegistry();
             return registry;
         }
 
-        public string Name { get; private set; }
         public ImageList ImageList { get; private set; }
 
         public ImageDescriptor GetImageDescriptor(string name)
