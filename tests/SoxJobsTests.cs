@@ -33,14 +33,29 @@ namespace Tests
     /// <summary>The SOX view and the six catalogues (part 001), run as the host runs them: the view
     /// from Window > Show View following the navigator selection, its toolbar actions and buttons,
     /// File > New / Add existing, the catalogue editors, the navigator's object actions.</summary>
-    public class SoxJobsTests
+    public class SoxJobsTests : IDisposable
     {
         private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
         private static IProject Project { get { return ResourcesPlugin.Workspace.FindProject("Project"); } }
         private static CommonLayout Layout { get { return GUIPlugin.Workbench.WorkbenchLayout; } }
         private static ConfigManager Manager { get { return SOXPlugin.Manager; } }
 
-        public SoxJobsTests() { Assert.NotNull(TestPlatform.Workspace); Assert.NotNull(GUIPlugin.Workbench); }
+        // Opening an empty assertion or COSO file loads it into the plug-in's catalogues; each test puts them back.
+        private readonly string criteria, cosos;
+
+        public SoxJobsTests()
+        {
+            Assert.NotNull(TestPlatform.Workspace);
+            Assert.NotNull(GUIPlugin.Workbench);
+            criteria = Manager.CriteriaToXml();
+            cosos = Manager.CososToXml();
+        }
+
+        public void Dispose()
+        {
+            Manager.XmlToCriteria(criteria);
+            Manager.XmlToCosos(cosos);
+        }
 
         private static IFile Write(string name, string text)
         {
