@@ -155,6 +155,23 @@ namespace Tests
         }
 
         [Fact]
+        public void SoxView_ConnectAndDisconnect_NeverShowTheHiddenBagInTheNavigator()
+        {
+            BPMNTree tree = Model("hidden.model");
+            SOXView view = View();
+            Select(Find(tree, "4"));
+            foreach (object o in new object[] { ModelFileManager.GetFile(tree), Find(tree, "1"), Find(tree, "2"), Find(tree, "3"), Find(tree, "4") })
+                ResourceNavigator.Instance.Viewer.SetExpandedElement(o, true);
+            Func<bool> bagShown = () => Nodes(((TreeView)ResourceNavigator.Instance.Viewer.Control).Nodes).Any(n => n.Text.StartsWith("SOXcBag"));
+            Field<HostAction>(view, "connectAction").Run();
+            Assert.False(bagShown());
+            ResourceNavigator.Instance.Viewer.Refresh();
+            Assert.False(bagShown());
+            Field<HostAction>(view, "disconnectAction").Run();
+            Assert.False(bagShown());
+        }
+
+        [Fact]
         public void SoxView_RaciRolesPickedThroughOrgPicker_AppliedIntoModel()
         {
             BPMNTree tree = Model("raci.model");

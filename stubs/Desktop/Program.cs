@@ -22,6 +22,13 @@ namespace Desktop
                 return 2;
             }
             Start(args[0], args.Length > 1 ? args[1] : null);
+            WorkbenchWindow.UserPresent = true;
+            // As WinForms on .NET Framework does, an error in an event handler is shown and the program goes on.
+            Application.ThreadException += (s, e) =>
+            {
+                Platform.Log(new Status(StatusSeverities.Error, GUIPlugin.Identifier, 0, e.Exception.Message, e.Exception));
+                MessageBox.Show(e.Exception.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            };
             Application.Run(GUIPlugin.OpenWorkbench());
             return 0;
         }

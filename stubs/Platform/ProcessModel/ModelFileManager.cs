@@ -142,6 +142,7 @@ namespace IXTADOR.AM.Core.Resources.ProcessModel.BPObjects.BPMN
             if (doc.DocumentElement.Name != "model")
                 throw Error(file, "the root element must be <model>");
             var tree = new BPMNTree();
+            tree.ChangesPosted += objects => { var navigator = GUI.Views.Navigator.ResourceNavigator.Instance; if (navigator != null) foreach (BPObject o in objects) navigator.Viewer.Refresh(o); };
             tree.ProcessModelRoot.Name = doc.DocumentElement.HasAttribute("name") ? doc.DocumentElement.GetAttribute("name") : file.Name;
             foreach (XmlElement e in doc.DocumentElement.ChildNodes.OfType<XmlElement>())
             {

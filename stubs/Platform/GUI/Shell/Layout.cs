@@ -205,6 +205,7 @@ namespace IXTADOR.AM.GUI.Layouts
             navigator.InitializeUIComponents();
             navigator.Control.Dock = DockStyle.Fill;
             NavigatorPanel.Controls.Add(navigator.Control);
+            navigator.Control.MouseDown += delegate { SetActivePart(navigator); };
             NavigatorPanel.Controls.Add(new Label { Text = "Navigator", Dock = DockStyle.Top, Height = 20, TextAlign = ContentAlignment.MiddleLeft });
             SetActivePart(navigator);
         }

@@ -67,11 +67,14 @@ namespace IXTADOR.AM.GUI.Plugin
             UndoStackUtility.Instance.Changed += delegate { if (layout.Navigator != null && !IsDisposed) layout.Navigator.Viewer.Refresh(); };
         }
 
+        /// <summary>Set by the start before the message loop runs: a user is there to answer dialogs.</summary>
+        public static bool UserPresent { get; set; }
+
         public CommonLayout WorkbenchLayout { get { return layout; } }
         public EditorRegistry EditorRegistry { get { return editorRegistry; } }
         public PreferenceStore Preferences { get { return preferences; } }
 
-        /// <summary>Runs a UI command; an error is logged and, under a message loop, shown (else rethrown).</summary>
+        /// <summary>Runs a UI command; an error is logged and, with a user there, shown (else rethrown).</summary>
         internal static void Guarded(System.Action command)
         {
             try
@@ -82,22 +85,22 @@ namespace IXTADOR.AM.GUI.Plugin
             catch (Exception e)
             {
                 Platform.Log(new Status(StatusSeverities.Error, GUIPlugin.Identifier, 0, e.Message, e));
-                if (!Application.MessageLoop)
+                if (!UserPresent)
                     throw;
                 MessageBox.Show(GUIPlugin.Workbench, e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
-        /// <summary>Asks the user; without a message loop (tests) nobody is there to ask, and the answer is Yes.</summary>
+        /// <summary>Asks the user; without a user (tests) nobody is there to ask, and the answer is Yes.</summary>
         internal static DialogResult Confirm(string text, string caption, MessageBoxButtons buttons)
         {
-            return Application.MessageLoop ? MessageBox.Show(GUIPlugin.Workbench, text, caption, buttons, MessageBoxIcon.Question) : DialogResult.Yes;
+            return UserPresent ? MessageBox.Show(GUIPlugin.Workbench, text, caption, buttons, MessageBoxIcon.Question) : DialogResult.Yes;
         }
 
-        /// <summary>Asks for a line of text; without a message loop the proposal is the answer.</summary>
+        /// <summary>Asks for a line of text; without a user the proposal is the answer.</summary>
         internal static string AskText(string caption, string prompt, string proposal)
         {
-            if (!Application.MessageLoop)
+            if (!UserPresent)
                 return proposal;
             using (var form = new Form { Text = caption, Size = new Size(420, 140), FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent, MinimizeBox = false, MaximizeBox = false })
             {

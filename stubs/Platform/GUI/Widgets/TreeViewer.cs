@@ -27,7 +27,7 @@ namespace IXTADOR.AM.GUI.Viewers
             tree.BeforeExpand += (s, e) => Populate(e.Node);
             tree.AfterSelect += (s, e) => FireSelectionChanged();
             tree.NodeMouseDoubleClick += (s, e) => FireOpen();
-            tree.NodeMouseClick += (s, e) => { if (e.Button == MouseButtons.Right) tree.SelectedNode = e.Node; };
+            tree.MouseDown += (s, e) => { TreeNode node = tree.GetNodeAt(e.Location); if (e.Button == MouseButtons.Right && node != null) tree.SelectedNode = node; };
             tree.BeforeLabelEdit += OnBeforeLabelEdit;
             tree.AfterLabelEdit += OnAfterLabelEdit;
         }

@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using IXTADOR.AM.Core.Resources;
+using IXTADOR.AM.Core.Resources.Workspace;
+using IXTADOR.AM.GUI.Layouts;
+using IXTADOR.AM.GUI.Plugin;
+using IXTADOR.AM.GUI.Viewers;
+using IXTADOR.AM.GUI.Views.Navigator;
+using Xunit;
+using IOPath = System.IO.Path;
+using static Tests.TestPlatform;
+
+namespace Tests
+{
+    /// <summary>The main window as a user works it: File > New, clicks and right-clicks in the navigator.</summary>
+    public class HostJobsTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+        private static CommonLayout Layout { get { return GUIPlugin.Workbench.WorkbenchLayout; } }
+        private static TreeView Tree { get { return (TreeView)ResourceNavigator.Instance.Viewer.Control; } }
+
+        public HostJobsTests() { Assert.NotNull(TestPlatform.Workspace); }
+
+        private static IFile Write(string name)
+        {
+            File.WriteAllText(IOPath.Combine(ProjectFolder, name), "");
+            return ResourcesPlugin.Workspace.FindProject("Project").FindFile(name);
+        }
+
+        private static TreeNode Node(IFile file)
+        {
+            ResourceNavigator.Instance.Viewer.Refresh();
+            ResourceNavigator.Instance.Viewer.SetExpandedElement(file.Parent, true);
+            return Tree.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()).First(n => file.Equals(n.Tag));
+        }
+
+        private static void MouseDown(TreeNode node, MouseButtons button)
+        {
+            var args = new MouseEventArgs(button, 1, node.Bounds.X + 2, node.Bounds.Y + 2, 0);
+            typeof(Control).GetMethod("OnMouseDown", Any).Invoke(Tree, new object[] { args });
+        }
+
+        [Fact]
+        public void FileNew_AsksForTheNameEachTime_AfterAModalDialogHasClosed()
+        {
+            var newMenu = (ToolStripMenuItem)((ToolStripMenuItem)((Form)GUIPlugin.Workbench).MainMenuStrip.Items[0]).DropDownItems[0];
+            ResourceNavigator.Instance.Viewer.Selection = new StructuredSelection(ResourcesPlugin.Workspace.FindProject("Project"));
+            WorkbenchWindow.UserPresent = true;
+            try
+            {
+                foreach (string name in new[] { "asked first", "asked second" })
+                    WithDialog(f =>
+                    {
+                        f.Controls.OfType<TextBox>().Single().Text = name;
+                        ((Button)f.AcceptButton).PerformClick();
+                    }, () =>
+                    {
+                        newMenu.ShowDropDown();
+                        newMenu.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == "Documentation").PerformClick();
+                    });
+            }
+            finally { WorkbenchWindow.UserPresent = false; }
+            Assert.True(File.Exists(IOPath.Combine(ProjectFolder, "asked first.documentation")));
+            Assert.True(File.Exists(IOPath.Combine(ProjectFolder, "asked second.documentation")));
+        }
+
+        [Fact]
+        public void NavigatorClick_AfterShowView_MakesTheNavigatorActiveAndForwardsItsSelection()
+        {
+            IFile file = Write("clicked.txt");
+            TreeNode node = Node(file);
+            Layout.ShowView("IXTADOR.AM.GUI.Documentation.Gallery.GalleryView");
+            Assert.NotSame(ResourceNavigator.Instance, Layout.ActivePart);
+            MouseDown(node, MouseButtons.Left);
+            Tree.SelectedNode = node;
+            Assert.Same(ResourceNavigator.Instance, Layout.ActivePart);
+            Assert.Equal(file, ((IStructuredSelection)Layout.GetCurrentSelection()).FirstElement);
+        }
+
+        [Fact]
+        public void NavigatorRightClick_OnAnUnselectedRow_SelectsItBeforeTheMenuIsBuilt()
+        {
+            IFile before = Write("selected before.txt"), clicked = Write("right clicked.txt");
+            Tree.SelectedNode = Node(before);
+            MouseDown(Node(clicked), MouseButtons.Right);
+            Assert.Equal(clicked, ResourceNavigator.Instance.Viewer.Selection.FirstElement);
+        }
+    }
+}
