@@ -199,6 +199,22 @@ namespace Tests
         }
 
         [Fact]
+        public void RemoveAndRename_EnabledByTheElementsAdapter_NotOnHeadFoldersOrDefaultParts()
+        {
+            GalleryView view = ShowView();
+            GalleryFile doclet = Added(() => GalleryRoot.DocletsFolder.FileChildren, () => Run(new NewDoclet(view), GalleryRoot.DocletsFolder));
+            Func<string, bool> enabled = id => ((ActionItem)((IXTADOR.AM.GUI.Workbench.IViewSite)view.Site).ActionBars.MenuManager.Find("IXTADOR.AM.GUI.Documentation.Gallery." + id)).WrappedAction.Enabled;
+            foreach (GalleryElement fixedElement in new GalleryElement[] { GalleryRoot.DocletsFolder, GalleryRoot.DefaultDocletFile })
+            {
+                view.Viewer.Selection = new StructuredSelection(fixedElement);
+                Assert.False(enabled("RemoveItem") || enabled("RenameItem"));
+            }
+            view.Viewer.Selection = new StructuredSelection(doclet);
+            Assert.True(enabled("RemoveItem") && enabled("RenameItem"));
+            Stack.Undo();
+        }
+
+        [Fact]
         public void NewSectionTemplate_ExportTemplate_MappingFile_Folder_WithUndoRedo()
         {
             GalleryView view = ShowView();

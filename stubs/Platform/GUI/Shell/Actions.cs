@@ -350,6 +350,20 @@ namespace IXTADOR.AM.GUI.Actions
 
         public IActionDelegate Delegate { get; private set; }
         public override void Run() { Delegate.Run(this); }
+
+        /// <summary>The adapter property that enables the action (manifest: enabledBy), or null.</summary>
+        internal System.Reflection.PropertyInfo EnabledBy { get; set; }
+
+        /// <summary>With EnabledBy, the action is enabled when the first selected element's adapter says so.</summary>
+        internal void Enable(ISelection selection)
+        {
+            if (EnabledBy == null)
+                return;
+            var structured = selection as IStructuredSelection;
+            object first = structured == null ? null : structured.FirstElement;
+            object adapter = first == null ? null : Platform.AdapterManager.GetAdapter(first, EnabledBy.DeclaringType);
+            Enabled = adapter != null && (bool)EnabledBy.GetValue(adapter, null);
+        }
     }
 
     /// <summary>An action of the host's own menus that runs a callback.</summary>

@@ -342,8 +342,9 @@ namespace IXTADOR.AM.GUI.Layouts
         {
             var actionDelegate = (ViewActionDelegate)Activator.CreateInstance(entry.Type, true);
             actionDelegate.View = part as View;
-            var action = new DelegateAction(actionDelegate, entry.Id, entry.Label, entry.Icon, entry.PluginId);
+            var action = new DelegateAction(actionDelegate, entry.Id, entry.Label, entry.Icon, entry.PluginId) { EnabledBy = entry.EnabledBy };
             actionDelegate.SelectionChanged(action, selectionProvider == null ? StructuredSelection.Empty : selectionProvider.Selection);
+            action.Enable(selectionProvider == null ? StructuredSelection.Empty : selectionProvider.Selection);
             viewActions.Add(new KeyValuePair<IActionDelegate, IAction>(actionDelegate, action));
             if (entry.MenuGroup != null)
                 Bars.MenuManager.AppendToGroup(entry.MenuGroup, new ActionItem(action));
@@ -354,7 +355,10 @@ namespace IXTADOR.AM.GUI.Layouts
         private void Provider_SelectionChanged(object sender, SelectionChangedEventArgs args)
         {
             foreach (var a in viewActions)
+            {
                 a.Key.SelectionChanged(a.Value, args.Selection);
+                ((DelegateAction)a.Value).Enable(args.Selection);
+            }
             if (layout.ActivePart == part)
                 layout.FireSelectionChanged(part, args.Selection);
         }

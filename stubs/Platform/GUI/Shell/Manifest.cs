@@ -18,6 +18,14 @@ namespace IXTADOR.AM.GUI.Plugin
             return (Attr(e, name) ?? "").Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
+        /// <summary>An attribute "full type name.property name" as the property.</summary>
+        private static PropertyInfo Property(XmlElement e, string name, Assembly a)
+        {
+            string value = Attr(e, name);
+            int dot = value == null ? -1 : value.LastIndexOf('.');
+            return dot < 0 ? null : a.GetType(value.Substring(0, dot), true).GetProperty(value.Substring(dot + 1));
+        }
+
         private static string Label(PluginDescriptor d, XmlElement e) { return d.GetResourceString(Attr(e, "label") ?? ""); }
 
         /// <summary>Adds the handlers of the GUI extension elements to the plug-in loader.</summary>
@@ -31,7 +39,7 @@ namespace IXTADOR.AM.GUI.Plugin
                 e.GetAttribute("targetType"), Attr(e, "extension"), Attr(e, "menuPath") ?? "Additions", Label(d, e), Attr(e, "icon"), d.Identifier);
             h["objectMenu"] = (d, e, a) => WorkbenchRegistry.AddObjectMenu(e.GetAttribute("targetType"), Attr(e, "extension"), e.GetAttribute("menuPath"), Label(d, e));
             h["viewAction"] = (d, e, a) => WorkbenchRegistry.AddViewAction(e.GetAttribute("view"), a.GetType(e.GetAttribute("class"), true), e.GetAttribute("id"),
-                Label(d, e), Attr(e, "icon"), Attr(e, "menuGroup") ?? "Additions", Attr(e, "toolbarGroup"), d.Identifier);
+                Label(d, e), Attr(e, "icon"), Attr(e, "menuGroup") ?? "Additions", Attr(e, "toolbarGroup"), d.Identifier, Property(e, "enabledBy", a));
             h["workbenchAction"] = (d, e, a) => WorkbenchRegistry.AddWorkbenchAction(a.GetType(e.GetAttribute("class"), true), e.GetAttribute("id"), Label(d, e), Attr(e, "icon"), d.Identifier);
             h["newFile"] = (d, e, a) => WorkbenchRegistry.AddNewFileWizard(a.GetType(e.GetAttribute("class"), true), Label(d, e), Attr(e, "extension"));
             h["addExistingFile"] = (d, e, a) => WorkbenchRegistry.AddExistingFileWizard(a.GetType(e.GetAttribute("class"), true), Label(d, e));

@@ -120,7 +120,7 @@ namespace IXTADOR.AM.GUI.Plugin
     internal class ViewEntry { public string Id, Label; public Type Type; }
     internal class ObjectMenuEntry { public string TargetType, Extension, Path, Label; }
     internal class ObjectContributionEntry { public string Id, TargetType, Extension, MenuPath, Label, Icon, PluginId; public Type Type; }
-    internal class ViewActionEntry { public string ViewId, Id, Label, Icon, MenuGroup, ToolbarGroup, PluginId; public Type Type; }
+    internal class ViewActionEntry { public string ViewId, Id, Label, Icon, MenuGroup, ToolbarGroup, PluginId; public Type Type; public System.Reflection.PropertyInfo EnabledBy; }
     internal class WorkbenchActionEntry { public string Id, Label, Icon, PluginId; public Type Type; }
     internal class NewFileEntry { public string Label, Extension; public Type Type; }
     internal class AddExistingEntry { public string Label; public Type Type; }
@@ -168,10 +168,11 @@ namespace IXTADOR.AM.GUI.Plugin
             ObjectMenus.Add(new ObjectMenuEntry { TargetType = targetType, Extension = extension, Path = menuPath, Label = label });
         }
 
-        /// <summary>A ViewActionDelegate in the view's menu (group given) and/or tool bar (group given).</summary>
-        public static void AddViewAction(string viewId, Type actionType, string id, string label, string icon = null, string menuGroup = "Additions", string toolbarGroup = null, string pluginId = null)
+        /// <summary>A ViewActionDelegate in the view's menu (group given) and/or tool bar (group given);
+        /// enabledBy, if given, is the adapter property that enables it for the selected element.</summary>
+        public static void AddViewAction(string viewId, Type actionType, string id, string label, string icon = null, string menuGroup = "Additions", string toolbarGroup = null, string pluginId = null, System.Reflection.PropertyInfo enabledBy = null)
         {
-            ViewActions.Add(new ViewActionEntry { ViewId = viewId, Type = actionType, Id = id, Label = label, Icon = icon, MenuGroup = menuGroup, ToolbarGroup = toolbarGroup, PluginId = pluginId });
+            ViewActions.Add(new ViewActionEntry { ViewId = viewId, Type = actionType, Id = id, Label = label, Icon = icon, MenuGroup = menuGroup, ToolbarGroup = toolbarGroup, PluginId = pluginId, EnabledBy = enabledBy });
         }
 
         /// <summary>A WorkbenchActionDelegate in the Actions menu of the main window.</summary>
