@@ -125,6 +125,23 @@ namespace Tests
         }
 
         [Fact]
+        public void NewSection_OnAFileNotOpenedBefore_FileSaveFromTheSectionEditorWritesTheFile()
+        {
+            Assert.NotNull(GUIPlugin.Workbench);
+            var file = (IFile)new AddDocumentationFile().Create(Project.RootFolder, IOPath.Combine(TestPlatform.ProjectFolder, "unopened.documentation"));
+            Run<NewSection>(file);
+            var section = (DocumentationSection)Assert.Single(Root(file).Children);
+            var editor = Assert.IsType<SectionEditor>(Layout.ActiveEditor);
+            Assert.NotEqual(IntPtr.Zero, editor.RtfControl.TextControl.Handle);
+            typeof(UserControl).GetMethod("OnLoad", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor.RtfControl, new object[] { EventArgs.Empty });
+            editor.RtfControl.RtfContents = @"{\rtf1\ansi Typed unopened\par}";
+            Assert.True(editor.IsDirty);
+            ClickMenu("File", "Save");
+            Assert.Contains("Typed unopened", File.ReadAllText(file.URI));
+            Assert.Contains(section.Name, File.ReadAllText(file.URI));
+        }
+
+        [Fact]
         public void NewDocImageTemplateLinks_AddLinksToChosenFiles()
         {
             IFile file = NewFile("links.documentation");
@@ -237,6 +254,7 @@ namespace Tests
             DocumentationFileManager.Instance.Open(file, null);
             using (var dialog = new FileDocumentationPropertiesDialog(Root(file)))
                 PressOK(dialog, "textBox" + DocumentationRoot.PropNameTitle, "Guide");
+            Layout.SaveEditor(Layout.GetEditor(new FileEditorInput(file)), false);
             DocumentationFileManager.Instance.Close(file, null);
             DocumentationFileManager.Instance.Open(file, null);
             Assert.Equal("Guide", Root(file).GetPersistentProperty(DocumentationRoot.PropNameTitle, (string)null));

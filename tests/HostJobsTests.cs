@@ -22,7 +22,7 @@ namespace Tests
         private static CommonLayout Layout { get { return GUIPlugin.Workbench.WorkbenchLayout; } }
         private static TreeView Tree { get { return (TreeView)ResourceNavigator.Instance.Viewer.Control; } }
 
-        public HostJobsTests() { Assert.NotNull(TestPlatform.Workspace); }
+        public HostJobsTests() { Assert.NotNull(TestPlatform.Workspace); Assert.NotNull(GUIPlugin.Workbench); }
 
         private static IFile Write(string name)
         {
@@ -46,7 +46,6 @@ namespace Tests
         [Fact]
         public void FileNew_AsksForTheNameEachTime_AfterAModalDialogHasClosed()
         {
-            var newMenu = (ToolStripMenuItem)((ToolStripMenuItem)((Form)GUIPlugin.Workbench).MainMenuStrip.Items[0]).DropDownItems[0];
             ResourceNavigator.Instance.Viewer.Selection = new StructuredSelection(ResourcesPlugin.Workspace.FindProject("Project"));
             WorkbenchWindow.UserPresent = true;
             try
@@ -56,11 +55,7 @@ namespace Tests
                     {
                         f.Controls.OfType<TextBox>().Single().Text = name;
                         ((Button)f.AcceptButton).PerformClick();
-                    }, () =>
-                    {
-                        newMenu.ShowDropDown();
-                        newMenu.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == "Documentation").PerformClick();
-                    });
+                    }, () => ClickMenu("File", "New", "Documentation"));
             }
             finally { WorkbenchWindow.UserPresent = false; }
             Assert.True(File.Exists(IOPath.Combine(ProjectFolder, "asked first.documentation")));

@@ -48,6 +48,24 @@ namespace Tests
             action.Run(null);
         }
 
+        /// <summary>Clicks an entry of the main window's menu bar, e.g. "File", "Save", as the user does
+        /// (each menu on the way is opened first, so that it fills itself).</summary>
+        public static void ClickMenu(params string[] path)
+        {
+            ToolStripItemCollection items = ((Form)IXTADOR.AM.GUI.Plugin.GUIPlugin.Workbench).MainMenuStrip.Items;
+            var opened = new List<ToolStripMenuItem>();
+            foreach (string label in path)
+            {
+                opened.Add(items.OfType<ToolStripMenuItem>().First(i => i.Text.Replace("&", "") == label));
+                if (opened.Count < path.Length)
+                    opened.Last().ShowDropDown();
+                items = opened.Last().DropDownItems;
+            }
+            for (int i = opened.Count - 2; i >= 0; i--)
+                opened[i].HideDropDown();
+            opened.Last().PerformClick();
+        }
+
         /// <summary>Runs the job while a timer answers each modal dialog it shows, once; a dialog
         /// still open at the next tick is closed, so the run cannot hang.</summary>
         public static void WithDialog(System.Action<Form> answer, System.Action job)

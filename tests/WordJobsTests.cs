@@ -106,6 +106,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ImportWordDocument_FileSaveWritesTheImportedSections()
+        {
+            Assert.NotNull(GUIPlugin.Workbench);
+            string word = MakeWord(InProject("import3.docx"), "1:Imported chapter", "Chapter text");
+            IFile file = null;
+            WithDialog(f => Choose(f, word), () => file = (IFile)new ImportWordDocument().Create(Project.RootFolder, InProject("importsave.documentation")));
+            ResourceNavigator.Instance.Viewer.Selection = new StructuredSelection(file);
+            typeof(IXTADOR.AM.GUI.Layouts.CommonLayout).GetMethod("SetActivePart", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(GUIPlugin.Workbench.WorkbenchLayout, new object[] { ResourceNavigator.Instance });
+            ClickMenu("File", "Save");
+            Assert.Contains("Imported chapter", File.ReadAllText(file.URI));
+        }
+
+        [Fact]
         public void NewContentFromWordFile_AddsSectionsToOpenFile_UndoRedoKeepOrder()
         {
             IFile file = NewFile("addword.documentation");

@@ -95,6 +95,7 @@ namespace IXTADOR.AM.GUI.Documentation
 			if(root != null)
 			{
 				RootSubscribe(root);				
+				this.IsDirty = root.Dirty;
 			}
 
 			ValidateRoot(root);

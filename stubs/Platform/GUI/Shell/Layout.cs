@@ -50,6 +50,8 @@ namespace IXTADOR.AM.GUI.Layouts
         public IEditor ActiveEditor { get { return activeEditor; } }
         internal View[] Views { get { return views.ToArray(); } }
         internal ResourceNavigator Navigator { get; private set; }
+        /// <summary>The input of the editor whose Init runs now (it may open its file meanwhile).</summary>
+        internal IEditorInput Initializing { get; private set; }
 
         public ISelection GetCurrentSelection() { return selection; }
 
@@ -78,11 +80,16 @@ namespace IXTADOR.AM.GUI.Layouts
             var site = new PartSite(this, editor);
             try
             {
+                Initializing = input;
                 editor.Init(site, input);
             }
             catch (OperationCanceledException)
             {
                 return null;
+            }
+            finally
+            {
+                Initializing = null;
             }
             editor.InitializeUIComponents();
             editors.Add(editor);

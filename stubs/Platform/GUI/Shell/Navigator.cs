@@ -51,6 +51,7 @@ namespace IXTADOR.AM.GUI.Views.Navigator
             ((TreeView)viewer.Control).BeforeExpand += (s, e) => OpenFileEditor(e.Node.Tag as IFile);
             viewer.Control.KeyDown += (s, e) => { if (e.KeyCode == Keys.F2) Run("rename"); else if (e.KeyCode == Keys.Delete) Run("delete"); };
             ResourcesPlugin.Workspace.ResourceChange += Workspace_ResourceChange;
+            ResourcesPlugin.StructuredFileTypeManager.AfterOpen += StructuredFile_AfterOpen;
 
             var menu = new MenuManager();
             viewer.Control.ContextMenuStrip = menu.CreateContextMenu();
@@ -142,16 +143,18 @@ namespace IXTADOR.AM.GUI.Views.Navigator
                 viewer.SetExpandedElement(element, true);
         }
 
-        /// <summary>A structured file shown expanded gets its (hidden) structured-file editor, so
-        /// that its changes can be saved.</summary>
+        /// <summary>A structured file opened through its manager or shown expanded gets its (hidden)
+        /// structured-file editor, so that its changes can be saved.</summary>
         private void OpenFileEditor(IFile file)
         {
             IEditorDescriptor editor = file == null ? null : GUIPlugin.Workbench.EditorRegistry.GetDefaultEditor(file);
             if (editor == null || !typeof(StructuredFileEditor).IsAssignableFrom(((EditorDescriptor)editor).Type))
                 return;
-            if (GUIPlugin.Workbench.WorkbenchLayout.GetEditor(new FileEditorInput(file)) == null)
+            if (GUIPlugin.Workbench.WorkbenchLayout.GetEditor(new FileEditorInput(file)) == null && !new FileEditorInput(file).Equals(GUIPlugin.Workbench.WorkbenchLayout.Initializing))
                 WorkbenchWindow.Guarded(() => GUIPlugin.Workbench.WorkbenchLayout.OpenEditor(new FileEditorInput(file), editor.Identifier));
         }
+
+        private void StructuredFile_AfterOpen(object source, Core.Resources.StructuredFile.StructuredFileEventArgs e) { OpenFileEditor(e.File); }
 
         private void Workspace_ResourceChange(IWorkspace sender, WorkspaceEventArgs args)
         {
@@ -169,6 +172,7 @@ namespace IXTADOR.AM.GUI.Views.Navigator
         public override void Dispose()
         {
             ResourcesPlugin.Workspace.ResourceChange -= Workspace_ResourceChange;
+            ResourcesPlugin.StructuredFileTypeManager.AfterOpen -= StructuredFile_AfterOpen;
             if (Instance == this)
                 Instance = null;
         }
