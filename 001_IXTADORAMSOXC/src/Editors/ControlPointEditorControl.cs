@@ -40,10 +40,10 @@ namespace IXTADOR.AM.SOXC.Editors
 
 		private void XInit()
 		{
-			IXTADOR.AM.GUI.Resources.ImageListImageRegistry imageReg = this.XInit("Message.COSO", "Message.TestPoints", "Message.Test");
+			IXTADOR.AM.GUI.Resources.ImageListImageRegistry imageReg = this.XInit("Message.ControlPoint", "Message.COSO", "Message.TestPoints", "Message.Test");
 			this.toolBarButton3.ImageIndex = (imageReg.GetImageDescriptor("Add") as IXTADOR.AM.GUI.Resources.ImageListImageDescriptor).ImageIndex;
-			this.toolBarButton3.Text = SOXPlugin.Message.GetString("Message.AddSubPoint");
-			this.toolBarButton3.ToolTipText = SOXPlugin.Message.GetString("Message.AddSubPoint.Tooltip");
+			this.toolBarButton3.Text = SOXPlugin.Message.GetString("Message.ControlPoint.AddSubPoint");
+			this.toolBarButton3.ToolTipText = SOXPlugin.Message.GetString("Message.ControlPoint.AddSubPoint.Tooltip");
 			this.toolBarButton3.Style = ToolBarButtonStyle.PushButton;
 			this.UpdateState();
 		}
@@ -255,7 +255,7 @@ namespace IXTADOR.AM.SOXC.Editors
 			this.Table.ColumnModel.Columns.Add(Column9);
 
 			this.Table.TableModel.RowHeight = 20;
-			this.Table.NoItemsText = SOXPlugin.Message.GetString("Message.NoItemsSelected");
+			this.Table.NoItemsText = SOXPlugin.Message.GetString("Message.ControlPoint.NoItems");
 			this.XInit();
 		}
 		#endregion

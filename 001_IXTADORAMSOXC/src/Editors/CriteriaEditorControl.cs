@@ -50,7 +50,7 @@ namespace IXTADOR.AM.SOXC.Editors
 		}
 
 		public CriteriaEditorControl(IXTADOR.AM.GUI.Workbench.Editor e)
-			: base(e, "CriteriaEditorControl", "Add new criterion", "Criteria")
+			: base(e, "CriteriaEditorControl", "Add new criterion", "Criteria", e is CososEditor ? "Message.Coso" : "Message.Assertion")
 		{
 		}
 		#endregion

@@ -64,7 +64,7 @@ namespace IXTADOR.AM.SOXC.Editors
 
 		#region private methods
 
-		private void XInit()
+		private void XInit(string entryKey)
 		{
 			IXTADOR.AM.GUI.Resources.ImageListImageRegistry imageReg = 
 				IXTADOR.AM.GUI.Plugin.GUIPlugin.Instance.GetImageRegistry("IXTADOR.AM.SOXC.ToolIcons") as IXTADOR.AM.GUI.Resources.ImageListImageRegistry;
@@ -72,12 +72,12 @@ namespace IXTADOR.AM.SOXC.Editors
 			this.imageList1.TransparentColor = Color.Transparent;
 			this.toolBar1.ImageList = this.imageList1;
 			this.toolBarButton1.ImageIndex = (imageReg.GetImageDescriptor("Add") as IXTADOR.AM.GUI.Resources.ImageListImageDescriptor).ImageIndex;
-			this.toolBarButton1.Text = SOXPlugin.Message.GetString("Message.Add");
-			this.toolBarButton1.ToolTipText = SOXPlugin.Message.GetString("Message.Add.Tooltip");
+			this.toolBarButton1.Text = SOXPlugin.Message.GetString(entryKey + ".Add");
+			this.toolBarButton1.ToolTipText = SOXPlugin.Message.GetString(entryKey + ".Add.Tooltip");
 			this.toolBarButton1.Style = ToolBarButtonStyle.PushButton;
 			this.toolBarButton2.ImageIndex = (imageReg.GetImageDescriptor("Delete") as IXTADOR.AM.GUI.Resources.ImageListImageDescriptor).ImageIndex;
 			this.toolBarButton2.Text = SOXPlugin.Message.GetString("Message.Remove");
-			this.toolBarButton2.ToolTipText = SOXPlugin.Message.GetString("Message.Remove.Tooltip");
+			this.toolBarButton2.ToolTipText = SOXPlugin.Message.GetString(entryKey + ".Remove.Tooltip");
 			this.toolBarButton2.Style = ToolBarButtonStyle.PushButton;
 			this.UpdateState();
 		}
@@ -137,9 +137,10 @@ namespace IXTADOR.AM.SOXC.Editors
 		}
 
 		/// <summary>
-		/// The first column shows the criteria, the second the description.
+		/// The first column shows the criteria, the second the description. The button texts and
+		/// the empty-grid text come from the editor's own keys, which start with entryKey.
 		/// </summary>
-		protected CriteriaListControl(IXTADOR.AM.GUI.Workbench.Editor e, string name, string addToolTip, string criteriaTitle)
+		protected CriteriaListControl(IXTADOR.AM.GUI.Workbench.Editor e, string name, string addToolTip, string criteriaTitle, string entryKey)
 		{
 			this.ed = e;
 			InitializeComponent(name, addToolTip);
@@ -154,8 +155,8 @@ namespace IXTADOR.AM.SOXC.Editors
 			this.Table.ColumnModel.Columns.Add(Column1);
 
 			this.Table.TableModel.RowHeight = 20;
-			this.Table.NoItemsText = SOXPlugin.Message.GetString("Message.NoItemsSelected");
-			this.XInit();
+			this.Table.NoItemsText = SOXPlugin.Message.GetString(entryKey + ".NoItems");
+			this.XInit(entryKey);
 		}
 		#endregion
 		

@@ -46,7 +46,7 @@ namespace IXTADOR.AM.SOXC.Editors
 		}
 
 		public RatingEditorControl(RatingEditor e)
-			: base(e, "RatingEditorControl", "Add new rating", "Rating")
+			: base(e, "RatingEditorControl", "Add new rating", "Rating", "Message.Rating")
 		{
 		}
 		#endregion

@@ -180,8 +180,8 @@ namespace IXTADOR.AM.SOXC.Editors
 			this.Table.ColumnModel.Columns.Add(Column5);
 
 			this.Table.TableModel.RowHeight = 20;
-			this.Table.NoItemsText = SOXPlugin.Message.GetString("Message.NoItemsSelected");
-			this.XInit("Message.Assertions", "Message.ControlPoints", "Message.Name");
+			this.Table.NoItemsText = SOXPlugin.Message.GetString("Message.Risk.NoItems");
+			this.XInit("Message.Risk", "Message.Assertions", "Message.ControlPoints", "Message.Name");
 			this.UpdateState();
 		}
 		#endregion

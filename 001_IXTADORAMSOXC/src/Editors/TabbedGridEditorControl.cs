@@ -69,10 +69,11 @@ namespace IXTADOR.AM.SOXC.Editors
 		#region private methods
 
 		/// <summary>
-		/// Sets up the Add and Remove buttons and the translated tab texts; the registry is
+		/// Sets up the Add and Remove buttons from the editor's own keys (entryKey + ".Add",
+		/// ".Add.Tooltip", ".Remove.Tooltip") and the translated tab texts; the registry is
 		/// returned for further buttons. The subclass calls UpdateState afterwards.
 		/// </summary>
-		protected IXTADOR.AM.GUI.Resources.ImageListImageRegistry XInit(string firstTabKey, string secondTabKey, string secondColumnKey)
+		protected IXTADOR.AM.GUI.Resources.ImageListImageRegistry XInit(string entryKey, string firstTabKey, string secondTabKey, string secondColumnKey)
 		{
 			IXTADOR.AM.GUI.Resources.ImageListImageRegistry imageReg = 
 				IXTADOR.AM.GUI.Plugin.GUIPlugin.Instance.GetImageRegistry("IXTADOR.AM.SOXC.ToolIcons") as IXTADOR.AM.GUI.Resources.ImageListImageRegistry;
@@ -80,12 +81,12 @@ namespace IXTADOR.AM.SOXC.Editors
 			this.imageList1.TransparentColor = Color.Transparent;
 			this.toolBar1.ImageList = this.imageList1;
 			this.toolBarButton1.ImageIndex = (imageReg.GetImageDescriptor("Add") as IXTADOR.AM.GUI.Resources.ImageListImageDescriptor).ImageIndex;
-			this.toolBarButton1.Text = SOXPlugin.Message.GetString("Message.Add");
-			this.toolBarButton1.ToolTipText = SOXPlugin.Message.GetString("Message.Add.Tooltip");
+			this.toolBarButton1.Text = SOXPlugin.Message.GetString(entryKey + ".Add");
+			this.toolBarButton1.ToolTipText = SOXPlugin.Message.GetString(entryKey + ".Add.Tooltip");
 			this.toolBarButton1.Style = ToolBarButtonStyle.PushButton;
 			this.toolBarButton2.ImageIndex = (imageReg.GetImageDescriptor("Delete") as IXTADOR.AM.GUI.Resources.ImageListImageDescriptor).ImageIndex;
 			this.toolBarButton2.Text = SOXPlugin.Message.GetString("Message.Remove");
-			this.toolBarButton2.ToolTipText = SOXPlugin.Message.GetString("Message.Remove.Tooltip");
+			this.toolBarButton2.ToolTipText = SOXPlugin.Message.GetString(entryKey + ".Remove.Tooltip");
 			this.toolBarButton2.Style = ToolBarButtonStyle.PushButton;
 			this.tabPage1.Text = SOXPlugin.Message.GetString(firstTabKey);
 			this.tabPage2.Text = SOXPlugin.Message.GetString(secondTabKey);

@@ -659,13 +659,11 @@ namespace IXTADOR.AM.SOXC.Reports
                     SetCellText(LastRow, XlateColumn(Cols.ControlPattern), test.ControlPattern);
                     // Sub-tests show their own name, code and description, but the sample counts,
                     // checking method and control pattern come from the parent test.
-                    int n = 0;
                     foreach (StructuredNote subtest in test.SubNotes)
                     {
-                        if (n > 0)
-                            CreateEmptyRow();
-                        SetCellText(LastRow, XlateColumn(Cols.TestName), subtest.Name);
-                        SetTextWrap(LastRow, XlateColumn(Cols.TestName));
+                        CreateEmptyRow();
+                        SetCellText(LastRow, XlateColumn(Cols.SubTestName), subtest.Name);
+                        SetTextWrap(LastRow, XlateColumn(Cols.SubTestName));
                         SetCellText(LastRow, XlateColumn(Cols.TestCode), subtest.Code);
                         SetCellText(LastRow, XlateColumn(Cols.TestDescription), subtest.Description);
                         SetTextWrap(LastRow, XlateColumn(Cols.TestDescription));
@@ -673,7 +671,6 @@ namespace IXTADOR.AM.SOXC.Reports
                         SetCellText(LastRow, XlateColumn(Cols.SampleErrors), test.SampleErrors.ToString());
                         SetCellText(LastRow, XlateColumn(Cols.CheckingMethod), test.CheckingMethod);
                         SetCellText(LastRow, XlateColumn(Cols.ControlPattern), test.ControlPattern);
-                        n++;
                     }
                     k++;
                 }

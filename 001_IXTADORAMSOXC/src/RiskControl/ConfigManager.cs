@@ -443,8 +443,8 @@ namespace IXTADOR.AM.SOXC.RiskControl
 		/// Path rule, shared by the Load methods below. The project's default file wins when it is
 		/// set and exists. Otherwise the file of that name in the plug-in state folder is used.
 		/// When neither exists, the bundled file from the install folder is copied into the state
-		/// folder. If there is no bundled file, the current in-memory list is written there
-		/// instead.
+		/// folder. If there is no bundled file, the built-in defaults (an empty list where there
+		/// are none) are written there instead.
 		/// </summary>
 		private void LoadWeaknessPointsConfigs(Context context)
 		{
@@ -478,6 +478,7 @@ namespace IXTADOR.AM.SOXC.RiskControl
 				}
 				else
 				{
+					WeaknessPoints.Clear();
 					string xmlstring = SOXPlugin.Manager.TestPointsToXml();		
 					using(StreamWriter writer = new StreamWriter(path))
 					{
@@ -521,6 +522,7 @@ namespace IXTADOR.AM.SOXC.RiskControl
 				}
 				else
 				{
+					ControlPoints.Clear();
 					string xmlstring = SOXPlugin.Manager.ControlPointsToXml();		
 					using(StreamWriter writer = new StreamWriter(path))
 					{
@@ -608,6 +610,8 @@ namespace IXTADOR.AM.SOXC.RiskControl
 				}
 				else
 				{
+					Risks.Clear();
+					CreateDefaultRisks();
 					string xmlstring = SOXPlugin.Manager.RisksToXml();		
 					using(StreamWriter writer = new StreamWriter(path))
 					{
@@ -650,6 +654,8 @@ namespace IXTADOR.AM.SOXC.RiskControl
 				}
 				else
 				{
+					Ratings.Clear();
+					CreateDefaultRatings();
 					string xmlstring = SOXPlugin.Manager.RatingsToXml();		
 					using(StreamWriter writer = new StreamWriter(path))
 					{
@@ -692,6 +698,11 @@ namespace IXTADOR.AM.SOXC.RiskControl
 				}
 				else
 				{
+					AssertionBag keep = Criteria;
+					Criteria = new AssertionBag();
+					Cosos.Clear();
+					CreateDefaultAssertions();
+					Criteria = keep;
 					string xmlstring = SOXPlugin.Manager.CososToXml();		
 					using(StreamWriter writer = new StreamWriter(path))
 					{
@@ -737,6 +748,11 @@ namespace IXTADOR.AM.SOXC.RiskControl
 				}
 				else
 				{
+					AssertionBag keep = Cosos;
+					Cosos = new AssertionBag();
+					Criteria.Clear();
+					CreateDefaultAssertions();
+					Cosos = keep;
 					string xmlstring = SOXPlugin.Manager.CriteriaToXml();		
 					using(StreamWriter writer = new StreamWriter(path))
 					{
