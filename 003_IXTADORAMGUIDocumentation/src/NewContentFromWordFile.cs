@@ -6,7 +6,9 @@ using IXTADOR.AM.Core.Documentation;
 using IXTADOR.AM.Core.Documentation.Transactions;
 using IXTADOR.AM.Core.Runtime;
 using IXTADOR.AM.Core.Runtime.Command;
+using IXTADOR.AM.Core.Resources;
 using IXTADOR.AM.Core.Resources.Workspace;
+using IXTADOR.AM.Core.Resources.StructuredFile;
 using IXTADOR.AM.GUI.Actions;
 using IXTADOR.AM.GUI.Dialogs;
 using IXTADOR.AM.GUI.Progress;
@@ -66,6 +68,13 @@ namespace IXTADOR.AM.GUI.Documentation
                 // Try to get the file.
                 aFile = structuredSelection != null ?
                         structuredSelection.FirstElement as IFile : null;
+
+                // The file must be opened by its manager before its documentation root can be read.
+                IStructuredFileManager manager = ResourcesPlugin.StructuredFileTypeManager.GetManager(aFile);
+                if (manager != null && !manager.IsOpen(aFile))
+                {
+                    manager.Open(aFile, ProgressMonitor.Associated(aFile));
+                }
 
                 // Get or create a corresponding container.
                 container = DocumentationFileManager.GetRoot(aFile);

@@ -262,6 +262,9 @@ namespace XPTable.Models
                 e.Graphics.DrawRectangle(pen, 0, 0, Width - 1, Height - 1);
         }
 
+        // At least what the font needs (as WinForms' own default row height): lower rows show no text.
+        private int RowHeight { get { return Math.Max(tableModel.RowHeight, grid.Font.Height + 9); } }
+
         private Cell CellOf(int rowIndex, int col) { return tableModel.Rows[rowIndex].Cells[col]; }
 
         internal Row[] SelectedRows()
@@ -302,7 +305,7 @@ namespace XPTable.Models
             {
                 grid.Rows.Insert(index, GridValues(row));
                 grid.Rows[index].Tag = row;
-                grid.Rows[index].Height = tableModel.RowHeight;
+                grid.Rows[index].Height = RowHeight;
             });
         }
 
@@ -319,7 +322,7 @@ namespace XPTable.Models
             {
                 grid.Rows.Clear();
                 if (tableModel == null) return;
-                grid.RowTemplate.Height = tableModel.RowHeight;
+                grid.RowTemplate.Height = RowHeight;
                 for (int i = 0; i < tableModel.Rows.List.Count; i++) RowInserted(i, tableModel.Rows[i]);
             });
             grid.Invalidate();

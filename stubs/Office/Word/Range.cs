@@ -65,7 +65,7 @@ namespace Microsoft.Office.Interop.Word
             {
                 string name = Word.Style.NameOf(value);
                 foreach (var p in story.ParagraphsIn(start, end))
-                    story.SetMark(p.Value - 1, new Mark(name, null));
+                    story.SetMark(p.Value - 1, new Mark(name, null, story.Marks[p.Value - 1].Format));
             }
         }
 

@@ -1,6 +1,8 @@
 // Stand-in for the Microsoft Word interop (Microsoft.Office.Interop.Word): a small RTF reader and
-// writer. It keeps paragraphs with their style names (from the style sheet), text, tabs and
-// breaks, PNG/JPEG/EMF pictures and HYPERLINK fields; other formatting is dropped on reading.
+// writer. The reader keeps paragraphs with their style names (from the style sheet), text, tabs and
+// breaks, bold, italic, underline, font size, alignment, indents, list text (bullets), tables,
+// PNG/JPEG/EMF pictures and HYPERLINK fields; other formatting is dropped. The writer writes
+// paragraph styles, text, pictures and hyperlinks.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -29,6 +31,8 @@ namespace Microsoft.Office.Interop.Word
             public Field Field;
             public Hyperlink Link;
             public Picture Picture;
+            public Format Format = new Format();
+            public bool ListText;
             public State Clone() => (State)MemberwiseClone();
         }
 
@@ -51,7 +55,9 @@ namespace Microsoft.Office.Interop.Word
             var state = new State();
             var entry = new StringBuilder();
             int entryStyle = 0, skip = 0;
-            bool ignorable = false;
+            bool ignorable = false, borders = false;
+            var cells = new List<int>();
+            Format lastCell = null;
             Encoding encoding = Encoding.GetEncoding(1252);
             string StyleName(int s) => styles.TryGetValue(s, out string n) ? n : Story.Normal;
 
@@ -60,7 +66,8 @@ namespace Microsoft.Office.Interop.Word
                 if (skip > 0) { skip--; return; }
                 switch (state.Dest)
                 {
-                    case Dest.Text: text.Add(c, state.Link); break;
+                    // A list's bullet is \'b7 in the Symbol font.
+                    case Dest.Text: text.Add(state.ListText && c == '\u00B7' ? '\u2022' : c, state.Link, state.Format); break;
                     case Dest.StyleEntry: entry.Append(c); break;
                     case Dest.FieldInstruction: state.Field?.Instruction.Append(c); break;
                     case Dest.Picture: if (Uri.IsHexDigit(c)) state.Picture.Hex.Append(c); break;
@@ -106,9 +113,7 @@ namespace Microsoft.Office.Interop.Word
                         Put(encoding.GetString(new[] { b })[0]);
                     }
                     else if (n == '\r' || n == '\n')
-                    {
-                        if (state.Dest == Dest.Text) text.EndParagraph(StyleName(state.Style));
-                    }
+                        EndParagraph(false);
                     else if (char.IsLetter(n))
                     {
                         int s = i;
@@ -150,11 +155,52 @@ namespace Microsoft.Office.Interop.Word
             }
             return text.ToFragment(StyleName(state.Style));
 
+            // A paragraph mark gets its own copy of the format; a cell's last one is in a table.
+            void EndParagraph(bool cell)
+            {
+                if (state.Dest != Dest.Text) return;
+                Format f = state.Format.Clone();
+                if (cell) { f.InTable = f.CellEnd = true; lastCell = f; }
+                text.EndParagraph(StyleName(state.Style), f);
+            }
+
+            // A changed format is a new object, so the marks already read keep theirs.
+            bool Formatting(string word, bool on, int number)
+            {
+                Format f = state.Format.Clone();
+                switch (word)
+                {
+                    case "plain": f.Bold = f.Italic = f.Underline = false; f.Size = 0; break;
+                    case "pard": f.Align = null; f.Left = f.Right = f.FirstLine = 0; f.InTable = false; state.Style = 0; break;
+                    case "b": f.Bold = on; break;
+                    case "i": f.Italic = on; break;
+                    case "ul": f.Underline = on; break;
+                    case "ulnone": f.Underline = false; break;
+                    case "fs": f.Size = number; break;
+                    case "ql": f.Align = null; break;
+                    case "qc": f.Align = "center"; break;
+                    case "qr": f.Align = "right"; break;
+                    case "qj": f.Align = "both"; break;
+                    case "li": f.Left = number; break;
+                    case "ri": f.Right = number; break;
+                    case "fi": f.FirstLine = number; break;
+                    case "intbl": f.InTable = true; break;
+                    default: return false;
+                }
+                state.Format = f;
+                return true;
+            }
+
             void Control(string word, int number, bool hasNumber, bool wasIgnorable)
             {
-                if (word == "par") { if (state.Dest == Dest.Text) text.EndParagraph(StyleName(state.Style)); }
-                else if (word == "cell") { if (state.Dest == Dest.Text) text.EndParagraph(StyleName(state.Style)); }
-                else if (word == "pard") state.Style = 0;
+                if (Formatting(word, !hasNumber || number != 0, number)) return;
+                if (word == "par") EndParagraph(false);
+                else if (word == "cell") EndParagraph(true);
+                else if (word == "row" && lastCell != null) { lastCell.RowCells = cells.ToArray(); lastCell.Borders = borders; lastCell = null; }
+                else if (word == "trowd") { cells.Clear(); borders = false; }
+                else if (word == "cellx") cells.Add(number);
+                else if (word.StartsWith("clbrdr") || word.StartsWith("trbrdr")) borders = true;
+                else if (word == "pntext" || word == "listtext") state.ListText = true;
                 else if (word == "s") state.Style = number;
                 else if (word == "uc") state.UnicodeSkip = number;
                 else if (word == "u") { Put((char)(number < 0 ? number + 65536 : number)); skip = state.UnicodeSkip; }

@@ -102,7 +102,7 @@ namespace Microsoft.Office.Interop.Word
             string text = Arg.Get(TextToDisplay, at.start == at.end ? address : at.Text);
             if (text != at.Text) at.Text = text;
             for (int i = at.start; i < at.end; i++)
-                at.story.SetMark(i, new Mark(at.story.Marks[i].Style, link));
+                at.story.SetMark(i, new Mark(at.story.Marks[i].Style, link, at.story.Marks[i].Format));
             link.Range = new Range(at.story, at.start, at.end);
             return link;
         }

@@ -1,8 +1,8 @@
 // Stand-in for the Microsoft Word interop (Microsoft.Office.Interop.Word): the text store behind
 // documents, headers and footers. A story is Word-like text where '\r' ends a paragraph and the last
 // character is always a paragraph mark; each character carries a mark holding the paragraph style
-// (on '\r') or an inline item (a Hyperlink over text, an InlineShape on '\x01'). Ranges on a story
-// follow its edits the way Word's ranges do.
+// (on '\r') or an inline item (a Hyperlink over text, an InlineShape on '\x01'), and the direct
+// formatting read from RTF. Ranges on a story follow its edits the way Word's ranges do.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -14,7 +14,20 @@ namespace Microsoft.Office.Interop.Word
     {
         public string Style;
         public object Item;
-        public Mark(string style, object item) { Style = style; Item = item; }
+        public Format Format;
+        public Mark(string style, object item, Format format = null) { Style = style; Item = item; Format = format; }
+    }
+
+    // Direct formatting: of a character (bold, italic, underline, size in half-points) or of a
+    // paragraph mark (alignment, indents in twips, table cell). A paragraph that ends a table cell
+    // has CellEnd; the last cell of a row holds the row's cell right edges (twips) and borders.
+    internal class Format
+    {
+        public bool Bold, Italic, Underline, InTable, CellEnd, Borders;
+        public int Size, Left, Right, FirstLine;
+        public string Align;
+        public int[] RowCells;
+        public Format Clone() => (Format)MemberwiseClone();
     }
 
     internal class Fragment
@@ -138,10 +151,10 @@ namespace Microsoft.Office.Interop.Word
         private readonly List<Mark> marks = new List<Mark>();
         private bool open;
 
-        internal void Add(char c, object item = null)
+        internal void Add(char c, object item = null, Format format = null)
         {
             text.Append(c);
-            marks.Add(new Mark(null, item));
+            marks.Add(new Mark(null, item, format));
             open = true;
         }
 
@@ -150,16 +163,17 @@ namespace Microsoft.Office.Interop.Word
             foreach (char c in s) Add(c, item);
         }
 
-        internal void EndParagraph(string style)
+        internal void EndParagraph(string style, Format format = null)
         {
             text.Append('\r');
-            marks.Add(new Mark(style ?? Story.Normal, null));
+            marks.Add(new Mark(style ?? Story.Normal, null, format));
             open = false;
         }
 
         internal Fragment ToFragment(string lastStyle)
         {
-            if (open || text.Length == 0) EndParagraph(lastStyle);
+            // A story does not end in a table: a paragraph follows it.
+            if (open || text.Length == 0 || marks[marks.Count - 1].Format?.InTable == true) EndParagraph(lastStyle);
             return new Fragment(text.ToString(), marks.ToArray());
         }
     }
