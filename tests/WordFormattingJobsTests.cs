@@ -36,8 +36,8 @@ namespace Tests
         [Fact]
         public void NewContentFromWordFile_OnFileNeverOpened_AddsSections()
         {
-            IFile file = UnopenedFile("unopened.documentation");
-            object m = M, name = InProject("unopened.docx");
+            IFile file = UnopenedFile("neveropened.documentation");
+            object m = M, name = InProject("neveropened.docx");
             Word.Document doc = new Word.ApplicationClass().Documents.Add(ref m, ref m, ref m, ref m);
             doc.Content.Text = "One\rone text\rTwo";
             doc.Paragraphs[1].Style = "Heading 1";
