@@ -46,10 +46,10 @@ namespace TXTextControl
             using (var dialog = new FieldDialog("Bullets and Numbering"))
             {
                 ComboBox kind = dialog.Choice("List", new[] { "None", "Bullets" }, SelectionBullet ? 1 : 0);
-                NumericUpDown indent = dialog.Number("Bullet indent (cm)", Cm(BulletIndent), 0, 20, 2);
+                NumericUpDown indent = dialog.Number("Bullet indent (cm)", Cm(SelectionHangingIndent), 0, 20, 2);
                 if (!dialog.Ask(this)) return;
                 SelectionBullet = kind.SelectedIndex == 1;
-                BulletIndent = Pixels(indent.Value);
+                SelectionHangingIndent = Pixels(indent.Value);
                 ContentChanged();
             }
         }
@@ -99,8 +99,8 @@ namespace TXTextControl
         {
             Image image = Images.GetItem();
             if (image == null) return;
-            Select(image.Position, 1);
-            string rtf = SelectedRtf;
+            int index = CountOf(Text, ObjectChar, 0, image.Position);
+            string rtf = Pictures[index] ?? "";
             Match scale = Regex.Match(rtf, @"\\picscalex(\d+)");
             using (var dialog = new FieldDialog("Image"))
             {
@@ -109,7 +109,7 @@ namespace TXTextControl
                 string value = ((int)percent.Value).ToString();
                 rtf = Regex.Replace(rtf, @"\\picscale[xy]\d+ ?", "");
                 rtf = Regex.Replace(rtf, @"\\pict\b", @"\pict\picscalex" + value + @"\picscaley" + value);
-                SelectedRtf = rtf;
+                Pictures[index] = rtf;
                 ContentChanged();
             }
         }

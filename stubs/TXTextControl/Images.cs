@@ -1,10 +1,9 @@
 // Stand-in for the TX Text Control .NET library: images and text frames of a TextControl.
-// An image is an embedded picture; RichTextBox shows each as the object character U+FFFC in Text.
+// An image is an embedded picture: the object character U+FFFC in Text, its RTF in the control's pictures.
 using System;
 using System.Collections;
 using System.IO;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 namespace TXTextControl
@@ -62,7 +61,10 @@ namespace TXTextControl
                 }
             }
             if (textPosition >= 0) tc.Select(textPosition, 0);
-            tc.SelectedRtf = PictureRtf(image.FileName);
+            string picture = PictureRtf(image.FileName);
+            tc.SelectedText = TextControl.ObjectChar.ToString();
+            tc.Pictures[TextControl.CountOf(tc.Text, TextControl.ObjectChar, 0, tc.SelectionStart) - 1] = picture;
+            tc.ContentChanged();
         }
 
         private static string PictureRtf(string fileName)
@@ -74,16 +76,15 @@ namespace TXTextControl
                 int w = picture.Width, h = picture.Height;
                 int wTwips = (int)(w * 1440 / Math.Max(1f, picture.HorizontalResolution));
                 int hTwips = (int)(h * 1440 / Math.Max(1f, picture.VerticalResolution));
-                var sb = new StringBuilder(@"{\rtf1{\pict\pngblip\picw" + w + @"\pich" + h + @"\picwgoal" + wTwips + @"\pichgoal" + hTwips + " ");
+                var sb = new StringBuilder(@"{\pict\pngblip\picw" + w + @"\pich" + h + @"\picwgoal" + wTwips + @"\pichgoal" + hTwips + " ");
                 foreach (byte b in png.ToArray()) sb.Append(b.ToString("x2"));
-                return sb.Append("}}").ToString();
+                return sb.Append("}").ToString();
             }
         }
 
         public IEnumerator GetEnumerator()
         {
-            int count = Regex.Matches(tc.Rtf, @"\{\\pict\b").Count;
-            for (int i = 0; i < count; i++) yield return new Image();
+            for (int i = 0; i < tc.Pictures.Count; i++) yield return new Image();
         }
     }
 

@@ -1,28 +1,30 @@
-// Stand-in for the TX Text Control .NET library: a small RTF splitter behind the table support.
-// It splits the control's RTF into paragraphs and table rows (one each per line of Text) and
-// takes a table row apart into cell definitions and cell contents.
+// Stand-in for the TX Text Control .NET library: the RTF in and out of a TextControl. Mono's
+// RichTextBox keeps the text and character formatting but neither holds nor writes tables, pictures,
+// indents and bullets, nor writes alignment. So RTF being loaded is split into paragraphs and table
+// rows; the control gets the text (a row as one line, its cells separated by tabs, a picture as
+// U+FFFC) and the paragraphs, row definitions and pictures go into a side model; RTF being saved is
+// the RichTextBox's RTF with the side model written back into it.
 using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
+using Alignment = System.Windows.Forms.HorizontalAlignment;
 
 namespace TXTextControl
 {
-    internal class RtfBlock
+    // The paragraph formatting of one line of the control's Text; Row is set on a table row.
+    internal class Paragraph
     {
-        public string Rtf;
-        public bool IsRow;
+        public int Left, Right, Hanging;
+        public bool Bullet;
+        public RtfRow Row;
 
-        public RtfBlock(string rtf, bool isRow)
-        {
-            Rtf = rtf;
-            IsRow = isRow;
-        }
+        public Paragraph Copy() => new Paragraph { Left = Left, Right = Right, Hanging = Hanging, Bullet = Bullet, Row = Row?.Copy() };
     }
 
-    internal class RtfDocument
+    internal static class RtfDocument
     {
-        public string Head = "", Tail = "";
-        public readonly List<RtfBlock> Blocks = new List<RtfBlock>();
+        private const string Picture = @"\u65532?";
+        private static readonly Regex Pard = new Regex(@"^\s*\\pard\b ?");
 
         // Reads one control word or symbol at s[i] == '\\' and moves i past it (and its space delimiter).
         public static string ReadControl(string s, ref int i, out int? param)
@@ -47,16 +49,18 @@ namespace TXTextControl
             return name;
         }
 
-        public static RtfDocument Parse(string rtf)
+        // Splits the document body into paragraphs and table rows (each one line of the control's Text).
+        private static List<string> Blocks(string rtf, out string head, out string tail)
         {
-            var doc = new RtfDocument();
+            var blocks = new List<string>();
             int end = rtf.LastIndexOf('}');
-            if (end < 0) { doc.Head = rtf; return doc; }
+            head = rtf; tail = "";
+            if (end < 0) return blocks;
             int depth = 0, blockStart = -1, first = -1, i = 0;
             bool inRow = false, rowEndPending = false;
-            void Close(int at, bool isRow)
+            void Close(int at)
             {
-                doc.Blocks.Add(new RtfBlock(rtf.Substring(blockStart, at - blockStart), isRow));
+                blocks.Add(rtf.Substring(blockStart, at - blockStart));
                 blockStart = at;
                 inRow = rowEndPending = false;
             }
@@ -64,7 +68,7 @@ namespace TXTextControl
             {
                 char c = rtf[i];
                 if (c == '{') { depth++; i++; continue; }
-                if (c == '}') { depth--; i++; if (depth == 1 && rowEndPending) Close(i, true); continue; }
+                if (c == '}') { depth--; i++; if (depth == 1 && rowEndPending) Close(i); continue; }
                 if (c != '\\')
                 {
                     if (depth == 1 && blockStart < 0 && !char.IsWhiteSpace(c)) first = blockStart = i;
@@ -80,41 +84,132 @@ namespace TXTextControl
                     first = blockStart = at;
                 }
                 if (word == "trowd" || word == "intbl") inRow = true;
-                else if (word == "row") Close(i, true);
-                else if (word == "par" && !inRow) Close(i, false);
+                else if (word == "row") Close(i);
+                else if ((word == "par" || word == "line" || word == "page" || word == "sect") && !inRow) Close(i);
             }
-            if (first < 0) { doc.Head = rtf.Substring(0, end); doc.Tail = rtf.Substring(end); return doc; }
-            if (blockStart < end) doc.Blocks.Add(new RtfBlock(rtf.Substring(blockStart, end - blockStart), false));
-            doc.Head = rtf.Substring(0, first);
-            doc.Tail = rtf.Substring(end);
-            return doc;
+            if (first < 0) { head = rtf.Substring(0, end); tail = rtf.Substring(end); return blocks; }
+            if (blockStart < end) blocks.Add(rtf.Substring(blockStart, end - blockStart));
+            head = rtf.Substring(0, first);
+            tail = rtf.Substring(end);
+            return blocks;
         }
 
-        public override string ToString()
+        // The RTF for the RichTextBox; fills the paragraphs (one a line) and the pictures (in text order).
+        public static string ToEngine(string rtf, List<Paragraph> paragraphs, List<string> pictures)
         {
-            var sb = new StringBuilder(Head);
-            foreach (RtfBlock block in Blocks) sb.Append(block.Rtf);
-            return sb.Append(Tail).ToString();
+            rtf = rtf.Replace(@"{\*\shppict", "{");
+            for (int n; (n = rtf.IndexOf(@"{\nonshppict", System.StringComparison.Ordinal)) >= 0;) rtf = rtf.Remove(n, GroupEnd(rtf, n) - n);
+            var sb = new StringBuilder();
+            int i = 0, at;
+            while ((at = rtf.IndexOf(@"{\pict", i, System.StringComparison.Ordinal)) >= 0)
+            {
+                int end = GroupEnd(rtf, at);
+                sb.Append(rtf, i, at - i).Append(Picture);
+                pictures.Add(rtf.Substring(at, end - at));
+                i = end;
+            }
+            rtf = sb.Append(rtf, i, rtf.Length - i).ToString();
+            sb.Clear();
+            var paragraph = new Paragraph();
+            List<string> blocks = Blocks(rtf, out string head, out string tail);
+            foreach (string block in blocks)
+            {
+                paragraph = paragraph.Row == null ? paragraph.Copy() : new Paragraph();
+                int depth = 0;
+                for (int k = 0; k < block.Length;)
+                {
+                    if (block[k] != '\\') { depth += block[k] == '{' ? 1 : block[k] == '}' ? -1 : 0; k++; continue; }
+                    string word = ReadControl(block, ref k, out int? value);
+                    if (word == "pnlvlblt" || word == "ls") paragraph.Bullet = true;
+                    else if (depth > 0) continue;
+                    else if (word == "pard") paragraph = new Paragraph();
+                    else if (word == "li") paragraph.Left = value ?? 0;
+                    else if (word == "ri") paragraph.Right = value ?? 0;
+                    else if (word == "fi") paragraph.Hanging = -(value ?? 0);
+                    else if (word == "trowd") break;
+                }
+                string text = block;
+                if (block.Contains(@"\intbl") || block.Contains(@"\trowd"))
+                {
+                    var cells = new List<string>();
+                    paragraph = new Paragraph { Row = RtfRow.Parse(block, cells) };
+                    text = string.Join(@"\tab ", cells) + "\\par\r\n";
+                }
+                paragraphs.Add(paragraph);
+                sb.Append(text);
+            }
+            return head + sb + tail;
+        }
+
+        // The RichTextBox's RTF with the paragraphs (their alignment taken from the RichTextBox),
+        // table rows and pictures written into it.
+        public static string FromEngine(string rtf, List<Paragraph> paragraphs, List<Alignment> alignments, List<string> pictures)
+        {
+            List<string> blocks = Blocks(rtf, out string head, out string tail);
+            var sb = new StringBuilder(head);
+            for (int i = 0; i < blocks.Count; i++)
+            {
+                if (i >= paragraphs.Count) { sb.Append(blocks[i]); continue; }
+                Paragraph p = paragraphs[i];
+                string body = Pard.Replace(blocks[i], "");
+                if (p.Row != null)
+                {
+                    int par = body.LastIndexOf(@"\par");
+                    body = (par < 0 ? body + @"\cell\row " : body.Substring(0, par) + @"\cell\row" + body.Substring(par + 4)).Replace("\t", @"\cell ");
+                    sb.Append(p.Row).Append(@"\pard\intbl ").Append(body);
+                    continue;
+                }
+                // RichTextBox ends the last line with \par too, which would add a line on each reload.
+                int end = body.LastIndexOf(@"\par");
+                if (i == paragraphs.Count - 1 && end >= 0) body = body.Remove(end, 4);
+                sb.Append(@"\pard");
+                if (p.Bullet) sb.Append(@"{\*\pn\pnlvlblt\pnindent0{\pntxtb\'B7}}{\pntext\'B7\tab}");
+                sb.Append(alignments[i] == Alignment.Center ? @"\qc" : alignments[i] == Alignment.Right ? @"\qr" : @"\ql");
+                if (p.Left != 0) sb.Append(@"\li").Append(p.Left);
+                if (p.Right != 0) sb.Append(@"\ri").Append(p.Right);
+                if (p.Hanging != 0) sb.Append(@"\fi").Append(-p.Hanging);
+                sb.Append(' ').Append(body);
+            }
+            int next = 0;
+            return Regex.Replace(sb.Append(tail).ToString(), @"\\'fffc", m => next < pictures.Count ? pictures[next++] ?? "" : m.Value, RegexOptions.IgnoreCase);
+        }
+
+        private static int GroupEnd(string rtf, int start)
+        {
+            int depth = 0;
+            for (int i = start; i < rtf.Length; i++)
+            {
+                if (rtf[i] == '\\') i++;
+                else if (rtf[i] == '{') depth++;
+                else if (rtf[i] == '}' && --depth == 0) return i + 1;
+            }
+            return rtf.Length;
         }
     }
 
+    // A table row's definition: the row properties and one cell definition (borders, \cellx) per cell.
     internal class RtfRow
     {
         public const string Borders = @"\clbrdrt\brdrs\brdrw10 \clbrdrl\brdrs\brdrw10 \clbrdrb\brdrs\brdrw10 \clbrdrr\brdrs\brdrw10 ";
         private static readonly Regex CellX = new Regex(@"\\cellx-?\d+ ?$");
         private static readonly Regex CellBorder = new Regex(@"\\clbrdr[tlbr] ?(\\br(dr[a-z]*|sp)-?\d* ?)*");
-        private static readonly Regex ParagraphStart = new Regex(@"^\s*\\pard\b.*?\\intbl ?", RegexOptions.Singleline);
 
-        public string Prefix = "", Suffix = "";
+        public string Prefix = @"\trowd\trgaph108 ";
         public int Left;
-        public readonly List<string> Defs = new List<string>();
-        public readonly List<string> Cells = new List<string>();
+        public List<string> Defs = new List<string>();
 
-        public static RtfRow Parse(string rtf)
+        public static RtfRow New(int columns, int width, bool borders)
+        {
+            var row = new RtfRow();
+            for (int c = 1; c <= columns; c++) row.Defs.Add((borders ? Borders : "") + @"\cellx" + c * width + " ");
+            return row;
+        }
+
+        // Reads a row's definition from its RTF, and the RTF of its cells' contents into 'cells'.
+        public static RtfRow Parse(string rtf, List<string> cells)
         {
             var row = new RtfRow();
             int depth = 0, i = 0, defStart = -1, contentStart = -1;
-            var rights = new List<int>();
             while (i < rtf.Length)
             {
                 char c = rtf[i];
@@ -135,14 +230,14 @@ namespace TXTextControl
                 else if (word == "cell")
                 {
                     if (contentStart < 0) contentStart = defStart < 0 ? 0 : defStart;
-                    row.Cells.Add(rtf.Substring(contentStart, at - contentStart));
+                    cells.Add(rtf.Substring(contentStart, at - contentStart));
                     contentStart = i;
                 }
             }
-            row.Suffix = contentStart < 0 ? "" : rtf.Substring(contentStart);
-            while (row.Cells.Count < row.Defs.Count) row.Cells.Add("");
             return row;
         }
+
+        public RtfRow Copy() => new RtfRow { Prefix = Prefix, Left = Left, Defs = new List<string>(Defs) };
 
         public List<int> Widths()
         {
@@ -181,41 +276,17 @@ namespace TXTextControl
             List<int> widths = Widths();
             widths.Insert(at, widths[like]);
             Defs.Insert(at, Defs[like]);
-            if (at == 0 && Cells.Count > 0)
-            {
-                string start = ParagraphStart.Match(Cells[0]).Value;
-                Cells[0] = Cells[0].Substring(start.Length);
-                Cells.Insert(0, start);
-            }
-            else Cells.Insert(at, "");
             SetWidths(widths);
         }
 
         public void RemoveColumn(int at)
         {
             List<int> widths = Widths();
-            if (at == 0 && Cells.Count > 1) Cells[1] = ParagraphStart.Match(Cells[0]).Value + Cells[1];
             widths.RemoveAt(at);
             Defs.RemoveAt(at);
-            Cells.RemoveAt(at);
             SetWidths(widths);
         }
 
-        public string EmptyCopy()
-        {
-            var sb = new StringBuilder(Prefix);
-            foreach (string def in Defs) sb.Append(def);
-            sb.Append(@"\pard\intbl ");
-            foreach (string def in Defs) sb.Append(@"\cell ");
-            return sb.Append("\\row\r\n").ToString();
-        }
-
-        public override string ToString()
-        {
-            var sb = new StringBuilder(Prefix);
-            foreach (string def in Defs) sb.Append(def);
-            foreach (string cell in Cells) sb.Append(cell).Append(@"\cell ");
-            return sb.Append(Suffix).ToString();
-        }
+        public override string ToString() => Prefix + string.Concat(Defs);
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the TX Text Control .NET library: Selection and ParagraphFormat of a TextControl.
 using System;
-using System.Collections.Generic;
+using System.Linq;
 
 namespace TXTextControl
 {
@@ -25,20 +25,7 @@ namespace TXTextControl
         // LeftIndent is the only attribute: true when every paragraph in the selection has the same indent.
         public bool IsCommonValueSelected(ParagraphFormat.Attribute attribute)
         {
-            int start = tc.SelectionStart, length = tc.SelectionLength;
-            int first = tc.GetLineFromCharIndex(start), last = tc.GetLineFromCharIndex(start + Math.Max(0, length - 1));
-            if (first == last) return true;
-            var indents = new HashSet<int>();
-            tc.Quietly(() =>
-            {
-                for (int line = first; line <= last; line++)
-                {
-                    tc.Select(tc.GetFirstCharIndexFromLine(line), 0);
-                    indents.Add(tc.SelectionIndent);
-                }
-                tc.Select(start, length);
-            });
-            return indents.Count == 1;
+            return tc.SelectedParagraphs().Select(p => p.Left).Distinct().Count() == 1;
         }
     }
 
@@ -55,10 +42,10 @@ namespace TXTextControl
 
         public int LeftIndent
         {
-            get { return tc.SelectionIndent * TextControl.TwipsPerPixel; }
+            get { return tc.Paragraphs[tc.CaretLine].Left; }
             set
             {
-                tc.SelectionIndent = Math.Max(0, (int)Math.Round(value / (double)TextControl.TwipsPerPixel));
+                tc.SelectedParagraphs().ForEach(p => p.Left = Math.Max(0, value));
                 tc.ContentChanged();
             }
         }

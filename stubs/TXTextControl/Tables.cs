@@ -1,9 +1,9 @@
 // Stand-in for the TX Text Control .NET library: tables of a TextControl. A table is a run of
-// RTF table rows in the control's document; each row is one line of the control's Text, with
-// its cells separated by tabs. Changes rewrite the rows in the RTF.
+// lines of the control's Text whose paragraphs are table rows (see RtfDocument); the cells of a
+// row are separated by tabs.
 using System;
 using System.Collections.Generic;
-using System.Text;
+using System.Linq;
 
 namespace TXTextControl
 {
@@ -21,59 +21,48 @@ namespace TXTextControl
 
         public bool CanAdd => !tc.ReadOnly && GetItem() == null;
 
-        // Grid lines are drawn as thin cell borders; switching them rewrites every table.
+        // Grid lines are drawn as thin cell borders; switching them changes every table.
         public bool GridLines
         {
             get { return gridLines; }
             set
             {
                 gridLines = value;
-                if (!tc.Document.Blocks.Exists(b => b.IsRow)) return;
-                tc.EditDocument(doc =>
-                {
-                    foreach (RtfBlock block in doc.Blocks)
-                    {
-                        if (!block.IsRow) continue;
-                        RtfRow row = RtfRow.Parse(block.Rtf);
-                        row.SetBorders(value);
-                        block.Rtf = row.ToString();
-                    }
-                }, tc.CaretLine);
+                tc.Paragraphs.ForEach(p => p.Row?.SetBorders(value));
+                tc.Edit(() => { }, tc.CaretLine);
             }
         }
 
         // The table at the input position, or null.
         public Table GetItem()
         {
-            List<RtfBlock> blocks = tc.Document.Blocks;
+            List<Paragraph> paragraphs = tc.Paragraphs;
             int line = tc.CaretLine;
-            if (line >= blocks.Count || !blocks[line].IsRow) return null;
+            if (paragraphs[line].Row == null) return null;
             int first = line, last = line;
-            while (first > 0 && blocks[first - 1].IsRow) first--;
-            while (last + 1 < blocks.Count && blocks[last + 1].IsRow) last++;
+            while (first > 0 && paragraphs[first - 1].Row != null) first--;
+            while (last + 1 < paragraphs.Count && paragraphs[last + 1].Row != null) last++;
             return new Table(tc, first, last);
         }
 
+        // The table goes before the rest of the line at the input position.
         public void Add(int rows, int columns)
         {
             if (rows < 1 || columns < 1) return;
             int width = Math.Max(tc.ClientSize.Width * TextControl.TwipsPerPixel - 600, 600 * columns) / columns;
-            var sb = new StringBuilder(@"{\rtf1\ansi ");
-            for (int r = 0; r < rows; r++)
+            int line = tc.CaretLine, at = tc.SelectionStart;
+            bool inLine = at > TextControl.LineStart(tc.Text, line);
+            tc.Edit(() =>
             {
-                sb.Append(@"\trowd\trgaph108 ");
-                for (int c = 1; c <= columns; c++) sb.Append(gridLines ? RtfRow.Borders : "").Append(@"\cellx").Append(c * width).Append(' ');
-                sb.Append(@"\pard\intbl ");
-                for (int c = 0; c < columns; c++) sb.Append(@"\cell ");
-                sb.Append("\\row\r\n");
-            }
-            tc.SelectedRtf = sb.Append(@"\pard}").ToString();
+                if (inLine) tc.Replace(at, tc.SelectionLength, "\n");
+                tc.InsertLines(line + (inLine ? 1 : 0), false, Enumerable.Repeat(new string('\t', columns - 1), rows).ToArray(), () => new Paragraph { Row = RtfRow.New(columns, width, gridLines) });
+            }, line + (inLine ? 1 : 0));
         }
 
         public void Remove()
         {
             Table table = GetItem();
-            if (table != null) tc.EditDocument(doc => doc.Blocks.RemoveRange(table.First, table.Last - table.First + 1), table.First);
+            if (table != null) tc.Edit(() => tc.DeleteLines(table.First, table.Last), table.First);
         }
     }
 
@@ -100,8 +89,8 @@ namespace TXTextControl
         // Splitting puts an empty paragraph above or below the row at the input position.
         public void Split(TableAddPosition position)
         {
-            int at = Control.CaretLine + (position == TableAddPosition.Below ? 1 : 0);
-            Control.EditDocument(doc => doc.Blocks.Insert(at, new RtfBlock("\\pard\\par\r\n", false)), at);
+            int line = Control.CaretLine;
+            Control.Edit(() => Control.InsertLines(line, position == TableAddPosition.Below, new[] { "" }, () => new Paragraph()), line + (position == TableAddPosition.Below ? 1 : 0));
         }
 
         public void Select()
@@ -109,31 +98,18 @@ namespace TXTextControl
             Control.SelectLines(First, Last);
         }
 
-        // Changes every row of this table; a row whose edit returns null is removed.
-        internal void EditRows(Func<RtfRow, RtfRow> edit, int caretLine)
-        {
-            Control.EditDocument(doc =>
-            {
-                for (int i = Last; i >= First; i--)
-                {
-                    RtfRow row = edit(RtfRow.Parse(doc.Blocks[i].Rtf));
-                    if (row == null) doc.Blocks.RemoveAt(i);
-                    else doc.Blocks[i].Rtf = row.ToString();
-                }
-            }, caretLine);
-        }
-
-        internal RtfRow CaretRow => RtfRow.Parse(Control.Document.Blocks[Control.CaretLine].Rtf);
+        internal RtfRow CaretRow => Control.Paragraphs[Control.CaretLine].Row;
 
         internal void Format(int column, int width, bool borders)
         {
-            EditRows(row =>
+            for (int line = First; line <= Last; line++)
             {
+                RtfRow row = Control.Paragraphs[line].Row;
                 List<int> widths = row.Widths();
                 if (column < widths.Count) { widths[column] = width; row.SetWidths(widths); }
                 row.SetBorders(borders);
-                return row;
-            }, Control.CaretLine);
+            }
+            Control.Edit(() => { }, Control.CaretLine);
         }
     }
 
@@ -149,26 +125,42 @@ namespace TXTextControl
         public bool CanAdd => !table.Control.ReadOnly;
         public bool CanRemove => !table.Control.ReadOnly;
 
+        // Each row gets an empty cell beside the cell at the input position's column.
         public void Add(TableAddPosition position)
         {
-            int column = table.Control.CaretColumn;
-            table.EditRows(row =>
+            TextControl tc = table.Control;
+            int column = tc.CaretColumn;
+            tc.Edit(() =>
             {
-                int like = Math.Min(column, row.Defs.Count - 1);
-                if (like >= 0) row.InsertColumn(position == TableAddPosition.Right ? like + 1 : like, like);
-                return row;
-            }, table.Control.CaretLine);
+                for (int line = table.Last; line >= table.First; line--)
+                {
+                    RtfRow row = tc.Paragraphs[line].Row;
+                    int like = Math.Min(column, row.Defs.Count - 1), at = position == TableAddPosition.Right ? like + 1 : like;
+                    row.InsertColumn(at, like);
+                    tc.CellBounds(line, Math.Max(0, at - 1), out int start, out int end);
+                    tc.Replace(at == 0 ? start : end, 0, "\t");
+                }
+            }, tc.CaretLine);
         }
 
+        // A row left without cells is removed.
         public void Remove()
         {
-            int column = table.Control.CaretColumn;
-            table.EditRows(row =>
+            TextControl tc = table.Control;
+            int column = tc.CaretColumn;
+            tc.Edit(() =>
             {
-                if (row.Defs.Count <= 1) return null;
-                row.RemoveColumn(Math.Min(column, row.Defs.Count - 1));
-                return row;
-            }, table.Control.CaretLine);
+                for (int line = table.Last; line >= table.First; line--)
+                {
+                    RtfRow row = tc.Paragraphs[line].Row;
+                    if (row.Defs.Count <= 1) { tc.DeleteLines(line, line); continue; }
+                    int at = Math.Min(column, row.Defs.Count - 1);
+                    row.RemoveColumn(at);
+                    tc.CellBounds(line, at, out int start, out int end);
+                    if (at > 0) tc.Replace(start - 1, end - start + 1, "");
+                    else tc.Replace(start, Math.Min(end + 1, TextControl.LineEnd(tc.Text, line)) - start, "");
+                }
+            }, tc.CaretLine);
         }
     }
 
@@ -186,19 +178,17 @@ namespace TXTextControl
 
         public void Add(TableAddPosition position, int count)
         {
-            int line = table.Control.CaretLine;
-            string empty = table.CaretRow.EmptyCopy();
-            int at = position == TableAddPosition.Below ? line + 1 : line;
-            table.Control.EditDocument(doc =>
-            {
-                for (int i = 0; i < count; i++) doc.Blocks.Insert(at, new RtfBlock(empty, true));
-            }, at);
+            TextControl tc = table.Control;
+            int line = tc.CaretLine;
+            RtfRow row = table.CaretRow;
+            bool below = position == TableAddPosition.Below;
+            tc.Edit(() => tc.InsertLines(line, below, Enumerable.Repeat(new string('\t', row.Defs.Count - 1), count).ToArray(), () => new Paragraph { Row = row.Copy() }), below ? line + 1 : line);
         }
 
         public void Remove()
         {
             int line = table.Control.CaretLine;
-            table.Control.EditDocument(doc => doc.Blocks.RemoveAt(line), line);
+            table.Control.Edit(() => table.Control.DeleteLines(line, line), line);
         }
 
         public TableRow GetItem() => new TableRow(table.Control, table.Control.CaretLine);
@@ -251,16 +241,8 @@ namespace TXTextControl
 
         public void Select()
         {
-            string text = tc.Text;
-            int start = TextControl.LineStart(text, line), end = TextControl.LineEnd(text, line);
-            for (int c = 0; c < column; c++)
-            {
-                int tab = text.IndexOf('\t', start, end - start);
-                if (tab < 0) break;
-                start = tab + 1;
-            }
-            int next = text.IndexOf('\t', start, end - start);
-            tc.Select(start, (next < 0 ? end : next) - start);
+            tc.CellBounds(line, column, out int start, out int end);
+            tc.Select(start, end - start);
         }
     }
 }

@@ -21,6 +21,7 @@ namespace IXTADOR.AM.Core.Runtime
             {
                 { "structuredFileManager", (d, e, a) => StructuredFileTypeManager.Instance.Register(e.GetAttribute("extension"), (IStructuredFileManager)CreateInstance(a, e.GetAttribute("class"))) },
                 { "propertyPrefixManager", (d, e, a) => PropertiesManager.Instance.Register((PropertiesPrefixManager)CreateInstance(a, e.GetAttribute("class"))) },
+                { "variable", (d, e, a) => PropertiesManager.Instance.Declare(new PropertyVariable { LongId = e.GetAttribute("id"), Label = e.GetAttribute("label"), NeedSource = e.GetAttribute("needSource") == "true" }) },
             };
 
         /// <summary>Runs after all plug-ins are started (the GUI adds its window set-up here).</summary>

@@ -296,8 +296,11 @@ namespace IXTADOR.AM.Core.Runtime
     {
         public static readonly PropertiesManager Instance = new PropertiesManager();
         private readonly List<PropertiesPrefixManager> managers = new List<PropertiesPrefixManager>();
+        private readonly List<PropertyVariable> variables = new List<PropertyVariable>();
 
         public void Register(PropertiesPrefixManager manager) { managers.Add(manager); }
+        /// <summary>A variable "Prefix.Type.Name" for the variables menus, as a plug-in's manifest declares it.</summary>
+        public void Declare(PropertyVariable variable) { variables.Add(variable); }
 
         public object GetValue(Dictionary<string, object> context, string propertyName, object source)
         {
@@ -324,8 +327,8 @@ namespace IXTADOR.AM.Core.Runtime
 
         public string[] GetVariablesPrefixes() { return managers.SelectMany(m => m.Prefixes).Distinct().ToArray(); }
         public string GetPrefixLabel(string prefix) { return prefix; }
-        public string[] GetVariablesTypes(string prefix) { return new[] { "*" }; }
-        public PropertyVariable[] GetVariableObjects(string prefix, string type) { return new PropertyVariable[0]; }
+        public string[] GetVariablesTypes(string prefix) { return variables.Where(v => v.LongId.StartsWith(prefix + ".")).Select(v => v.LongId.Split('.')[1]).Distinct().ToArray(); }
+        public PropertyVariable[] GetVariableObjects(string prefix, string type) { return variables.Where(v => v.LongId.StartsWith(prefix + "." + type + ".")).ToArray(); }
     }
 }
 
