@@ -96,7 +96,7 @@ namespace Tests
 
             TextControl reopened = SaveAndReopen(editor, section);
             Assert.Matches(@"\{\\pict\\pngblip\\picw4\\pich3", section.Description);
-            reopened.Select(reopened.Text.IndexOf('\uFFFC'), 0);
+            reopened.Select(reopened.Text.IndexOf('\u25A3'), 0);
             Assert.NotNull(reopened.Images.GetItem());
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for the TX Text Control .NET library: images and text frames of a TextControl.
-// An image is an embedded picture: the object character U+FFFC in Text, its RTF in the control's pictures.
+// An image is an embedded picture: the character ▣ (U+25A3) in Text, its RTF in the control's pictures.
 using System;
 using System.Collections;
 using System.IO;

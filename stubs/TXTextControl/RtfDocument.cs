@@ -1,9 +1,10 @@
 // Stand-in for the TX Text Control .NET library: the RTF in and out of a TextControl. Mono's
 // RichTextBox keeps the text and character formatting but neither holds nor writes tables, pictures,
 // indents and bullets, nor writes alignment. So RTF being loaded is split into paragraphs and table
-// rows; the control gets the text (a row as one line, its cells separated by tabs, a picture as
-// U+FFFC) and the paragraphs, row definitions and pictures go into a side model; RTF being saved is
-// the RichTextBox's RTF with the side model written back into it.
+// rows; the control gets the text (a row as one line, its cells separated by tabs, a picture as the
+// character ▣, which RichTextBox shows, unlike U+FFFC) and the paragraphs, row definitions and
+// pictures go into a side model; RTF being saved is the RichTextBox's RTF with the side model
+// written back into it.
 using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -23,7 +24,7 @@ namespace TXTextControl
 
     internal static class RtfDocument
     {
-        private const string Picture = @"\u65532?";
+        private const string Picture = @"\u9635?";
         private static readonly Regex Pard = new Regex(@"^\s*\\pard\b ?");
 
         // Reads one control word or symbol at s[i] == '\\' and moves i past it (and its space delimiter).
@@ -171,7 +172,7 @@ namespace TXTextControl
                 sb.Append(' ').Append(body);
             }
             int next = 0;
-            return Regex.Replace(sb.Append(tail).ToString(), @"\\'fffc", m => next < pictures.Count ? pictures[next++] ?? "" : m.Value, RegexOptions.IgnoreCase);
+            return Regex.Replace(sb.Append(tail).ToString(), @"\\'25a3", m => next < pictures.Count ? pictures[next++] ?? "" : m.Value, RegexOptions.IgnoreCase);
         }
 
         private static int GroupEnd(string rtf, int start)

@@ -12,11 +12,11 @@ namespace TXTextControl
 
     // Lengths in the TX API are twips; RichTextBox works in pixels (96 dpi assumed: 15 twips a pixel).
     // What RichTextBox cannot hold is kept beside it (see RtfDocument): one Paragraph a line of Text
-    // and the pictures, one a U+FFFC in Text; both follow each change of Text.
+    // and the pictures, one a ▣ in Text; both follow each change of Text.
     public partial class TextControl : RichTextBox
     {
         internal const int TwipsPerPixel = 15;
-        internal const char ObjectChar = '\uFFFC';
+        internal const char ObjectChar = '\u25A3';
         private string loadedRtf, lastText = "";
         private bool quiet;
         private int version, loadedVersion = -1;
@@ -231,12 +231,15 @@ namespace TXTextControl
             SelectedText = text;
         }
 
-        // Puts lines above or below a line; each gets the paragraph format 'format' gives.
+        // Puts lines above or below a line; each gets the paragraph format 'format' gives, left-aligned.
         internal void InsertLines(int line, bool below, string[] lines, Func<Paragraph> format)
         {
             string text = Text, insert = string.Join("\n", lines);
+            int first = line + (below ? 1 : 0);
             Replace(below ? LineEnd(text, line) : LineStart(text, line), 0, below ? "\n" + insert : insert + "\n");
-            for (int i = 0; i < lines.Length; i++) Paragraphs[line + (below ? 1 : 0) + i] = format();
+            for (int i = 0; i < lines.Length; i++) Paragraphs[first + i] = format();
+            SelectLines(first, first + lines.Length - 1);
+            SelectionAlignment = System.Windows.Forms.HorizontalAlignment.Left;
         }
 
         // Removes whole lines; removing the last ones leaves an empty plain line.
