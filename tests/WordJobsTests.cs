@@ -111,9 +111,9 @@ namespace Tests
             Assert.NotNull(GUIPlugin.Workbench);
             string word = MakeWord(InProject("import3.docx"), "1:Imported chapter", "Chapter text");
             IFile file = null;
+            typeof(IXTADOR.AM.GUI.Layouts.CommonLayout).GetMethod("SetActivePart", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(GUIPlugin.Workbench.WorkbenchLayout, new object[] { ResourceNavigator.Instance });
             WithDialog(f => Choose(f, word), () => file = (IFile)new ImportWordDocument().Create(Project.RootFolder, InProject("importsave.documentation")));
             ResourceNavigator.Instance.Viewer.Selection = new StructuredSelection(file);
-            typeof(IXTADOR.AM.GUI.Layouts.CommonLayout).GetMethod("SetActivePart", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(GUIPlugin.Workbench.WorkbenchLayout, new object[] { ResourceNavigator.Instance });
             ClickMenu("File", "Save");
             Assert.Contains("Imported chapter", File.ReadAllText(file.URI));
         }

@@ -150,7 +150,10 @@ namespace IXTADOR.AM.GUI.Layouts
                 provider.InputChanged(Navigator.Viewer, editor.EditorInput.Storage, null);
             ((Editor)editor).Dispose();
             if (activePart == editor)
+            {
                 activePart = null;
+                SetActivePart(Navigator);
+            }
             if (activeEditor == editor)
             {
                 activeEditor = EditorTabs.SelectedTab == null ? null : EditorTabs.SelectedTab.Tag as IEditor;
