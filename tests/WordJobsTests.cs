@@ -111,6 +111,8 @@ namespace Tests
             Assert.NotNull(GUIPlugin.Workbench);
             string word = MakeWord(InProject("import3.docx"), "1:Imported chapter", "Chapter text");
             IFile file = null;
+            foreach (IEditor open in GUIPlugin.Workbench.WorkbenchLayout.Editors)
+                GUIPlugin.Workbench.WorkbenchLayout.CloseEditor(open, false);
             typeof(IXTADOR.AM.GUI.Layouts.CommonLayout).GetMethod("SetActivePart", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(GUIPlugin.Workbench.WorkbenchLayout, new object[] { ResourceNavigator.Instance });
             WithDialog(f => Choose(f, word), () => file = (IFile)new ImportWordDocument().Create(Project.RootFolder, InProject("importsave.documentation")));
             ResourceNavigator.Instance.Viewer.Selection = new StructuredSelection(file);
