@@ -199,6 +199,26 @@ namespace Tests
         }
 
         [Fact]
+        public void RenameInPlace_BlankName_EndsTheEditAsACancel()
+        {
+            GalleryView view = ShowView();
+            GalleryFolder doclets = GalleryRoot.DocletsFolder;
+            GalleryFile doclet = Added(() => doclets.FileChildren, () => Run(new NewDoclet(view), doclets));
+            string[] before = Files(doclets), library = Files(Gallery);
+            GUIPlugin.OpenWorkbench().Show();
+            Run<RenameItem>(doclet);
+            var tree = (TreeView)view.Viewer.Control;
+            System.Collections.Generic.IEnumerable<TreeNode> Nodes(TreeNodeCollection c) => c.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
+            TreeNode node = Nodes(tree.Nodes).Single(n => n.Tag == doclet);
+            Assert.True(node.IsEditing);
+            tree.Controls.OfType<TextBox>().Single().Text = "";
+            node.EndEdit(false);
+            GUIPlugin.OpenWorkbench().Hide();
+            Assert.Equal(before, Files(doclets));
+            Assert.Equal(library, Files(Gallery));
+        }
+
+        [Fact]
         public void RemoveAndRename_EnabledByTheElementsAdapter_NotOnHeadFoldersOrDefaultParts()
         {
             GalleryView view = ShowView();

@@ -136,6 +136,22 @@ namespace Tests
             Assert.Equal(new[] { "Existing", "A", "B", "C" }, Names(Root(file)));
         }
 
+        [Fact]
+        public void NewContentFromWordFile_DisposesTheControlOfItsConversionEditorWhenItCloses()
+        {
+            IFile file = NewFile("disposeword.documentation");
+            string word = MakeWord(InProject("import4.docx"), "1:A", "a text");
+            var tabs = Field<TabControl>(GUIPlugin.Workbench.WorkbenchLayout, "EditorTabs");
+            var opened = new List<Control>();
+            ControlEventHandler added = (s, e) => opened.Add(((IEditor)e.Control.Tag).Control);
+            tabs.ControlAdded += added;
+            try { WithDialog(f => Choose(f, word), () => Run<NewContentFromWordFile>(file)); }
+            finally { tabs.ControlAdded -= added; }
+            Assert.IsType<RtfControl>(Assert.Single(opened));
+            Assert.True(opened[0].IsDisposed);
+            Assert.True(All(opened[0]).All(c => c.IsDisposed));
+        }
+
         /// <summary>A mapping file in the gallery whose Task doclet is a Word file with a heading and text.</summary>
         private static GalleryMappingFile MappingFileWithTaskDoclet()
         {

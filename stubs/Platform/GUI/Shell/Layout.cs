@@ -141,7 +141,6 @@ namespace IXTADOR.AM.GUI.Layouts
             TabPage page = EditorTabs.TabPages.Cast<TabPage>().FirstOrDefault(p => p.Tag == editor);
             if (page != null)
             {
-                page.Controls.Clear();
                 EditorTabs.TabPages.Remove(page);
                 page.Dispose();
             }
@@ -261,7 +260,7 @@ namespace IXTADOR.AM.GUI.Layouts
 
         private void PartOf(TabControl tabs)
         {
-            var part = tabs.SelectedTab == null ? null : tabs.SelectedTab.Tag as IWorkbenchPart;
+            var part = tabs.SelectedIndex < 0 || tabs.SelectedIndex >= tabs.TabCount ? null : tabs.SelectedTab.Tag as IWorkbenchPart;
             if (part != null)
                 SetActivePart(part);
         }

@@ -349,7 +349,7 @@ namespace IXTADOR.AM.GUI.Viewers
             tree.LabelEdit = false;
             e.CancelEdit = true;
             ITextEditProvider provider = EditProviderFor(e.Node.Tag);
-            if (e.Label != null && provider != null)
+            if (!string.IsNullOrWhiteSpace(e.Label) && provider != null)
             {
                 var args = new TextCancelEventArgs(e.Label);
                 provider.OnValidating(e.Node.Tag, args);
