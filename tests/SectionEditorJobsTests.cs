@@ -121,6 +121,20 @@ namespace Tests
         }
 
         [Fact]
+        public void IncreaseIndent_MovesTheTextAtOnce()
+        {
+            SectionEditor editor = NewSection("indent24.documentation", out DocumentationSection section);
+            TextControl tc = editor.RtfControl.TextControl;
+            tc.Select(0, 0);
+            tc.SelectedText = "Indented";
+            int x = tc.GetPositionFromCharIndex(0).X;
+            Field<ToolStripButton>(editor.RtfControl, "toolStripButtonIncreseIndent").PerformClick();
+            Field<ToolStripButton>(editor.RtfControl, "toolStripButtonIncreseIndent").PerformClick();
+            Assert.InRange(tc.GetPositionFromCharIndex(0).X - x, 45, 55); // 760 twips
+            Assert.Equal(8, tc.SelectionStart);
+        }
+
+        [Fact]
         public void VariablesMenu_ListsSystemVariables_InsertsTheirText()
         {
             SectionEditor editor = NewSection("variables.documentation", out DocumentationSection section);

@@ -45,7 +45,7 @@ namespace TXTextControl
             get { return tc.Paragraphs[tc.CaretLine].Left; }
             set
             {
-                tc.SelectedParagraphs().ForEach(p => p.Left = Math.Max(0, value));
+                tc.Format(p => p.Left = Math.Max(0, value));
                 tc.ContentChanged();
             }
         }

@@ -76,9 +76,15 @@ namespace TXTextControl
             return Paragraphs.GetRange(CaretLine, last - CaretLine + 1);
         }
 
-        private void Format(Action<Paragraph> change)
+        // RichTextBox draws indents only as it reads RTF: the text is saved and loaded again, the selection kept.
+        internal void Format(Action<Paragraph> change)
         {
             SelectedParagraphs().ForEach(change);
+            int start = SelectionStart, length = SelectionLength;
+            version++;
+            Save(out string rtf, StringStreamType.RichTextFormat);
+            Load(rtf, StringStreamType.RichTextFormat);
+            Select(start, length);
         }
 
         public void Load(string text, StringStreamType streamType)
