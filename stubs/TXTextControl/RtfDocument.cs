@@ -25,6 +25,7 @@ namespace TXTextControl
     internal static class RtfDocument
     {
         private const string Picture = @"\u9635?";
+        public const int BulletIndent = 360;
         private static readonly Regex Pard = new Regex(@"^\s*\\pard\b ?");
 
         // Reads one control word or symbol at s[i] == '\\' and moves i past it (and its space delimiter).
@@ -129,7 +130,8 @@ namespace TXTextControl
                     else if (word == "fi") paragraph.Hanging = -(value ?? 0);
                     else if (word == "trowd") break;
                 }
-                string text = block;
+                // A bulleted paragraph's text goes right by BulletIndent, where the control draws the bullet.
+                string text = paragraph.Bullet ? Regex.Replace(block, @"(\\par\b\s*)?$", @"\li" + (paragraph.Left + BulletIndent) + " $1") : block;
                 if (block.Contains(@"\intbl") || block.Contains(@"\trowd"))
                 {
                     var cells = new List<string>();

@@ -177,15 +177,18 @@ namespace TXTextControl
             base.OnMouseDown(e);
         }
 
-        // RichTextBox does not draw tables: the cells of rows with borders get lines around them.
+        // RichTextBox draws neither tables nor bullets: the cells of rows with borders get lines around
+        // them, a bulleted paragraph a bullet in the space RtfDocument.BulletIndent gives it.
         protected override void WndProc(ref Message m)
         {
             base.WndProc(ref m);
-            if (m.Msg != 0x000F || !Paragraphs.Exists(p => p.Row != null && p.Row.HasBorders)) return;
+            if (m.Msg != 0x000F || !Paragraphs.Exists(p => p.Bullet || p.Row != null && p.Row.HasBorders)) return;
             string text = Text;
             using (Graphics g = CreateGraphics())
                 for (int line = 0, start = 0; line < Paragraphs.Count; line++, start = LineStart(text, line))
                 {
+                    Point at = GetPositionFromCharIndex(start);
+                    if (Paragraphs[line].Bullet) TextRenderer.DrawText(g, "\u2022", Font, new Point(at.X - RtfDocument.BulletIndent / TwipsPerPixel, at.Y), ForeColor);
                     RtfRow row = Paragraphs[line].Row;
                     if (row == null || !row.HasBorders) continue;
                     int end = LineEnd(text, line);
