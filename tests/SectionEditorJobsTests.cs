@@ -81,10 +81,9 @@ namespace Tests
             Assert.NotNull(reopened.Tables.GetItem());
         }
 
-        [Fact]
-        public void InsertImage_Png_SavedInTheSectionRtf()
+        /// <summary>Inserts a 4x3 png through the Insert > Image menu and its dialog.</summary>
+        private static void InsertPicture(SectionEditor editor)
         {
-            SectionEditor editor = NewSection("image.documentation", out DocumentationSection section);
             string png = IOPath.Combine(IOPath.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
             using (var bitmap = new Bitmap(4, 3))
                 bitmap.Save(png, ImageFormat.Png);
@@ -93,6 +92,19 @@ namespace Tests
                 All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = png;
                 ((Button)f.AcceptButton).PerformClick();
             }, () => Field<ToolStripMenuItem>(editor.RtfControl, "imageToolStripMenuItem").PerformClick());
+        }
+
+        private static void RightMouseDown(TextControl tc, int index)
+        {
+            Point at = tc.GetPositionFromCharIndex(index);
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tc, new object[] { new MouseEventArgs(MouseButtons.Right, 1, at.X + 2, at.Y + 2, 0) });
+        }
+
+        [Fact]
+        public void InsertImage_Png_SavedInTheSectionRtf()
+        {
+            SectionEditor editor = NewSection("image.documentation", out DocumentationSection section);
+            InsertPicture(editor);
 
             TextControl reopened = SaveAndReopen(editor, section);
             Assert.Matches(@"\{\\pict\\pngblip\\picw4\\pich3", section.Description);
@@ -132,6 +144,21 @@ namespace Tests
             Field<ToolStripButton>(editor.RtfControl, "toolStripButtonIncreseIndent").PerformClick();
             Assert.InRange(tc.GetPositionFromCharIndex(0).X - x, 45, 55); // 760 twips
             Assert.Equal(8, tc.SelectionStart);
+        }
+
+        [Fact]
+        public void RightClickInText_AfterRightClickOnAPicture_SetsTheTextMenu()
+        {
+            SectionEditor editor = NewSection("menu24.documentation", out DocumentationSection section);
+            TextControl tc = editor.RtfControl.TextControl;
+            tc.Select(0, 0);
+            tc.SelectedText = "Wrold ";
+            InsertPicture(editor);
+            RightMouseDown(tc, tc.Text.IndexOf('\u25A3'));
+            Field<ContextMenuStrip>(editor.RtfControl, "ContextMenu_Images").Close();
+            tc.Select(2, 0);
+            RightMouseDown(tc, 2);
+            Assert.Same(Field<ContextMenuStrip>(editor.RtfControl, "ContextMenu_Text"), tc.ContextMenuStrip);
         }
 
         [Fact]

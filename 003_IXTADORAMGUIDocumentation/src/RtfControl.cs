@@ -1260,13 +1260,13 @@ namespace IXTADOR.AM.GUI.Documentation
 
         /// <summary>
         /// Chooses the context menu before the right-click menu opens. When the caret is neither in
-        /// a text frame nor on an image, the previous assignment stays in effect.
+        /// a text frame nor on an image, the text menu is set.
         /// </summary>
         private void textControl1_MouseDown(object sender, MouseEventArgs e)
         {
             inputLanguageBefore = InputLanguage.CurrentInputLanguage;
 
-            if(textControl.TextFrames.GetItem() != null) // if the cursor is inside a text frame
+            if(textControl.TextFrames.GetItem() != null || textControl.Images.GetItem() == null) // if the cursor is inside a text frame or not above an image
             {
                 textControl.ContextMenuStrip = this.ContextMenu_Text;
             }
