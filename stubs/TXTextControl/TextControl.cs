@@ -83,6 +83,7 @@ namespace TXTextControl
             int start = SelectionStart, length = SelectionLength;
             version++;
             Save(out string rtf, StringStreamType.RichTextFormat);
+            Quietly(() => Select(0, 0)); // as when a document is opened: RichTextBox keeps no selection through new RTF
             Load(rtf, StringStreamType.RichTextFormat);
             Select(start, length);
         }
@@ -94,6 +95,7 @@ namespace TXTextControl
             var pictures = new List<string>();
             string engineRtf = isRtf ? RtfDocument.ToEngine(text, paragraphs, pictures) : null;
             Quietly(() => { if (isRtf) Rtf = engineRtf; else Text = text; });
+            WordWrap = !WordWrap; WordWrap = !WordWrap; // lays the text out again: RichTextBox leaves the last line's indent out
             lastText = Text;
             int lines = CountOf(lastText, '\n', 0, lastText.Length) + 1;
             while (paragraphs.Count < lines) paragraphs.Add(new Paragraph());
