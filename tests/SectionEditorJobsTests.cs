@@ -137,13 +137,13 @@ namespace Tests
         {
             SectionEditor editor = NewSection("indent24.documentation", out DocumentationSection section);
             TextControl tc = editor.RtfControl.TextControl;
-            tc.Select(0, 0);
-            tc.SelectedText = "Indented";
-            int x = tc.GetPositionFromCharIndex(0).X;
+            tc.Select(tc.TextLength, 0);
+            tc.SelectedText = "Indented"; // the last line
+            int at = tc.TextLength - 8, x = tc.GetPositionFromCharIndex(at).X;
             Field<ToolStripButton>(editor.RtfControl, "toolStripButtonIncreseIndent").PerformClick();
             Field<ToolStripButton>(editor.RtfControl, "toolStripButtonIncreseIndent").PerformClick();
-            Assert.InRange(tc.GetPositionFromCharIndex(0).X - x, 45, 55); // 760 twips
-            Assert.Equal(8, tc.SelectionStart);
+            Assert.InRange(tc.GetPositionFromCharIndex(at).X - x, 45, 55); // 760 twips
+            Assert.Equal(tc.TextLength, tc.SelectionStart);
         }
 
         [Fact]
