@@ -76,9 +76,16 @@ namespace TXTextControl
             return Paragraphs.GetRange(CaretLine, last - CaretLine + 1);
         }
 
-        private void Format(Action<Paragraph> change)
+        // RichTextBox draws indents only as it reads RTF: the text is saved and loaded again, the selection kept.
+        internal void Format(Action<Paragraph> change)
         {
             SelectedParagraphs().ForEach(change);
+            int start = SelectionStart, length = SelectionLength;
+            version++;
+            Save(out string rtf, StringStreamType.RichTextFormat);
+            Quietly(() => Select(0, 0)); // as when a document is opened: RichTextBox keeps no selection through new RTF
+            Load(rtf, StringStreamType.RichTextFormat);
+            Select(start, length);
         }
 
         public void Load(string text, StringStreamType streamType)
@@ -88,6 +95,7 @@ namespace TXTextControl
             var pictures = new List<string>();
             string engineRtf = isRtf ? RtfDocument.ToEngine(text, paragraphs, pictures) : null;
             Quietly(() => { if (isRtf) Rtf = engineRtf; else Text = text; });
+            WordWrap = !WordWrap; WordWrap = !WordWrap; // lays the text out again: RichTextBox leaves the last line's indent out
             lastText = Text;
             int lines = CountOf(lastText, '\n', 0, lastText.Length) + 1;
             while (paragraphs.Count < lines) paragraphs.Add(new Paragraph());
@@ -171,15 +179,18 @@ namespace TXTextControl
             base.OnMouseDown(e);
         }
 
-        // RichTextBox does not draw tables: the cells of rows with borders get lines around them.
+        // RichTextBox draws neither tables nor bullets: the cells of rows with borders get lines around
+        // them, a bulleted paragraph a bullet in the space RtfDocument.BulletIndent gives it.
         protected override void WndProc(ref Message m)
         {
             base.WndProc(ref m);
-            if (m.Msg != 0x000F || !Paragraphs.Exists(p => p.Row != null && p.Row.HasBorders)) return;
+            if (m.Msg != 0x000F || !Paragraphs.Exists(p => p.Bullet || p.Row != null && p.Row.HasBorders)) return;
             string text = Text;
             using (Graphics g = CreateGraphics())
                 for (int line = 0, start = 0; line < Paragraphs.Count; line++, start = LineStart(text, line))
                 {
+                    Point at = GetPositionFromCharIndex(start);
+                    if (Paragraphs[line].Bullet) TextRenderer.DrawText(g, "\u2022", Font, new Point(at.X - RtfDocument.BulletIndent / TwipsPerPixel, at.Y), ForeColor);
                     RtfRow row = Paragraphs[line].Row;
                     if (row == null || !row.HasBorders) continue;
                     int end = LineEnd(text, line);
