@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using IXTADOR.AM.Core.Resources;
 using IXTADOR.AM.Core.Resources.Workspace;
+using IXTADOR.AM.GUI.Documentation.Gallery;
 using IXTADOR.AM.GUI.Layouts;
 using IXTADOR.AM.GUI.Plugin;
 using IXTADOR.AM.GUI.Viewers;
@@ -73,6 +74,22 @@ namespace Tests
             Tree.SelectedNode = node;
             Assert.Same(ResourceNavigator.Instance, Layout.ActivePart);
             Assert.Equal(file, ((IStructuredSelection)Layout.GetCurrentSelection()).FirstElement);
+        }
+
+        [Fact]
+        public void CloseView_TheLastViewWithTheFocusInIt_RaisesNothing()
+        {
+            GUIPlugin.OpenWorkbench().Show();
+            try
+            {
+                MethodInfo close = typeof(CommonLayout).GetMethod("CloseView", Any);
+                foreach (object open in (Array)typeof(CommonLayout).GetProperty("Views", Any).GetValue(Layout))
+                    close.Invoke(Layout, new object[] { open });
+                var view = (GalleryView)Layout.ShowView(GalleryView.Identifier);
+                Assert.True(view.Viewer.Control.Focus());
+                close.Invoke(Layout, new object[] { view });
+            }
+            finally { GUIPlugin.OpenWorkbench().Hide(); }
         }
 
         [Fact]

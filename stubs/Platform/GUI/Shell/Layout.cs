@@ -140,10 +140,7 @@ namespace IXTADOR.AM.GUI.Layouts
             editors.Remove(editor);
             TabPage page = EditorTabs.TabPages.Cast<TabPage>().FirstOrDefault(p => p.Tag == editor);
             if (page != null)
-            {
-                EditorTabs.TabPages.Remove(page);
-                page.Dispose();
-            }
+                RemovePage(EditorTabs, page);
             var provider = editor as IContentProvider;
             if (provider != null && Navigator != null && Navigator.Viewer != null && editor.EditorInput != null)
                 provider.InputChanged(Navigator.Viewer, editor.EditorInput.Storage, null);
@@ -195,10 +192,7 @@ namespace IXTADOR.AM.GUI.Layouts
             views.Remove(view);
             TabPage page = ViewTabs.TabPages.Cast<TabPage>().FirstOrDefault(p => p.Tag == view);
             if (page != null)
-            {
-                ViewTabs.TabPages.Remove(page);
-                page.Dispose();
-            }
+                RemovePage(ViewTabs, page);
             view.Dispose();
             if (activePart == view)
                 activePart = null;
@@ -256,6 +250,17 @@ namespace IXTADOR.AM.GUI.Layouts
         {
             if (ActiveEditorChanged != null)
                 ActiveEditorChanged(this, EventArgs.Empty);
+        }
+
+        /// <summary>Takes the page's controls off while the page is still there (when the focus leaves a removed
+        /// last page, Mono's TabControl reads its selected tab past the end), then disposes page and controls.</summary>
+        private static void RemovePage(TabControl tabs, TabPage page)
+        {
+            Control[] controls = page.Controls.Cast<Control>().ToArray();
+            page.Controls.Clear();
+            tabs.TabPages.Remove(page);
+            page.Dispose();
+            Array.ForEach(controls, c => c.Dispose());
         }
 
         private void PartOf(TabControl tabs)
