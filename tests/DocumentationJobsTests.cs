@@ -142,6 +142,20 @@ namespace Tests
         }
 
         [Fact]
+        public void SaveAll_WritesTheSectionEditorsTextIntoItsFile()
+        {
+            Assert.NotNull(GUIPlugin.Workbench);
+            var file = (IFile)new AddDocumentationFile().Create(Project.RootFolder, IOPath.Combine(TestPlatform.ProjectFolder, "save all.documentation"));
+            Run<NewSection>(file);
+            var editor = Assert.IsType<SectionEditor>(Layout.ActiveEditor);
+            Assert.NotEqual(IntPtr.Zero, editor.RtfControl.TextControl.Handle);
+            typeof(UserControl).GetMethod("OnLoad", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor.RtfControl, new object[] { EventArgs.Empty });
+            editor.RtfControl.RtfContents = @"{\rtf1\ansi Typed for all\par}";
+            ClickMenu("File", "Save All");
+            Assert.Contains("Typed for all", File.ReadAllText(file.URI));
+        }
+
+        [Fact]
         public void NewDocImageTemplateLinks_AddLinksToChosenFiles()
         {
             IFile file = NewFile("links.documentation");

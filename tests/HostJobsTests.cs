@@ -93,6 +93,24 @@ namespace Tests
         }
 
         [Fact]
+        public void CloseView_TheSelectedFirstView_ShowsThePageThatTakesItsPlace()
+        {
+            GUIPlugin.OpenWorkbench().Show();
+            try
+            {
+                MethodInfo close = typeof(CommonLayout).GetMethod("CloseView", Any);
+                foreach (object open in (Array)typeof(CommonLayout).GetProperty("Views", Any).GetValue(Layout))
+                    close.Invoke(Layout, new object[] { open });
+                var first = Layout.ShowView(GalleryView.Identifier);
+                Layout.ShowView("IXTADOR.AM.SOXC.Views.SOXView");
+                Layout.ShowView(GalleryView.Identifier);
+                close.Invoke(Layout, new object[] { first });
+                Assert.True(((TabControl)typeof(CommonLayout).GetField("ViewTabs", Any).GetValue(Layout)).SelectedTab.Visible);
+            }
+            finally { GUIPlugin.OpenWorkbench().Hide(); }
+        }
+
+        [Fact]
         public void NavigatorRightClick_OnAnUnselectedRow_SelectsItBeforeTheMenuIsBuilt()
         {
             IFile before = Write("selected before.txt"), clicked = Write("right clicked.txt");

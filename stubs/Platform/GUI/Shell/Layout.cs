@@ -253,12 +253,15 @@ namespace IXTADOR.AM.GUI.Layouts
         }
 
         /// <summary>Takes the page's controls off while the page is still there (when the focus leaves a removed
-        /// last page, Mono's TabControl reads its selected tab past the end), then disposes page and controls.</summary>
+        /// last page, Mono's TabControl reads its selected tab past the end), shows the page that took the selected
+        /// place (Mono keeps the index and does not show it), then disposes page and controls.</summary>
         private static void RemovePage(TabControl tabs, TabPage page)
         {
             Control[] controls = page.Controls.Cast<Control>().ToArray();
             page.Controls.Clear();
             tabs.TabPages.Remove(page);
+            if (tabs.SelectedIndex >= 0 && tabs.SelectedIndex < tabs.TabCount)
+                tabs.SelectedTab.Show();
             page.Dispose();
             Array.ForEach(controls, c => c.Dispose());
         }

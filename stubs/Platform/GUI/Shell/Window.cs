@@ -158,6 +158,12 @@ namespace IXTADOR.AM.GUI.Plugin
             }
             if (editor == null)
                 return;
+            Save(editor);
+        }
+
+        /// <summary>Saves the editor, then the ancestors of a descendant editor (they hold what it wrote).</summary>
+        private void Save(IEditor editor)
+        {
             layout.SaveEditor(editor, false);
             var descendant = editor as DescendantEditor;
             if (descendant != null)
@@ -183,9 +189,9 @@ namespace IXTADOR.AM.GUI.Plugin
             file.DropDownItems.AddRange(new ToolStripItem[]
             {
                 newMenu, addMenu, new ToolStripSeparator(),
-                new ToolStripMenuItem("&Save", null, delegate { Guarded(SaveActive); }, Keys.Control | Keys.S),
-                new ToolStripMenuItem("Save A&ll", null, delegate { Guarded(() => { foreach (IEditor e in layout.Editors) layout.SaveEditor(e, false); }); }, Keys.Control | Keys.Shift | Keys.S),
-                new ToolStripMenuItem("&Close Editor", null, delegate { Guarded(() => layout.CloseEditor(layout.ActiveEditor, true)); }, Keys.Control | Keys.W),
+                new ToolStripMenuItem("&Save", null, delegate { Guarded(SaveActive); }) { ShortcutKeys = Keys.Control | Keys.S },
+                new ToolStripMenuItem("Save A&ll", null, delegate { Guarded(() => { foreach (IEditor e in layout.Editors) Save(e); }); }) { ShortcutKeys = Keys.Control | Keys.Shift | Keys.S },
+                new ToolStripMenuItem("&Close Editor", null, delegate { Guarded(() => layout.CloseEditor(layout.ActiveEditor, true)); }) { ShortcutKeys = Keys.Control | Keys.W },
                 new ToolStripSeparator(),
                 new ToolStripMenuItem("E&xit", null, delegate { Close(); }),
             });
