@@ -78,6 +78,27 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void ExportDoc_SectionLastParagraphKeepsIndentAndAlignment()
+        {
+            IFile file = UnopenedFile("lastindent.documentation");
+            DocumentationFileManager.Instance.Open(file, ProgressMonitor.Associated(file));
+            DocumentationFileManager.GetRoot(file).Add(new DocumentationSection("Indented") { Description = @"{\rtf1\ansi\pard\li1900 first\par\li1900\qc last}" });
+            string target = InProject("lastindent.docx");
+            WithDialog(f =>
+            {
+                Field<TextBox>(f, "tbxDestinationFile").Text = target;
+                Field<Button>(f, "btnOK").PerformClick();
+            }, () => Run<ExportDoc>(file));
+
+            using (var package = WordprocessingDocument.Open(target, false))
+            {
+                W.ParagraphProperties last = package.MainDocumentPart.Document.Body.Descendants<W.Paragraph>().Single(p => p.InnerText == "last").ParagraphProperties;
+                Assert.Equal("1900", last?.Indentation?.Left?.Value);
+                Assert.Equal(W.JustificationValues.Center, last?.Justification?.Val?.Value);
+            }
+        }
+
         private static T Field<T>(object o, string name) { return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
 
         private static System.Collections.Generic.IEnumerable<Control> All(Control c) { return new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(All)); }

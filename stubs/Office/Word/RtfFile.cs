@@ -95,7 +95,7 @@ namespace Microsoft.Office.Interop.Word
                         styles[entryStyle] = NormalName(entry.ToString().Trim().TrimEnd(';').Trim());
                     if (state.Dest == Dest.Picture && (stack.Count == 0 || stack.Peek().Dest != Dest.Picture))
                         AddPicture(text, state.Picture);
-                    if (stack.Count == 0) break;
+                    if (stack.Count <= 1) break;
                     state = stack.Pop();
                     skip = 0;
                 }
@@ -153,7 +153,7 @@ namespace Microsoft.Office.Interop.Word
                 else if (c != '\r' && c != '\n')
                     Put(c);
             }
-            return text.ToFragment(StyleName(state.Style));
+            return text.ToFragment(StyleName(state.Style), state.Format.Clone());
 
             // A paragraph mark gets its own copy of the format; a cell's last one is in a table.
             void EndParagraph(bool cell)

@@ -170,10 +170,10 @@ namespace Microsoft.Office.Interop.Word
             open = false;
         }
 
-        internal Fragment ToFragment(string lastStyle)
+        internal Fragment ToFragment(string lastStyle, Format lastFormat = null)
         {
-            // A story does not end in a table: a paragraph follows it.
-            if (open || text.Length == 0 || marks[marks.Count - 1].Format?.InTable == true) EndParagraph(lastStyle);
+            // A story does not end in a table: a paragraph follows it. An open last paragraph keeps its format.
+            if (open || text.Length == 0 || marks[marks.Count - 1].Format?.InTable == true) EndParagraph(lastStyle, open ? lastFormat : null);
             return new Fragment(text.ToString(), marks.ToArray());
         }
     }
