@@ -147,6 +147,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ReturnInIndentedLine_NewLineDrawnAtTheIndent()
+        {
+            SectionEditor editor = NewSection("return28.documentation", out DocumentationSection section);
+            TextControl tc = editor.RtfControl.TextControl;
+            tc.Select(tc.TextLength, 0);
+            tc.SelectedText = "Indented";
+            Field<ToolStripButton>(editor.RtfControl, "toolStripButtonIncreseIndent").PerformClick();
+            tc.SelectedText = "\n";
+            tc.SelectedText = "Next";
+            Assert.Equal(tc.GetPositionFromCharIndex(tc.Text.IndexOf("Indented")).X, tc.GetPositionFromCharIndex(tc.Text.IndexOf("Next")).X);
+        }
+
+        [Fact]
         public void RightClickInText_AfterRightClickOnAPicture_SetsTheTextMenu()
         {
             SectionEditor editor = NewSection("menu24.documentation", out DocumentationSection section);

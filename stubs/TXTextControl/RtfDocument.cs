@@ -141,6 +141,13 @@ namespace TXTextControl
                 paragraphs.Add(paragraph);
                 sb.Append(text);
             }
+            // RichTextBox keeps no format for a last paragraph that no \par ends: it gets one, and TextControl.Load
+            // takes away the line RichTextBox then adds. After a last paragraph ended already that line stays, plain.
+            if (paragraph.Row == null && blocks.Count > 0)
+            {
+                if (Regex.IsMatch(blocks[blocks.Count - 1], @"\\(par|line|page|sect)\b\s*$")) paragraphs.Add(new Paragraph());
+                else sb.Append(@"\par ");
+            }
             return head + sb + tail;
         }
 

@@ -95,7 +95,11 @@ namespace TXTextControl
             var pictures = new List<string>();
             string engineRtf = isRtf ? RtfDocument.ToEngine(text, paragraphs, pictures) : null;
             Quietly(() => { if (isRtf) Rtf = engineRtf; else Text = text; });
-            WordWrap = !WordWrap; WordWrap = !WordWrap; // lays the text out again: RichTextBox leaves the last line's indent out
+            // RichTextBox adds a line after the last paragraph's \par (see RtfDocument.ToEngine): a Ctrl+BackSpace at its
+            // start joins it to the paragraph, which keeps its indent (after a deletion through SelectedText RichTextBox
+            // would lay the last line out at no indent).
+            if (paragraphs.Count > 0 && paragraphs[paragraphs.Count - 1].Row == null && CountOf(Text, '\n', 0, TextLength) == paragraphs.Count)
+                Quietly(() => { Select(TextLength, 0); Message key = Message.Create(Handle, 0x0102, (IntPtr)0x7F, IntPtr.Zero); base.WndProc(ref key); });
             lastText = Text;
             int lines = CountOf(lastText, '\n', 0, lastText.Length) + 1;
             while (paragraphs.Count < lines) paragraphs.Add(new Paragraph());
@@ -139,7 +143,8 @@ namespace TXTextControl
             while (p < max - s && was[p] == now[p]) p++;
             int line = CountOf(was, '\n', 0, p);
             Paragraphs.RemoveRange(line, CountOf(was, '\n', p, was.Length - s));
-            for (int i = CountOf(now, '\n', p, now.Length - s); i > 0; i--) Paragraphs.Insert(line, Paragraphs[line].Copy());
+            int breaks = CountOf(now, '\n', p, now.Length - s);
+            for (int i = breaks; i > 0; i--) Paragraphs.Insert(line, Paragraphs[line].Copy());
             int picture = CountOf(was, ObjectChar, 0, p), removed = CountOf(was, ObjectChar, p, was.Length - s);
             removedPictures.AddRange(Pictures.GetRange(picture, removed));
             Pictures.RemoveRange(picture, removed);
@@ -149,6 +154,10 @@ namespace TXTextControl
                 Pictures.Insert(picture, last < 0 ? null : removedPictures[last]);
                 if (last >= 0) removedPictures.RemoveAt(last);
             }
+            // RichTextBox draws a new line without the indent it inherits, and the last line without its own once
+            // text in it is deleted: both are drawn again as a format change draws them.
+            if (!quiet && (Paragraphs[line].Left != 0 || Paragraphs[line].Bullet) && (breaks > 0 || p < was.Length - s && line == Paragraphs.Count - 1))
+                Format(_ => { });
         }
 
         protected override void OnTextChanged(EventArgs e)
