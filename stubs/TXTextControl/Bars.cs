@@ -86,7 +86,12 @@ namespace TXTextControl
         private void RefreshState()
         {
             refreshing = true;
-            Font font = tc.SelectionFont;
+            try { ShowState(); } finally { refreshing = false; }
+        }
+
+        private void ShowState()
+        {
+            Font font = tc.CaretFont;
             fontName.Text = font?.Name ?? "";
             fontSize.Text = font == null ? "" : font.SizeInPoints.ToString("0.#");
             bold.Checked = font != null && font.Bold;
@@ -96,7 +101,6 @@ namespace TXTextControl
             center.Checked = tc.SelectionAlignment == System.Windows.Forms.HorizontalAlignment.Center;
             right.Checked = tc.SelectionAlignment == System.Windows.Forms.HorizontalAlignment.Right;
             bullets.Checked = tc.SelectionBullet;
-            refreshing = false;
         }
 
         protected override void OnPaint(PaintEventArgs e)

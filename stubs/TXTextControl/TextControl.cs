@@ -229,9 +229,15 @@ namespace TXTextControl
             try { action(); } finally { quiet = was; }
         }
 
+        // Mono's SelectionFont getter can throw while RichTextBox splits a line: no font then.
+        internal Font CaretFont
+        {
+            get { try { return SelectionFont; } catch (NullReferenceException) { return null; } }
+        }
+
         internal void ChangeFont(Func<Font, Font> change)
         {
-            SelectionFont = change(SelectionFont ?? Font);
+            SelectionFont = change(CaretFont ?? Font);
             ContentChanged();
         }
 
