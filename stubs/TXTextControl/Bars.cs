@@ -120,6 +120,7 @@ namespace TXTextControl
         {
             DoubleBuffered = true;
             SetStyle(ControlStyles.ResizeRedraw, true);
+            SetStyle(ControlStyles.Selectable, false); // a click leaves the focus in the text
         }
 
         public RulerBarBorderStyle BorderStyle { get; set; }
