@@ -160,6 +160,18 @@ namespace Tests
         }
 
         [Fact]
+        public void Undo_AfterAnIndentChange_KeepsTheTextTypedBeforeIt()
+        {
+            SectionEditor editor = NewSection("undo28.documentation", out DocumentationSection section);
+            TextControl tc = editor.RtfControl.TextControl;
+            tc.Select(tc.TextLength, 0);
+            tc.SelectedText = "Kept words";
+            Field<ToolStripButton>(editor.RtfControl, "toolStripButtonIncreseIndent").PerformClick();
+            tc.Undo();
+            Assert.Contains("Kept words", tc.Text);
+        }
+
+        [Fact]
         public void RightClickInText_AfterRightClickOnAPicture_SetsTheTextMenu()
         {
             SectionEditor editor = NewSection("menu24.documentation", out DocumentationSection section);

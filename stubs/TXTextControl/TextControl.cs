@@ -100,6 +100,7 @@ namespace TXTextControl
             // would lay the last line out at no indent).
             if (paragraphs.Count > 0 && paragraphs[paragraphs.Count - 1].Row == null && CountOf(Text, '\n', 0, TextLength) == paragraphs.Count)
                 Quietly(() => { Select(TextLength, 0); Message key = Message.Create(Handle, 0x0102, (IntPtr)0x7F, IntPtr.Zero); base.WndProc(ref key); });
+            ClearUndo(); // RichTextBox keeps its undo actions through new text, where they would change other text
             lastText = Text;
             int lines = CountOf(lastText, '\n', 0, lastText.Length) + 1;
             while (paragraphs.Count < lines) paragraphs.Add(new Paragraph());
