@@ -398,7 +398,7 @@ namespace IXTADOR.AM.SOXC.Reports {
  			string sFilePath="";
  			// SafeName turns spaces into underscores and removes hyphens in the combined name. The
  			// whole name then goes through SafeFileName again before it is joined to the folder.
- 			sFilePath=SafeName(sProposed)+"_"+reportname+".xls";
+ 			sFilePath=SafeName(sProposed).Replace("/","").Replace("\\","").Replace(":","").Replace("?","")+"_"+reportname+".xls";
  			return Path.Combine(sPath,SafeFileName(sFilePath));
  		} 
  		private string outputFileName=null;
@@ -628,7 +628,7 @@ namespace IXTADOR.AM.SOXC.Reports {
 		}
 
 		public void SetCellFloat(int row,int column,string text,xlsgen.IXlsStyle style) {
-			if (text == null) text="";
+			if (text == null) text="0";
 			double n=Convert.ToDouble(text);
 			wksht.set_Float(row,column,n);
 			xlsgen.IXlsRange oRange=wksht.NewRange(wksht.get_CellToRangeAX(row,column));
@@ -637,7 +637,7 @@ namespace IXTADOR.AM.SOXC.Reports {
 		}
 
 		public void SetCellInt(int row,int column,string text,xlsgen.IXlsStyle style) {
-			if (text == null) text="";
+			if (text == null) text="0";
 				
 			int n=Convert.ToInt32(text);
 			wksht.set_Number(row,column,n);
