@@ -178,13 +178,12 @@ namespace IXTADOR.AM.SOXC.Reports
 				wraptext = Convert.ToBoolean( s ) ;
 
 			FontConverter f = new FontConverter() ;
-			// No default is given here, so a missing preference keeps the field's font; an empty
-			// string is still passed to the converter.
+			// No default is given here, so a missing or empty preference keeps the field's font.
 			s = (string)GUIPlugin.Workbench.Preferences.GetValue( SOXPreferencesSection, "HeaderFont" ) ;
-			if ( s != null )
+			if ( s != "" && s != null )
 				headerfont = (Font)f.ConvertFromString(s);
 			s = (string)GUIPlugin.Workbench.Preferences.GetValue( SOXPreferencesSection, "CellFont" ) ;
-			if ( s != null )
+			if ( s != "" && s != null )
 				cellfont = (Font)f.ConvertFromString( s ) ;
 			s = GUIPlugin.Workbench.Preferences.GetValue( SOXPreferencesSection, "HeaderFontColor", "White" ) ;
 			if ( s != "" && s != null )
