@@ -220,12 +220,12 @@ namespace IXTADOR.AM.SOXC.Reports
 			
 			sValue = (string)GUIPlugin.Workbench.Preferences.GetValue(SOXReportXL.SOXPreferencesSection, "HeaderFont");
 
-			if(sValue != null)
+			if(sValue != null && sValue.Length > 0)
                 this.headerfont = (Font)fc.ConvertFromString(sValue);
 
 			sValue = (string)GUIPlugin.Workbench.Preferences.GetValue(SOXReportXL.SOXPreferencesSection, "CellFont");
 
-			if(sValue != null)
+			if(sValue != null && sValue.Length > 0)
 				this.cellfont = (Font)fc.ConvertFromString(sValue);
 			
 			sValue = GUIPlugin.Workbench.Preferences.GetValue(SOXReportXL.SOXPreferencesSection, "HeaderFontColor", "White");
@@ -592,9 +592,8 @@ namespace IXTADOR.AM.SOXC.Reports
 		}
 
 		/// <summary>
-		/// Marks only the assertions the risk contains, packed from column Assertions to the right.
-		/// A mark is therefore not under the header of its own assertion unless all the earlier
-		/// ones also apply.
+		/// Marks only the assertions the risk contains, each under the header of its own assertion,
+		/// starting from column Assertions.
 		/// </summary>
 		public void EnumerateAssertions(Risk risk)
 		{
@@ -603,12 +602,13 @@ namespace IXTADOR.AM.SOXC.Reports
 			foreach(SOXAssertion a in SOXPlugin.Manager.Criteria.list)
 			{
 				if (risk.Assertions.Contains(a.Id))
-					SetCellText(LastRow, i++, s);
+					SetCellText(LastRow, i, s);
+				i++;
 			}
 		}
 
 		/// <summary>
-		/// Coso marks are packed from the first coso column in the same way, in list order.
+		/// Coso marks start at the first coso column in the same way, each under its own header.
 		/// </summary>
 		public void EnumerateCosos(ControlPoint cp)
 		{
@@ -617,7 +617,8 @@ namespace IXTADOR.AM.SOXC.Reports
 			foreach(SOXAssertion a in SOXPlugin.Manager.Cosos.list)
 			{
 				if(cp.Cosos.Contains(a.Id))
-					SetCellText(LastRow, i++, s);
+					SetCellText(LastRow, i, s);
+				i++;
 			}
 		}
 	
@@ -649,24 +650,20 @@ namespace IXTADOR.AM.SOXC.Reports
 					SetCellText(LastRow, XlateColumn(Cols.CheckingMethod), t.CheckingMethod);
 					SetCellText(LastRow, XlateColumn(Cols.ControlPattern), t.ControlPattern);
 					
-					int j = 0;
-
-					// Sub-notes share the parent's row for the first entry and then add rows. They
+					// Each sub-note gets its own row below the parent's row. They
 					// repeat the parent's samples, method and pattern.
 					foreach(StructuredNote s in t.SubNotes)
 					{
-						if(j > 0)
-							CreateEmptyRow();
+						CreateEmptyRow();
 
-						SetCellText(LastRow, XlateColumn(Cols.TestName), s.Name);
-						SetTextWrap(LastRow, XlateColumn(Cols.TestName));
+						SetCellText(LastRow, XlateColumn(Cols.SubTestName), s.Name);
+						SetTextWrap(LastRow, XlateColumn(Cols.SubTestName));
 						SetCellText(LastRow, XlateColumn(Cols.TestCode), s.Code);
 						SetCellText(LastRow, XlateColumn(Cols.TestDescription), s.Description);
 						SetTextWrap(LastRow, XlateColumn(Cols.TestDescription));
 						SetCellText(LastRow, XlateColumn(Cols.NumberOfSamples), t.NumberOfSamples.ToString());
 						SetCellText(LastRow, XlateColumn(Cols.CheckingMethod), t.CheckingMethod);
 						SetCellText(LastRow, XlateColumn(Cols.ControlPattern), t.ControlPattern);
-						j++;
 					}
 
 					i++;
