@@ -23,6 +23,7 @@ namespace IXTADOR.AM.SOXC
 		public static string RootSessionProperty = "SoxFileManager.File";
 		public const string XPathFromObjectFormat = "//[@Id='{0}']";
 		protected string fileExtension;
+		private bool storingRoot;
 
 		public SOXFileManager(string fileExtension)
 		{
@@ -33,11 +34,12 @@ namespace IXTADOR.AM.SOXC
 
 		/// <summary>
 		/// Reopens an already open file of this manager's extension whenever any of its session
-		/// properties changes. Unopened files and other extensions are ignored.
+		/// properties changes, other than the root being stored by Open. Unopened files and other
+		/// extensions are ignored.
 		/// </summary>
 		protected virtual void Workspace_ResourceChange(IWorkspace sender, WorkspaceEventArgs args)
 		{
-			if (args.Flags != WorkspaceChangeFlags.SessionPropertyChanged)
+			if (args.Flags != WorkspaceChangeFlags.SessionPropertyChanged || storingRoot)
 				return;
 			IFile file = args.Resource as IFile;
 			// A file with no root has never been opened, or has been closed, and is left alone.
@@ -118,7 +120,9 @@ namespace IXTADOR.AM.SOXC
 				// The root is pointed at the file before the file gets its root, so anything that
 				// reads the file's root can already go from it back to the file.
 				SetFile(root, file);
-				SetRoot(file, root);
+				storingRoot = true;
+				try { SetRoot(file, root); }
+				finally { storingRoot = false; }
 System.Diagnostics.Debug.WriteLine("Open - before OnAfterOpen");
 				OnAfterOpen(file);
 			}
