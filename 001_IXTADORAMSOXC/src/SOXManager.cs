@@ -96,12 +96,15 @@ namespace IXTADOR.AM.SOXC
 		}
 
 		/// <summary>
-		/// Reads only the persisted property, with no session cache and no deserialization.
+		/// Reads only the persisted property, with no session cache.
 		/// </summary>
 		public static SOXBag SOXBagOf(BPD_Base hostObject) 
 		{
 			if(hostObject.Property["SOXcBag"] == null) return null ;
-			return hostObject.Property["SOXcBag"].Value as SOXBag ;
+			SOXBag bag = SOXBag.FromXml(hostObject.Property["SOXcBag"].Value.ToString()) ;
+			bag.SOXedObject = hostObject ;
+			bag.IsConnected = true ;
+			return bag ;
 		}
 		/// <summary>
 		/// The session cache comes first, so the XML is parsed only once per session; a host with
