@@ -102,7 +102,7 @@ namespace IXTADOR.AM.Core.Documentation
           bool same = (value.Length == this.objectPaths.Length);
           for (int i = 0, count = value.Length; same && i < count; i++)
           {
-            if (!value[i].Equals (this.objectPaths[i]))
+            if (!string.Equals (value[i], this.objectPaths[i]))
             {
               same = false;
             }
