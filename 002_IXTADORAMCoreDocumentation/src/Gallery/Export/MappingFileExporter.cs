@@ -67,10 +67,11 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Export
 						newPath = pathMapping[m.Path.ToOSString()];
 
 					// Only targets listed in docletsToOverwrite may replace an existing file; with
-					// any other target, an existing file makes the copy throw.
+					// any other target, an existing file makes the copy throw. A doclet that an
+					// earlier type of this file also uses is copied only once.
 					if (difList != null && newPath != null && difList.Contains(newPath))
 						File.Copy(m.Path.ToOSString(), newPath, true);
-					else
+					else if (!Array.Exists(tmpMappingFile.Mappings, done => done.Path.ToOSString() == pathMapping[m.Path.ToOSString()]))
 						File.Copy(m.Path.ToOSString(), pathMapping[m.Path.ToOSString()], false);
 
 					tmpMappingFile.SetMapping(m.Type, new IXTADOR.AM.Core.Runtime.Path(pathMapping[m.Path.ToOSString()]));
@@ -81,6 +82,7 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Export
 			catch (Exception ex)
 			{
 				DocumentationPlugin.Log(ex);
+				throw;
 			}
 		}
 	}
