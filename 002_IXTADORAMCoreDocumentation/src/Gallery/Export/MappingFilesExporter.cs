@@ -101,6 +101,8 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Export
                             string[] allDocletsFiles = null;
                             if(Directory.Exists(docletsDestination.ToOSString()))
                                 allDocletsFiles = Directory.GetFiles(docletsDestination.ToOSString());
+                            else
+                                Directory.CreateDirectory(docletsDestination.ToOSString());
                             string[] tempDocletsFiles = allDocletsFiles == null ? new string[0] : new string[allDocletsFiles.Length];
                             if(allDocletsFiles != null)
                                 Array.Copy(allDocletsFiles, tempDocletsFiles, allDocletsFiles.Length);
