@@ -49,8 +49,8 @@ namespace IXTADOR.AM.Core.Documentation.Gallery
 			if (folder != GalleryRoot.Instance)
 				return GetHeadFolder(folder);
 			// An element directly under the root that is a folder is treated as the head folder
-			// itself; the cast throws if it is a plain GalleryFolder.
-			if (element is GalleryFolder) return (GalleryHeadFolder)element;
+			// itself; a plain GalleryFolder gives null.
+			if (element is GalleryFolder) return element as GalleryHeadFolder;
 			return null;
 		}
 
