@@ -27,7 +27,7 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Import {
 			// Checked after building the list, before the head folder is looked up.
 			Assert.IsNotNull(parentFolder);
 			GalleryHeadFolder headFolder = GalleryHelpers.GetHeadFolder(parentFolder);
-			// The watcher is paused while copying; on failure it is not turned back on.
+			// The watcher is paused while copying and turned back on afterwards.
 			if (headFolder != null)
 				headFolder.EnableFileWatcher = false;
 			try {
@@ -45,6 +45,8 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Import {
 				}
 			} catch (System.Exception ex) {
 				DocumentationPlugin.Log(ex);
+				if (headFolder != null)
+					headFolder.EnableFileWatcher = true;
 				return false;
 			}
 			if (headFolder != null)
