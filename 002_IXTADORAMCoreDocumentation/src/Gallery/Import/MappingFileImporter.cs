@@ -40,6 +40,7 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Import
 
       try
       {
+        bool replaceExisting = false;
         if (System.IO.File.Exists(mappingFilePath))
         {
           if (!overwriteMappingFile)
@@ -47,13 +48,10 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Import
             // An existing file with the same name is kept unless overwrite was asked for.
             return; // if we set overwrite to false then return - nothing happens
           }
-          //else if we want to overwrite then remove the file at the given position
+          //else if we want to overwrite then remove the file at the given position once the doclets are copied
           else
           {
-            // delete the existing file in the gallery that has the same name
-            System.IO.File.Delete(mappingFilePath);
-            // remove the exisitng gallerymappingfile in the galleryfolder 
-            parentFolder.RemoveChild(parentFolder.FindDirectChildByLocation(mappingFilePath));
+            replaceExisting = true;
           }
         }
 
@@ -78,8 +76,9 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Import
             {
               System.IO.File.Copy(mapping.Path.ToOSString(), 
                 (string)pathMapping[mapping.Path.ToOSString()], true);
-            } else
+            } else if (!Array.Exists(newGalleryMappingFile.Mappings, done => done.Path.ToOSString() == (string)pathMapping[mapping.Path.ToOSString()]))
             {
+              // a doclet that an earlier type of this file also uses is copied only once
               System.IO.File.Copy(mapping.Path.ToOSString(), 
                 (string)pathMapping[mapping.Path.ToOSString()], false);
             }
@@ -89,6 +88,13 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Import
 
           // now set the mapping in the new mappingFile
           newGalleryMappingFile.SetMapping(newMapping.Type, newMapping.Path);
+        }
+        if (replaceExisting)
+        {
+          // delete the existing file in the gallery that has the same name
+          System.IO.File.Delete(mappingFilePath);
+          // remove the exisitng gallerymappingfile in the galleryfolder 
+          parentFolder.RemoveChild(parentFolder.FindDirectChildByLocation(mappingFilePath));
         }
         // now save the new mapping file
         newGalleryMappingFile.Save();
