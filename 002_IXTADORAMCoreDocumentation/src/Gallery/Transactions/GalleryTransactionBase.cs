@@ -76,6 +76,8 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Transactions
 				catch (Exception ex)
 				{
 					DocumentationPlugin.Log(ex);
+					if (hf != null)
+						hf.EnableFileWatcher = true;
 					return false;
 				}
 			}
@@ -90,6 +92,8 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Transactions
 				catch (Exception ex)
 				{
 					DocumentationPlugin.Log(ex);
+					if (hf != null)
+						hf.EnableFileWatcher = true;
 					return false;
 				}
 			}
@@ -132,6 +136,8 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Transactions
 			catch (Exception ex)
 			{
 				DocumentationPlugin.Log(ex);
+				if (hf != null)
+					hf.EnableFileWatcher = true;
 				return false;
 			}
 
