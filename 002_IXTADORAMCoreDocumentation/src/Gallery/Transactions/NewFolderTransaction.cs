@@ -52,8 +52,9 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Transactions
 					catch (Exception ex)
 				{
 					DocumentationPlugin.Log(ex);
-					// On failure the watcher stays disabled because this return skips re-enabling
-					// it.
+					// On failure the watcher is re-enabled before returning.
+					if (headFolder != null)
+						headFolder.EnableFileWatcher = true;
 					return false;
 				}
 				if (headFolder != null)
@@ -101,6 +102,8 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Transactions
 					catch (Exception ex) 
 				{
 					DocumentationPlugin.Log(ex);
+					if (headFolder != null)
+						headFolder.EnableFileWatcher = true;
 					return false;
 				}
 				if (headFolder != null)
