@@ -75,7 +75,9 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Transactions
                     catch (Exception ex)
                     {
                         DocumentationPlugin.Log(ex);
-                        // Returning here leaves the file watcher disabled.
+                        // The file watcher is switched back on before returning.
+                        if (headFolder != null)
+                            headFolder.EnableFileWatcher = true;
                         return false;
                     }
                 }
@@ -157,6 +159,8 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Transactions
                 catch (Exception ex)
                 {
                     DocumentationPlugin.Log(ex);
+                    if (headFolder != null)
+                        headFolder.EnableFileWatcher = true;
                     return false;
                 }
                 
