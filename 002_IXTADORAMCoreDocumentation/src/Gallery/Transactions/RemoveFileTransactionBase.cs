@@ -93,6 +93,8 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Transactions
             catch (Exception ex)
             {
                 DocumentationPlugin.Log(ex);
+                if (rootFolder != null)
+                    rootFolder.EnableFileWatcher = true;
                 return false;
             }
 
