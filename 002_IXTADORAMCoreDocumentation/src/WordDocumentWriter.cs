@@ -480,6 +480,7 @@ namespace IXTADOR.AM.Core.Documentation
 				if (sourceDocument.Content.End == sourceDocument.Content.Start + 1)
 				{
 					CloseDocument(sourceDocument, false);
+					sourceDocument = null;
 					return true;
 				}
 
@@ -820,6 +821,10 @@ namespace IXTADOR.AM.Core.Documentation
             else if (source is Boolean)
 			{
 				destination = ((Boolean) source).ToString();
+			}
+			else if (source is IConvertible)
+			{
+				destination = ((IConvertible) source).ToString(CultureInfo.CurrentCulture);
 			}
 			// other types of objects are not handable
 			return destination;
