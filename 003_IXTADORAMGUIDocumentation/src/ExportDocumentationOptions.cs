@@ -520,19 +520,28 @@ namespace IXTADOR.AM.GUI.Documentation
             if (variablesString != null)
             {
                 // Each pair is "name=value" and is split at the first "=", so a value may itself
-                // contain "=". Pieces without "=" are ignored, and a repeated name keeps its last
-                // value.
+                // contain "=". Pieces without "=" belong to the previous value, which contained a
+                // ",", and a repeated name keeps its last value.
                 string[] variablesNameValue = variablesString.Split(new[] {SavedExportNameValuePairsDelimiter}, System.StringSplitOptions.None);
                 Dictionary<string, string> nameToValue = new Dictionary<string, string>(variablesNameValue.Length);
+                string lastKey = null;
                 for (int i = 0, n = variablesNameValue.Length; i < n; i++)
                 {
                     string str = variablesNameValue[i];
                     if (str == null) continue;
                     int index2 = str.IndexOf("=");
-                    if (index2 < 0) continue;
+                    if (index2 < 0)
+                    {
+                        if (lastKey != null)
+                        {
+                            nameToValue[lastKey] += SavedExportNameValuePairsDelimiter + str;
+                        }
+                        continue;
+                    }
                     string key = str.Substring(0, index2);
                     string val = str.Substring(index2 + 1);
                     nameToValue[key] = val;
+                    lastKey = key;
                 }
                 // Stored values for variables the current template does not have are ignored. Rows
                 // without a stored value keep their prefilled value.
