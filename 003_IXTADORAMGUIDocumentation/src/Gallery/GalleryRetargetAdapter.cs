@@ -25,6 +25,9 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 		{
 		}
 
+		// Set by PasteGalleryFolderToGalleryRoot: true only if the copy succeeded and took every file.
+		private static bool rootPasteComplete;
+
 		public bool CanCut(Object source)
 		{
 			GalleryElement galleryElement=source as GalleryElement;
@@ -244,7 +247,7 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 							// or refused paste keeps the original.
 							if (galleryData.IsCut)
 							{
-								if (success)
+								if (success && AcceptsAllFiles(GalleryHelpers.GetHeadFolder(targetFolder), (element as GalleryFolder).Location.ToOSString()))
 								{
 									RemoveFolderTransactionBase removeCommand=new RemoveFolderTransactionBase("", element as GalleryFolder);
 									removeCommand.Execute();
@@ -281,9 +284,9 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 						{
 							PasteGalleryFolderToGalleryRoot(element as GalleryFolder);
 
-							// Here the source is removed even if the copy fails, because
-							// PasteGalleryFolderToGalleryRoot returns no result.
-							if (galleryData.IsCut)
+							// The source is removed only if PasteGalleryFolderToGalleryRoot
+							// reports a complete copy.
+							if (galleryData.IsCut && rootPasteComplete)
 							{
 								RemoveFolderTransactionBase removeCommand=new RemoveFolderTransactionBase("", element as GalleryFolder);
 								removeCommand.Execute();
@@ -401,6 +404,7 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 		/// </summary>
 		private static void PasteGalleryFolderToGalleryRoot(GalleryFolder pasteFolder)
 		{
+			rootPasteComplete=false;
 			if (pasteFolder == null)
 			{
 				return;
@@ -443,7 +447,19 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 
 			FolderFilteredCopy task=new FolderFilteredCopy(pasteFolder.Location.ToOSString(), target.Location.ToOSString(), filterFileExtensions);
 
-			task.Copy();
+			rootPasteComplete=task.Copy() && AcceptsAllFiles(target, pasteFolder.Location.ToOSString());
+		}
+
+		/// <summary>
+		/// Returns true if the head folder accepts every file below the given folder
+		/// </summary>
+		private static bool AcceptsAllFiles(GalleryHeadFolder headFolder, string folder)
+		{
+			foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+			{
+				if (!headFolder.AcceptsFileAsChild(file)) return false;
+			}
+			return true;
 		}
 	}
 }
