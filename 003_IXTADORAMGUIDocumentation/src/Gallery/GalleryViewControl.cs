@@ -71,8 +71,8 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery {
 
 		private void WireUpEvents() {
 			viewer.SelectionChanged += new SelectionChangedEventHandler(Viewer_SelectionChanged);
-			// These handlers are attached to the singleton gallery root and are never detached in
-			// Dispose, so the root keeps this control alive for as long as the root exists.
+			// These handlers are attached to the singleton gallery root and are detached in
+			// Dispose, so the root does not keep this control alive once it is disposed.
 			IXTADOR.AM.Core.Documentation.Gallery.GalleryRoot.Instance.ElementAdded += new EventHandler<GalleryEventArgs>(Instance_ElementAdded);
 			IXTADOR.AM.Core.Documentation.Gallery.GalleryRoot.Instance.ElementModified += new EventHandler<GalleryEventArgs>(Instance_ElementModified);
 			IXTADOR.AM.Core.Documentation.Gallery.GalleryRoot.Instance.ElementRemoved += new EventHandler<GalleryEventArgs>(Instance_ElementRemoved);
@@ -401,6 +401,9 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery {
 		#region IDisposable implementation
 		protected override void Dispose( bool disposing ) {
 			if( disposing ) {
+				IXTADOR.AM.Core.Documentation.Gallery.GalleryRoot.Instance.ElementAdded -= new EventHandler<GalleryEventArgs>(Instance_ElementAdded);
+				IXTADOR.AM.Core.Documentation.Gallery.GalleryRoot.Instance.ElementModified -= new EventHandler<GalleryEventArgs>(Instance_ElementModified);
+				IXTADOR.AM.Core.Documentation.Gallery.GalleryRoot.Instance.ElementRemoved -= new EventHandler<GalleryEventArgs>(Instance_ElementRemoved);
 				if(components != null) {
 					components.Dispose();
 				}
