@@ -93,13 +93,13 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 		public bool ExportNoUserInteraction(bool overwriteMappingFile, string[] overWriteDoclets)
 		{
 			
-			// The overwriteMappingFile argument is not used here; the mapping file is passed with
-			// the flag true.
+			// The overwriteMappingFile argument is passed to the exporter as the mapping file's
+			// overwrite flag.
 			MappingFileExporter exporter = new MappingFileExporter(
 				destinationPath.ToOSString(),
 				docletsDestinationPath.ToOSString(),
 				mappingFile,
-				true,
+				overwriteMappingFile,
 				OldToNewDocletPath,
 				overWriteDoclets);
 			exporter.Export();
@@ -206,7 +206,9 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 
 					// For example, a second a.txt might become a numbered variant that matches no
 					// name in that list.
-					newFile = NumberedName.WindowsFile.GetName(newFile, tmpFiles);
+					List<string> taken = new List<string>(tmpFiles);
+					taken.AddRange(OldToNewDocletPath.Values);
+					newFile = NumberedName.WindowsFile.GetName(newFile, taken.ToArray());
 					OldToNewDocletPath.Add(oldFile, newFile);
 				}
 			}
