@@ -164,8 +164,8 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 				{
 					string oldFile = mapping.Path.ToOSString();
 					string newFile = docletsDestination.Append(mapping.Path.LastSegment).ToOSString();
-					// Hashtable.Add throws if the same source path appears twice, since only the
-					// values are checked here.
+					// A source path that appears again keeps the mapping made for it first.
+					if (OldToNewDocletPath.ContainsKey(oldFile)) continue;
 					if (!OldToNewDocletPath.ContainsValue(newFile))
 					{
 						OldToNewDocletPath.Add(oldFile, newFile);
@@ -175,13 +175,13 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 						string[] files = null;
 						if (Directory.Exists(docletsDestination.ToOSString())) files = Directory.GetFiles(docletsDestination.ToOSString());
 
-						// The new name is added to the listing so the numbered name also avoids
-						// the clashing name already in the map.
-						string[] tmpFiles = files == null ? new string[1] : new string[files.Length + 1];
-						if (files != null) Array.Copy(files, tmpFiles, files.Length);
-						Array.Copy(new string[] { newFile }, 0, tmpFiles, tmpFiles.GetUpperBound(0), 1);
+						// The names already in the map are added to the listing so the numbered name
+						// also avoids every name already in the map.
+						List<string> tmpFiles = new List<string>();
+						if (files != null) tmpFiles.AddRange(files);
+						foreach (object mapped in OldToNewDocletPath.Values) tmpFiles.Add((string) mapped);
 
-						newFile = IXTADOR.AM.Core.Runtime.NumberedName.WindowsFile.GetName(newFile, tmpFiles);
+						newFile = IXTADOR.AM.Core.Runtime.NumberedName.WindowsFile.GetName(newFile, tmpFiles.ToArray());
 						OldToNewDocletPath.Add(oldFile, newFile);
 					}
 				}
