@@ -121,6 +121,7 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 					}
 				} catch (Exception ex) {
 					DocumentationGuiPlugin.Log(ex);
+					return;
 				}
 			}
 			
