@@ -31,6 +31,8 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 
 		protected GalleryFile galleryFile;
 
+		private bool loadFailed;
+
 		/// <summary>
 		/// Runs once per type, so the shared actions exist before any editor registers them in
 		/// InitializeUIComponents.
@@ -93,7 +95,8 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 			//Show the file in the control
 			if(galleryFile != null)
 			{
-				// A failed read is only logged. The editor still opens, with an empty control.
+				// A failed read is logged. The editor still opens, with an empty control, but saving
+				// then leaves the file untouched.
 				try
 				{
 					using(StreamReader reader = new StreamReader(galleryFile.Location.ToOSString()))
@@ -103,6 +106,7 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 				catch(Exception e)
 				{
 					DocumentationGuiPlugin.Log(e);
+					loadFailed = true;
 				}
 			}
 
@@ -128,8 +132,10 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 			//Save File
 			if(galleryFile != null)
 			{
-				// A failed write is only logged, yet IsDirty is still cleared below, so the title
-				// loses its "*" even when nothing was written.
+				if(loadFailed)
+					return;
+
+				// A failed write is logged and IsDirty stays set, so the title keeps its "*".
 				try
 				{
 					using(StreamWriter writer = new StreamWriter(galleryFile.Location.ToOSString()))
@@ -138,6 +144,7 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 				catch(Exception e)
 				{
 					DocumentationGuiPlugin.Log(e);
+					return;
 				}
 			}
 
