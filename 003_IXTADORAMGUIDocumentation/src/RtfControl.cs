@@ -112,6 +112,7 @@ namespace IXTADOR.AM.GUI.Documentation
         /// When true, the variables menus leave out every variable whose NeedSource is set.
         /// </summary>
         private readonly bool sectionPurpose;
+        private bool loadedOnce;
 
         protected override void Dispose(bool disposing)
         {
@@ -922,9 +923,12 @@ namespace IXTADOR.AM.GUI.Documentation
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            // OnLoad can run more than once for a control. Each run appends the variable items
-            // again, and each run adds these handlers again.
-            this.FillVariablesMenu();
+            // OnLoad can run more than once for a control. Only the first run appends the
+            // variable items and adds these handlers.
+            bool firstLoad = !this.loadedOnce;
+            this.loadedOnce = true;
+            if(firstLoad)
+                this.FillVariablesMenu();
 
             textControl.ButtonBar = buttonBar;
             textControl.RulerBar = rulerBar;
@@ -935,6 +939,8 @@ namespace IXTADOR.AM.GUI.Documentation
                 textControl.Load(textControlCache, StringStreamType.RichTextFormat);
             }
 
+            if(!firstLoad)
+                return;
             textControl.MouseUp += new MouseEventHandler(this.textControl_MouseUp);
 
             textControl.Changed += new EventHandler(this.TextControl_Changed);
@@ -1039,12 +1045,12 @@ namespace IXTADOR.AM.GUI.Documentation
 
         /// <summary>
         /// Caches the RTF before the handle is gone, so hiding or re-parenting the control keeps
-        /// its text. Empty text clears the cache, so an empty editor is not reloaded.
+        /// its text. Empty text with no images clears the cache, so an empty editor is not reloaded.
         /// </summary>
         protected override void OnHandleDestroyed(EventArgs e)
         {
             this.textControlCache = null;
-            if(this.textControl.Text != string.Empty)
+            if(this.textControl.Text != string.Empty || this.textControl.Images.Count > 0)
             {
                 this.textControlCache = GetTextControlRTF();
             }

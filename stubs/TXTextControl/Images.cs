@@ -82,6 +82,8 @@ namespace TXTextControl
             }
         }
 
+        public int Count => tc.Pictures.Count;
+
         public IEnumerator GetEnumerator()
         {
             for (int i = 0; i < tc.Pictures.Count; i++) yield return new Image();
