@@ -114,6 +114,8 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Transactions
 			catch (Exception ex)
 			{
 				DocumentationPlugin.Log(ex);
+				if (hf != null)
+					hf.EnableFileWatcher = true;
 				return false;
 			}
 			
