@@ -183,13 +183,12 @@ namespace IXTADOR.AM.SOXC.Reports
 			
 			System.Drawing.FontConverter converter = new FontConverter();
 			
-			// Only null is checked here, so an empty font string still reaches ConvertFromString.
 			color =  (string) prefs.GetValue(SOXPreferencesSection, "HeaderFont");
-			if (color != null)
+			if (color != "" && color != null)
 				headerfont = (System.Drawing.Font) converter.ConvertFromString(color);
 
 			color =  (string) prefs.GetValue(SOXPreferencesSection, "CellFont");
-			if (color != null)
+			if (color != "" && color != null)
 				cellfont = (System.Drawing.Font) converter.ConvertFromString(color);
 			
 			color =  prefs.GetValue(SOXPreferencesSection, "HeaderFontColor", "White");
