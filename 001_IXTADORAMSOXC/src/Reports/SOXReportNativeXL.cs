@@ -221,15 +221,14 @@ namespace IXTADOR.AM.SOXC.Reports
                  GUIPlugin.Workbench.Preferences.GetValue(SOXPreferencesSection, "WrapHeaderCellText", "true");
             if (!String.IsNullOrEmpty(s))
                 WrapHeaderCellText = Convert.ToBoolean(s);
-            // Fonts have no default here. A missing key yields null, the "is string" test fails,
-            // and the fonts inherited from the base class stay in effect. The stored text must be
-            // in the form FontConverter accepts.
+            // Fonts have no default here. A missing or empty key keeps the fonts inherited from
+            // the base class. The stored text must be in the form FontConverter accepts.
             FontConverter f = new FontConverter();
             s = (string)GUIPlugin.Workbench.Preferences.GetValue(SOXPreferencesSection, "HeaderFont");
-            if (s is string)
+            if (!String.IsNullOrEmpty(s))
                 headingfont = (Font)f.ConvertFromString(s);
             s = (string)GUIPlugin.Workbench.Preferences.GetValue(SOXPreferencesSection, "CellFont");
-            if (s is string)
+            if (!String.IsNullOrEmpty(s))
                 normalfont = (Font)f.ConvertFromString(s);
             s = GUIPlugin.Workbench.Preferences.GetValue(SOXPreferencesSection, "HeaderFontColor", "White");
             if (!String.IsNullOrEmpty(s))
