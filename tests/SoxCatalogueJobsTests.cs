@@ -26,7 +26,7 @@ using RuntimePath = IXTADOR.AM.Core.Runtime.Path;
 namespace Tests
 {
     /// <summary>The plug-in's own risk catalogue in a new state folder, and test / sub-test rows of
-    /// the SOX Matrix report (issue 17). Each test puts the plug-in's six catalogues back.</summary>
+    /// the SOX Matrix report. Each test puts the plug-in's six catalogues back.</summary>
     public class SoxCatalogueJobsTests : IDisposable
     {
         private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;

@@ -105,7 +105,7 @@ namespace Tests
 
         private static System.Collections.Generic.IEnumerable<Control> All(Control c) { return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x))); }
 
-        // ---- issue 10: the SOX view ----
+        // ---- the SOX view ----
 
         [Fact]
         public void SoxView_FollowsSelection_ConnectApplyReopenDisconnect_InModelFile()
@@ -268,7 +268,7 @@ namespace Tests
             }
         }
 
-        // ---- issue 11: the six catalogues ----
+        // ---- the six catalogues ----
 
         private static IFile New(NewFile wizard, string name)
         {
