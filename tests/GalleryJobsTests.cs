@@ -353,6 +353,36 @@ namespace Tests
         }
 
         [Fact]
+        public void ExportImportMappingFile_TwoTypesOnOneDoclet_BothComeBackMappedToIt()
+        {
+            GalleryView view = ShowView();
+            GalleryMappingFile mappings = Added(() => GalleryRoot.MappingFilesFolder.MappingFiles, () => Run(new NewMappingFile(view), GalleryRoot.MappingFilesFolder));
+            string doclet = Os(GalleryRoot.DocletsFolder, "Shared doclet.rtf");
+            WithDialog(f => Answer(f, "Activity", doclet), () => Run(new NewMapping(view), mappings));
+            WithDialog(f => Answer(f, "Pool", doclet), () => Run(new IXTADOR.AM.GUI.Documentation.Gallery.GalleryViewActions.AddExistingMapping(view), mappings));
+            string target = Temp("export-");
+            WithDialog(f => Answer(f, null, target), () => Run<Export>(mappings));
+            string exported = IOPath.Combine(target, mappings.Location.LastSegment);
+            Assert.Contains("\"Pool\"", File.ReadAllText(exported));
+            Assert.Single(Directory.GetFiles(IOPath.Combine(target, "Export Doclets")));
+            Stack.Undo();
+            Stack.Undo();
+            Stack.Undo();
+            File.Delete(doclet);
+            Assert.False(File.Exists(mappings.Location.ToOSString()));
+
+            WithDialog(f => Answer(f, null, exported), () => Run<Import>(GalleryRoot.MappingFilesFolder));
+            GalleryMappingFile back = GalleryRoot.MappingFilesFolder.MappingFiles.Single(m => m.Location.LastSegment == mappings.Location.LastSegment);
+            Assert.Equal(doclet, Mapping(back, "Activity").Path.ToOSString());
+            Assert.Equal(doclet, Mapping(back, "Pool").Path.ToOSString());
+            Assert.True(File.Exists(doclet));
+            File.Delete(doclet);
+            File.Delete(back.Location.ToOSString());
+            Directory.Delete(target, true);
+            Run<Refresh>(Gallery);
+        }
+
+        [Fact]
         public void ImportFiles_ExportFolder_ExportMappingFile_ExportGallery_ImportGalleryRefused()
         {
             string source = IOPath.Combine(IOPath.GetTempPath(), "Imported " + Guid.NewGuid().ToString("N") + ".rtf");
