@@ -34,14 +34,14 @@ namespace Tests
 
         public SoxReportTests() { Assert.NotNull(TestPlatform.Workspace); }
 
-        /// <summary>A model: Finance/Clerk units, diagram Payments, pool Company (Finance), lane Desk
+        /// <summary>A model: Finance/Clerk units, diagram Payments, pool Company or the given name (Finance), lane Desk
         /// (Clerk) with the given tasks (ids 4, 5, ...).</summary>
-        private static BPMNTree Model(string name, int tasks, bool units = true)
+        private static BPMNTree Model(string name, int tasks, bool units = true, string pool = "Company")
         {
             string body = string.Concat(Enumerable.Range(0, tasks).Select(i => "<task id=\"" + (4 + i) + "\" name=\"Task " + (i + 1) + "\"/>"));
             File.WriteAllText(System.IO.Path.Combine(TestPlatform.ProjectFolder, name),
                 "<model>" + (units ? "<department id=\"D1\" name=\"Finance\"><role id=\"R1\" name=\"Clerk\"/></department>" : "") +
-                "<diagram id=\"1\" name=\"Payments\"><pool id=\"2\" name=\"Company\" units=\"D1\"><lane id=\"3\" name=\"Desk\" units=\"R1\">" +
+                "<diagram id=\"1\" name=\"Payments\"><pool id=\"2\" name=\"" + pool + "\" units=\"D1\"><lane id=\"3\" name=\"Desk\" units=\"R1\">" +
                 body + "</lane></pool></diagram></model>");
             IFile file = ResourcesPlugin.Workspace.FindProject("Project").FindFile(new RuntimePath(name));
             ResourcesPlugin.StructuredFileTypeManager.GetManager(file).Open(file, null);
@@ -209,8 +209,25 @@ namespace Tests
             var color = ((HSSFWorkbook)sheet.Workbook).GetCustomPalette().GetColor(pool.FillForegroundColor).RGB;
             Assert.Equal(new byte[] { Color.Orange.R, Color.Orange.G, Color.Orange.B }, color);
             Assert.Equal(font.Name, pool.GetFont(sheet.Workbook).FontName);
-            foreach (string key in new[] { "HeaderRowHeight", "PoolBreakColor", "CellFont" })
+
+            // a font cleared on the page is saved as "": both reports keep their own fonts and write their rows
+            GUIPlugin.Workbench.Preferences.SetValue(Section, "HeaderFont", "");
+            GUIPlugin.Workbench.Preferences.SetValue(Section, "CellFont", "");
+            ISheet matrix = RunReport<SOXReportXLWorkbenchAction>(Find(tree, "1"), "rptprefs_Payments_SOX_Matrix.xls");
+            Assert.Equal("Pays approved invoices", Text(matrix, 7, 4));
+            ISheet raci = RunReport<RACIDumpAction>(Find(tree, "1"), "rptprefs_Payments_RACI.xls");
+            Assert.Equal(new[] { "Task 1", "Pays approved invoices" }, new[] { 4, 5 }.Select(c => Text(raci, 2, c)));
+            foreach (string key in new[] { "HeaderRowHeight", "PoolBreakColor", "CellFont", "HeaderFont" })
                 GUIPlugin.Workbench.Preferences.SetValue(Section, key, null);
+        }
+
+        [Fact]
+        public void RaciReport_OnPoolNamedWithSlash_WritesFileInProjectFolderWithoutTheSlash()
+        {
+            BPMNTree tree = Model("rptslash.model", 1, true, "Orders/Returns");
+            Connect(Find(tree, "4"), "Pays approved invoices", null);
+            ISheet sheet = RunReport<RACIDumpAction>(Find(tree, "2"), "rptslash_OrdersReturns_RACI.xls");
+            Assert.Equal("Payments/Orders/Returns/Desk/Task 1", Text(sheet, 2, 2));
         }
 
         [Fact]
