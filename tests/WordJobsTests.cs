@@ -289,6 +289,35 @@ namespace Tests
         }
 
         [Fact]
+        public void ExportDocumentationOptions_SavedPresets_VariableValueWithCommaLoadsWhole()
+        {
+            IFile file = NewFile("presetvars.documentation");
+            string template = MakeWord(InProject("presetvars.dotx"), "%%Custom.*.Owner%% %%Custom.*.Reviewer%%");
+            Root(file).Add(new DocumentationLink("Template", new RuntimePath(template)));
+            using (var dialog = new ExportDocumentationOptions(Root(file)))
+            {
+                dialog.Show();
+                Field<TabControl>(dialog, "tabControl").SelectedTab = Field<TabPage>(dialog, "savedOptionsPage");
+                foreach (XPTable.Models.Row row in Field<XPTable.Models.Table>(dialog, "tableVariableList").TableModel.Rows)
+                    row.Cells[1].Text = row.Cells[0].Text == "Custom.*.Owner" ? "Smith, John" : "Ann";
+                Field<TextBox>(dialog, "savedNameEdit").Text = "Authors";
+                Field<Button>(dialog, "savedSaveButton").PerformClick();
+                dialog.Close();
+            }
+            using (var dialog = new ExportDocumentationOptions(Root(file)))
+            {
+                dialog.Show();
+                Field<TabControl>(dialog, "tabControl").SelectedTab = Field<TabPage>(dialog, "savedOptionsPage");
+                Field<ListBox>(dialog, "savedNamesListBox").SelectedIndex = 0;
+                Field<Button>(dialog, "savedLoadButton").PerformClick();
+                var rows = Field<XPTable.Models.Table>(dialog, "tableVariableList").TableModel.Rows.Cast<XPTable.Models.Row>()
+                    .Select(r => r.Cells[0].Text + "=" + r.Cells[1].Text).ToArray();
+                dialog.Close();
+                Assert.Equal(new[] { "Custom.*.Owner=Smith, John", "Custom.*.Reviewer=Ann" }, rows);
+            }
+        }
+
+        [Fact]
         public void ExportDoc_Unlicensed_RefusesFileWithElevenElements()
         {
             IFile file = NewFile("bigexport.documentation");
