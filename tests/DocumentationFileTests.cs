@@ -49,6 +49,14 @@ namespace Tests
             var link = Assert.IsType<DocumentationLink>(again.Children[1]);
             Assert.Equal(new RuntimePath(picture), link.Path);
             Assert.True(link.IsImage);
+
+            string saved = File.ReadAllText(file.URI);
+            again.Add(new DocumentationSection("Later"));
+            manager.Save(file, new IXTADOR.AM.Core.Runtime.NullProgressMonitor { IsCancelled = true });
+            Assert.Equal(saved, File.ReadAllText(file.URI));
+            Assert.True(again.Dirty);
+            manager.Save(file, null);
+            Assert.Contains("Later", File.ReadAllText(file.URI));
         }
     }
 }

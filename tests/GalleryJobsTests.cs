@@ -376,6 +376,15 @@ namespace Tests
             Assert.Equal(doclet, Mapping(back, "Activity").Path.ToOSString());
             Assert.Equal(doclet, Mapping(back, "Pool").Path.ToOSString());
             Assert.True(File.Exists(doclet));
+
+            File.WriteAllText(doclet, "kept");
+            File.Delete(back.Location.ToOSString());
+            Run<Refresh>(Gallery);
+            WithDialog(f => { if (f.GetType().Name != "ListSelectionDialog") Answer(f, null, exported); else foreach (string b in new[] { "Deselect All", "OK" }) Find<Button>(f, x => x.Text == b).PerformClick(); },
+                () => Run<Import>(GalleryRoot.MappingFilesFolder));
+            back = GalleryRoot.MappingFilesFolder.MappingFiles.Single(m => m.Location.LastSegment == mappings.Location.LastSegment);
+            Assert.Equal(doclet, Mapping(back, "Pool").Path.ToOSString());
+            Assert.Equal("kept", File.ReadAllText(doclet));
             File.Delete(doclet);
             File.Delete(back.Location.ToOSString());
             Directory.Delete(target, true);
@@ -444,6 +453,13 @@ namespace Tests
                 Assert.True(Directory.Exists(IOPath.Combine(moved, "Export Doclets")));
                 Assert.Empty(GalleryRoot.DefaultsFolder.Children);
                 Assert.False(inError());
+
+                string noDefaults = Temp("gallery-");
+                File.WriteAllText(IOPath.Combine(noDefaults, "Default Parts"), "");
+                Find<TextBox>(page.Control, t => true).Text = noDefaults;
+                call("SaveToPreferences");
+                Assert.True(Directory.Exists(IOPath.Combine(noDefaults, "Export Doclets")));
+                Assert.Null(GalleryRoot.DefaultsFolder);
 
                 string blocked = IOPath.Combine(moved, "file");
                 File.WriteAllText(blocked, "");
@@ -533,6 +549,19 @@ namespace Tests
                 Run(new PasteActionHandler(view), folder);
                 Assert.True(File.Exists(Os(folder, name)));
                 Assert.False(File.Exists(file.Location.ToOSString()));
+
+                string outside = Temp("outside-");
+                Directory.CreateDirectory(IOPath.Combine(outside, "Sub"));
+                var paths = new System.Collections.Specialized.StringCollection();
+                foreach (string path in new[] { "Pasted.rtf", "Skipped.txt", IOPath.Combine("Sub", "Inner.rtf") })
+                    File.WriteAllText(IOPath.Combine(outside, path), @"{\rtf1 Pasted\par}");
+                paths.AddRange(new[] { IOPath.Combine(outside, "Pasted.rtf"), IOPath.Combine(outside, "Skipped.txt"), IOPath.Combine(outside, "Sub") });
+                Clipboard.SetFileDropList(paths);
+                Run(new PasteActionHandler(view), folder);
+                Assert.True(File.Exists(Os(folder, "Pasted.rtf")));
+                Assert.False(File.Exists(Os(folder, "Skipped.txt")));
+                Assert.True(File.Exists(IOPath.Combine(Os(folder, "Sub"), "Inner.rtf")));
+                Directory.Delete(outside, true);
             }
             finally
             {

@@ -368,6 +368,12 @@ namespace Tests
             Assert.True(editor.IsDirty);
             var read = (StructuredNote)Assert.Single(Manager.WeaknessPoints.Notes);
             Assert.Equal(read.Id, ((StructuredNote)Assert.Single(read.SubNotes)).ParentId);
+            var samples = Table(editor.Control).TableModel.Rows[0].Cells[(int)StructuredNoteEditorControl.ColumnNames.NumberOfSamples];
+            samples.Text = "7";
+            Assert.Equal(7, read.NumberOfSamples);
+            samples.Text = "12a";
+            Assert.Equal(0, read.NumberOfSamples);
+            Assert.Equal("0", samples.Text);
             Layout.CloseEditor(editor, false);
         }
 

@@ -144,8 +144,8 @@ namespace IXTADOR.AM.Core.Documentation
 		}
 
 		/// <summary>
-		/// Writes the open root back to its file and marks it clean. The writer logs its problems
-		/// instead of throwing them.
+		/// Writes the open root back to its file and marks it clean unless the save was cancelled.
+		/// The writer logs its problems instead of throwing them.
 		/// </summary>
 		public override void Save(IFile file, IProgressMonitor monitor)
 		{
@@ -154,7 +154,8 @@ namespace IXTADOR.AM.Core.Documentation
 				return;
 
 			new DocumentationFileWriter(root).Write(file.URI, monitor);
-			root.Dirty = false;
+			if (monitor == null || !monitor.IsCancelled)
+				root.Dirty = false;
 		}
 
 		/// <summary>

@@ -81,12 +81,16 @@ namespace IXTADOR.AM.Core.Documentation {
 
 		#region Public methods
 		/// <summary>
-		/// FileMode.Create truncates an existing file; errors are logged, not thrown.
+		/// The document is built in memory first, so a cancelled write leaves an existing file as
+		/// it was; errors are logged, not thrown.
 		/// </summary>
 		public void Write(String filename, IProgressMonitor monitor) {
 			try {
-				using (Stream output = new FileStream(filename, FileMode.Create, FileAccess.Write))
-					Write(output, monitor);
+				MemoryStream buffer = new MemoryStream();
+				Write(buffer, monitor);
+				if (monitor == null || !monitor.IsCancelled)
+					using (Stream output = new FileStream(filename, FileMode.Create, FileAccess.Write))
+						buffer.WriteTo(output);
 			} catch (CoreException ex) {
 				DocumentationPlugin.Log(ex.Status);
 			} catch (Exception ex) {

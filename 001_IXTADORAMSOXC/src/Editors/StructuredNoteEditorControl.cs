@@ -406,8 +406,8 @@ namespace IXTADOR.AM.SOXC.Editors
 			if ( sn.ParentId == null || sn.ParentId == "" )
 			{
 				// A top-level point stores its name only from the Test column, so an edit to its
-				// Sub test cell is not kept. Convert.ToInt32 gives 0 for null text and throws on
-				// empty or non-numeric text such as "12a".
+				// Sub test cell is not kept. Empty or non-numeric text such as "12a" stores 0, and
+				// the cell is set back to that 0.
 				if ( e.Column == (int)ColumnNames.Test)
 					sn.Name = e.Cell.Text;
 				else if ( e.Column == (int)ColumnNames.Code )
@@ -419,14 +419,20 @@ namespace IXTADOR.AM.SOXC.Editors
 				else if ( e.Column == (int)ColumnNames.ControlPattern )
 					sn.ControlPattern = e.Cell.Text;
 				else if ( e.Column == (int)ColumnNames.NumberOfSamples )
-					sn.NumberOfSamples = Convert.ToInt32(e.Cell.Text);
+				{
+					if ( !int.TryParse(e.Cell.Text, out sn.NumberOfSamples) )
+						e.Cell.Text = sn.NumberOfSamples.ToString();
+				}
 				else if ( e.Column == (int)ColumnNames.SampleErrors )
-					sn.SampleErrors = Convert.ToInt32(e.Cell.Text);
+				{
+					if ( !int.TryParse(e.Cell.Text, out sn.SampleErrors) )
+						e.Cell.Text = sn.SampleErrors.ToString();
+				}
 			}
 			else
 			{
 				// A sub-point stores its name only from the Sub test column, so an edit to its
-				// Test cell is not kept. The same Convert.ToInt32 rules apply.
+				// Test cell is not kept. The same number rules apply.
 				if ( e.Column == (int)ColumnNames.SubTest)
 					sn.Name = e.Cell.Text;
 				else if ( e.Column == (int)ColumnNames.Code )
@@ -438,9 +444,15 @@ namespace IXTADOR.AM.SOXC.Editors
 				else if ( e.Column == (int)ColumnNames.ControlPattern )
 					sn.ControlPattern = e.Cell.Text;
 				else if ( e.Column == (int)ColumnNames.NumberOfSamples )
-					sn.NumberOfSamples = Convert.ToInt32(e.Cell.Text);
+				{
+					if ( !int.TryParse(e.Cell.Text, out sn.NumberOfSamples) )
+						e.Cell.Text = sn.NumberOfSamples.ToString();
+				}
 				else if ( e.Column == (int)ColumnNames.SampleErrors )
-					sn.SampleErrors = Convert.ToInt32(e.Cell.Text);
+				{
+					if ( !int.TryParse(e.Cell.Text, out sn.SampleErrors) )
+						e.Cell.Text = sn.SampleErrors.ToString();
+				}
 			}
 			this.ed.IsDirty = true;
 		}

@@ -334,6 +334,10 @@ namespace IXTADOR.AM.Core.Documentation.Gallery
             AddChild( DefaultsFolder = CreateDefaultsFolder( Location.Append( DefaultsFolderRelativePath ), DefaultsFolderFilter ) );
             AddChild( ContentTemplatesFolder = CreateFolder( Location.Append( ContentTemplatesFolderRelativePath ), ContentTemplatesFolderFilter ) );
 
+            // Without a defaults folder there are no default parts to find.
+            if ( DefaultsFolder == null )
+                return;
+
             // Default parts are found by name without extension, so with several export template
             // files the last one enumerated wins.
             foreach ( GalleryFile file in DefaultsFolder.FileChildren )

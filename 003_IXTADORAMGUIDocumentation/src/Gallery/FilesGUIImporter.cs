@@ -132,8 +132,8 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
         {
             this.filePaths = filePaths;
             this.destination = (destination != null) ? new Path(destination) : null;
-            // A null filter list is kept as null.
-            this.fileFilters = (fileFilters != null) ? new List<string>(fileFilters) : null;
+            // A null filter list is kept as an empty one, which lets no file through.
+            this.fileFilters = (fileFilters != null) ? new List<string>(fileFilters) : new List<string>();
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Windows.Forms;
@@ -231,8 +232,8 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 					return;
 				}
 
-				// Only the gallery format is pasted here; a plain file drop list is accepted by
-				// CanPaste but is not handled by this method.
+				// The gallery format comes first; a plain file drop list, as another application
+				// puts on the clipboard, is pasted with the head folder's extensions as the filter.
 				if (Clipboard.ContainsData(GalleryClipboardData.FormatName))
 				{
 					GalleryClipboardData galleryData = Clipboard.GetData(GalleryClipboardData.FormatName) as GalleryClipboardData;
@@ -268,6 +269,25 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 							}
 						}
 					}
+				}
+				else if (Clipboard.ContainsFileDropList())
+				{
+					string[] filterFileExtensions=GalleryHelpers.GetHeadFolder(targetFolder).FileExtensions;
+					List<string> files=new List<string>();
+					foreach (string path in Clipboard.GetFileDropList())
+					{
+						if (Directory.Exists(path))
+						{
+							string destination=targetFolder.Location.Append(new IXTADOR.AM.Core.Runtime.Path(path).LastSegment).ToOSString();
+							Directory.CreateDirectory(destination);
+							new FolderFilteredCopy(path, destination, filterFileExtensions).Copy();
+						}
+						else
+						{
+							files.Add(path);
+						}
+					}
+					new FilesFilteredCopy(files.ToArray(), targetFolder.Location.ToOSString(), filterFileExtensions).Copy(targetFolder);
 				}
 			}
 			else

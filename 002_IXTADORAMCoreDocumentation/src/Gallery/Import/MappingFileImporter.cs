@@ -59,7 +59,7 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Import
         GalleryMappingFile newGalleryMappingFile = new GalleryMappingFile(parentFolder, mappingFilePath);
 
         // Null means no doclet may be overwritten, so File.Copy throws if a destination already
-        // exists.
+        // exists, and that doclet is left out.
         ArrayList docletPathsToOverwrite = null;
         if (docletsToOverwrite != null)
         {
@@ -72,16 +72,24 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Import
         {
           // The match is made on the destination path taken from pathMapping, not on the source
           // path.
-          if (docletPathsToOverwrite != null && docletPathsToOverwrite.Contains(pathMapping[mapping.Path.ToOSString()]))
-            {
-              System.IO.File.Copy(mapping.Path.ToOSString(), 
-                (string)pathMapping[mapping.Path.ToOSString()], true);
-            } else if (!Array.Exists(newGalleryMappingFile.Mappings, done => done.Path.ToOSString() == (string)pathMapping[mapping.Path.ToOSString()]))
-            {
-              // a doclet that an earlier type of this file also uses is copied only once
-              System.IO.File.Copy(mapping.Path.ToOSString(), 
-                (string)pathMapping[mapping.Path.ToOSString()], false);
-            }
+          try
+          {
+            if (docletPathsToOverwrite != null && docletPathsToOverwrite.Contains(pathMapping[mapping.Path.ToOSString()]))
+              {
+                System.IO.File.Copy(mapping.Path.ToOSString(), 
+                  (string)pathMapping[mapping.Path.ToOSString()], true);
+              } else if (!Array.Exists(newGalleryMappingFile.Mappings, done => done.Path.ToOSString() == (string)pathMapping[mapping.Path.ToOSString()]))
+              {
+                // a doclet that an earlier type of this file also uses is copied only once
+                System.IO.File.Copy(mapping.Path.ToOSString(), 
+                  (string)pathMapping[mapping.Path.ToOSString()], false);
+              }
+          }
+          catch (Exception e)
+          {
+            // A doclet that can't be copied is left out; its type is still mapped to the new path.
+            DocumentationPlugin.Log(e);
+          }
 
           GalleryMapping newMapping = new GalleryMapping(mapping.Type, 
             new IXTADOR.AM.Core.Runtime.Path((string)pathMapping[mapping.Path.ToOSString()]));
@@ -104,8 +112,8 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.Import
       }
       catch (Exception e)
       {
-        // Any failure is only logged. The files copied up to that point stay, and the new mapping
-        // file is neither saved nor added.
+        // Any other failure is only logged. The files copied up to that point stay, and the new
+        // mapping file is neither saved nor added.
         DocumentationPlugin.Log(e);
       }
     }
