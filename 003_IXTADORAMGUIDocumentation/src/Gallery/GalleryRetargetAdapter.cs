@@ -141,7 +141,9 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 				}
 				else if (Clipboard.ContainsFileDropList())
 				{
-					StringCollection paths = Clipboard.GetFileDropList();
+					// Mono reports a drop list for any other program's data and then gives null; that
+					// counts as an empty list.
+					StringCollection paths = Clipboard.GetFileDropList() ?? new StringCollection();
 					// One acceptable entry is enough to enable paste: either a directory, or a
 					// file the head folder accepts.
 					foreach (string path in paths)
@@ -188,7 +190,7 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 				}
 				else if (Clipboard.ContainsFileDropList())
 				{
-					StringCollection paths = Clipboard.GetFileDropList();
+					StringCollection paths = Clipboard.GetFileDropList() ?? new StringCollection();
 					foreach (string path in paths)
 					{
 						if (path != null && Directory.Exists(path))
@@ -274,7 +276,7 @@ namespace IXTADOR.AM.GUI.Documentation.Gallery
 				{
 					string[] filterFileExtensions=GalleryHelpers.GetHeadFolder(targetFolder).FileExtensions;
 					List<string> files=new List<string>();
-					foreach (string path in Clipboard.GetFileDropList())
+					foreach (string path in Clipboard.GetFileDropList() ?? new StringCollection())
 					{
 						if (Directory.Exists(path))
 						{
