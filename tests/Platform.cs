@@ -77,16 +77,44 @@ namespace Tests
                 timer.Tick += delegate
                 {
                     foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+                    {
+                        timer.Stop();
+                        StopThumbnails(f);
+                        timer.Start();
                         if (!seen.Add(f))
                             f.Close();
                         else
                             try { answer(f); } catch (Exception e) { error = e; f.Close(); }
+                    }
                 };
                 timer.Start();
                 job();
             }
             if (error != null)
                 throw error;
+        }
+
+        /// <summary>Mono's file dialog makes thumbnails on a thread that holds a lock while it waits
+        /// for the UI thread, and closing the dialog waits for that lock: a dialog closed at that
+        /// moment hangs. So the thumbnails are stopped, and the thread let go, before an answer.</summary>
+        private static void StopThumbnails(Control control)
+        {
+            const System.Reflection.BindingFlags any = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            foreach (Control child in control.Controls)
+                StopThumbnails(child);
+            var field = control.GetType().GetField("thumbCreator", any);
+            object creator = field == null ? null : field.GetValue(control);
+            if (creator == null)
+                return;
+            creator.GetType().GetField("stopped", any).SetValue(creator, true);
+            object held = creator.GetType().GetField("lockobject", any).GetValue(creator);
+            for (int i = 0; i < 2; i++)
+            {
+                while (!System.Threading.Monitor.TryEnter(held))
+                    Application.DoEvents();
+                System.Threading.Monitor.Exit(held);
+                System.Threading.Thread.Sleep(20);
+            }
         }
     }
 }
