@@ -36,7 +36,7 @@ namespace IXTADOR.AM.Core.Documentation.Gallery.CutCopyPaste {
 			List<string> overwrite = filesToOverwrite != null ? new List<string>(filesToOverwrite) : new List<string>();
 			IPath destinationPath = new Path(destination);
 			GalleryFolder folder = GalleryRoot.Instance != null ? GalleryRoot.Instance.FindElementByLocation(destinationPath.ToOSString()) as GalleryFolder : null;
-			GalleryHeadFolder headFolder = folder != null ? folder.GetHeadFolder() : null;
+			GalleryHeadFolder headFolder = folder.GetHeadFolder();
 
 			if (headFolder != null)
 				headFolder.EnableFileWatcher = false;
